@@ -1,0 +1,35 @@
+using UnityEngine;
+
+/// <summary>
+/// Single-instance access for this player form; a duplicate only logs and does not replace the
+/// first.
+/// </summary>
+public class BeatmobilePossessed : PlayerPossessed {
+	protected static BeatmobilePossessed _instance;
+
+	//Awake: Make script Singleton compatible. This script is made singelton compatible since there only be exist one instance.
+	protected virtual void Awake()
+	{
+		if(_instance != null)
+		{
+			Debug.Log(string.Format("Multiple instances of script {0}!", GetType()), gameObject);
+			Debug.Log("Other instance: " + _instance, _instance);
+		}
+		else
+		{
+			_instance = this;
+		}
+	}
+
+	//OnDestroy: Set the static variable null
+	public virtual void OnDestroy()
+	{
+		// Nulls the shared static even if a duplicate is the one destroyed.
+		_instance = null;
+	}
+
+	public static BeatmobilePossessed Instance
+	{
+		get{ return _instance; }
+	}
+}

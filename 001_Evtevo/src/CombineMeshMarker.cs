@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty tag component that marks objects by its presence.
+/// </summary>
+public class CombineMeshMarker : MonoBehaviour {
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Data event handler function definition
+/// </summary>
+public delegate void DataEventHandlerFunction(CEvent e);

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DebugBreakOnClick : MonoBehaviour
+{
+    private void OnClick()
+    {
+        // Pauses the editor when clicked.
+        Debug.Break();
+    }
+}

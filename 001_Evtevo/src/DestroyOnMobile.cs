@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class DestroyOnMobile : MonoBehaviour
+{
+    void Awake()
+    {
+        // Destroys the whole GameObject as soon as it awakes.
+        Destroy(gameObject);
+    }
+}

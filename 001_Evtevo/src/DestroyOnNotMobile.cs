@@ -1,0 +1,9 @@
+using UnityEngine;
+using MiveRix;
+
+/// <summary>
+/// Empty component.
+/// </summary>
+public class DestroyOnNotMobile : MonoBehaviour
+{
+}

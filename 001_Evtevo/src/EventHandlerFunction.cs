@@ -1,0 +1,4 @@
+/// <summary>
+/// Basic event handler function definition
+/// </summary>
+public delegate void EventHandlerFunction();

@@ -1,0 +1,6 @@
+/// <summary>
+/// Adds nothing to the shared state base behaviour.
+/// </summary>
+public class HSMBMStateGlobal : HSMBMStateBase<HSMBMStateGlobal>
+{
+}

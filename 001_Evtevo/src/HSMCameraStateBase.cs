@@ -1,0 +1,144 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// Shared camera state base. It eases the camera's maximum position and height speeds towards set
+/// limits, which can be overridden from outside. An override below zero means none is set.
+/// </summary>
+public class HSMCameraStateBase<T> : HSMState where T : HSMCameraStateBase<T>
+{
+	private static HSMCameraStateBase<T> _instance;
+
+	[SerializeField]
+	protected float _maxAccelerationHeight;
+
+	[SerializeField]
+	protected float _maxAccelerationPosition;
+
+	[SerializeField]
+	private float _targetHeight;
+
+	[SerializeField]
+	private float _targetHeightSmallScreen;
+
+	protected float _startMaxSpeedHeight;
+
+	protected float _startMaxSpeedPosition;
+
+	protected float _stateExecutionTime;
+
+	private bool _updateAccelerationHeight;
+
+	private bool _updateAccelerationPosition;
+
+	private Camera _camera;
+
+	/// <summary>
+	/// Returns the first instance that ran Awake; later instances are only logged.
+	/// </summary>
+	public static T Instance => _instance as T;
+
+	public float TargetHeight
+	{
+		get
+		{
+			return _targetHeight;
+		}
+		set
+		{
+			_targetHeight = value;
+		}
+	}
+
+	protected override void Awake()
+	{
+		// The main camera is looked up before base.Awake.
+		_camera = Camera.main;
+		base.Awake();
+		if (_instance != null)
+		{
+			Debug.Log($"Multiple instances of script {GetType()}!", base.gameObject);
+			Debug.Log($"Other instance: {_instance}", _instance);
+		}
+		else
+		{
+			_instance = this;
+		}
+	}
+
+	protected override void Enter()
+	{
+		// Only leaf states report themselves as the current camera state.
+		if (IsLeafState())
+		{
+			Singleton<CameraPollingStation>.Instance.SetState(this);
+		}
+		float num = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedPosition, this);
+		float num2 = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedHeight, this);
+		// The blend timer restarts only when no override is active, so a running override blend
+		// goes on across states.
+		if (num2 < 0f && num < 0f)
+		{
+			_stateExecutionTime = 0f;
+		}
+		// The start speeds are read here and used as the start of the speed blend.
+		Singleton<CameraMovement>.Instance.TargetHeight = TargetHeight;
+		_startMaxSpeedPosition = Singleton<CameraMovement>.Instance.SpeedPosition;
+		_startMaxSpeedHeight = Singleton<CameraMovement>.Instance.SpeedHeight;
+	}
+
+	protected override void Execute()
+	{
+		_stateExecutionTime += Time.deltaTime;
+		float num = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedPosition, this);
+		float num2 = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedHeight, this);
+		bool flag = num >= 0f;
+		float num3 = (flag ? num : _maxAccelerationPosition);
+		if (Math.Abs(num3 - Singleton<CameraMovement>.Instance.MaxSpeed) > float.Epsilon)
+		{
+			// Mathf.Lerp clamps its t, so the blend from the start speed finishes after one second
+			// in the state.
+			Singleton<CameraMovement>.Instance.MaxSpeed = Mathf.Lerp(_startMaxSpeedPosition, num3, _stateExecutionTime);
+		}
+		else if (flag)
+		{
+			Vector3 position = PlayerInteractions.Instance.Player.transform.position;
+			Vector3 position2 = base.transform.position;
+			float num4 = position.x - position2.x;
+			float num5 = position.z - position2.z;
+			// Once the override speed is reached and the player is within 5 units of this object
+			// on the XZ plane, the position override is cleared.
+			if (Math.Sqrt(num4 * num4 + num5 * num5) < 5.0)
+			{
+				Singleton<CameraPollingStation>.Instance.Values.Set(CameraValuesFloat.OverrideMaxSpeedPosition, -1f, this);
+			}
+		}
+		bool flag2 = num2 >= 0f;
+		float num6 = (flag2 ? num2 : _maxAccelerationHeight);
+		if (Math.Abs(num6 - Singleton<CameraMovement>.Instance.MaxSpeedHeight) > float.Epsilon)
+		{
+			Singleton<CameraMovement>.Instance.MaxSpeedHeight = Mathf.Lerp(_startMaxSpeedHeight, num6, _stateExecutionTime);
+		}
+		else if (flag2 && Math.Abs(Singleton<CameraMovement>.Instance.TargetHeight - HSMCameraStateBase<HSMCameraStateZero>.Instance.transform.position.y) < 1f)
+		{
+			Singleton<CameraPollingStation>.Instance.Values.Set(CameraValuesFloat.OverrideMaxSpeedHeight, -1f, this);
+		}
+	}
+
+	protected override void Exit()
+	{
+	}
+
+	/// <summary>
+	/// Returns the camera distance at which the rect fits the screen. A wide rect is fitted by
+	/// width and a tall one by height; with 2:1 aspect, a 20×6 rect uses height 10, and at 60°
+	/// field of view the result is 5/tan 30°, about 8.66.
+	/// </summary>
+	protected float CalcTargetHeight(Rect visibeRect)
+	{
+		float num = 0f;
+		float num2 = (float)Screen.width / (float)Screen.height;
+		num = ((!(visibeRect.height * num2 < visibeRect.width)) ? visibeRect.height : (visibeRect.width / num2));
+		return num / 2f / Mathf.Tan(_camera.fieldOfView / 2f * Mathf.Deg2Rad);
+	}
+}

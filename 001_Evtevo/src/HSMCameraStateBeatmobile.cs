@@ -1,0 +1,3 @@
+public class HSMCameraStateBeatmobile : HSMCameraStateBase<HSMCameraStateBeatmobile>
+{
+}

@@ -1,0 +1,29 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Reloads the current scene at the chapter of the last checkpoint reached.
+/// </summary>
+public class LoadLastReachedChapterOnClick : MonoBehaviour
+	{
+		private void OnClick()
+		{
+			UICamera.current.enabled = false;
+			GameObject gameObject = new GameObject();
+			gameObject.hideFlags = HideFlags.HideAndDontSave;
+			Object.DontDestroyOnLoad(gameObject);
+			MonoBehaviour monoBehaviour = gameObject.AddComponent<MonoBehaviour>();
+			List<string> list = new List<string>
+			{
+				"Level_1_Mine_loader",
+				"Level_2_Jungle_loader",
+				"Level_3_Ruins_loader",
+				"Level_4_Camp_loader",
+				"Level_5_Hive_loader",
+				"Level_6_Temple_loader"
+			};
+			// Uses the loaded scene's name, so this only gives a valid index from inside a level
+			// loader scene.
+			monoBehaviour.StartCoroutine(LoadingManager.LoadChapter(Application.loadedLevelName, list.IndexOf(Application.loadedLevelName), Singleton<CheckpointManager>.Instance.LastReachedChapterIndex, monoBehaviour.StartCoroutine));
+		}
+	}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty state that other states can sit under in the hierarchy.
+/// </summary>
+public class MarineStateMovement : MarineStateBase
+{
+}

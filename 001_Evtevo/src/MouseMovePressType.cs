@@ -1,0 +1,12 @@
+/// <summary>
+/// Mouse move press type.
+/// </summary>
+internal enum MouseMovePressType
+{
+	/// <summary>
+	/// Nothing is the default value, 0.
+	/// </summary>
+	Nothing,
+	Move,
+	Stop
+}

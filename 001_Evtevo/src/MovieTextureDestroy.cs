@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class MovieTextureDestroy : MonoBehaviour
+{
+    private void OnDestroy()
+    {
+    }
+}

@@ -1,0 +1,48 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+/// <summary>
+/// Fans one heal out to every enabled instance; the static list holds only enabled components
+/// because OnDisable removes them.
+/// </summary>
+public class OnHeal : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject _onHeal;
+
+    [SerializeField]
+    private GameObject _onHealFull;
+
+    private static List<OnHeal> _instances = new List<OnHeal>();
+
+    void OnEnable()
+    {
+        _instances.Add(this);
+    }
+
+    void OnDisable()
+    {
+        _instances.Remove(this);
+    }
+
+    /// <summary>
+    /// A handler that disables an OnHeal during this loop changes the list while it is being
+    /// enumerated, which throws.
+    /// </summary>
+    public static void DoHeal(bool full)
+    {
+        foreach (OnHeal instance in _instances)
+        {
+            instance.DoHealInternal(full);
+        }
+    }
+
+    private void DoHealInternal(bool full)
+    {
+        TriggerUtility.Trigger(_onHeal, this);
+        if (full)
+        {
+            TriggerUtility.Trigger(_onHealFull, this);
+        }
+    }
+}

@@ -1,0 +1,12 @@
+/// <summary>
+/// Player choice
+/// </summary>
+public enum PlayerChoice
+{
+	/// <summary>
+	/// DoesNotMatter is the default value, 0.
+	/// </summary>
+	DoesNotMatter,
+	OnlyBeatmobile,
+	OnlyBeatbuddy
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+
+public class PlayerSpriteTurnOff : MonoBehaviour
+{
+    [SerializeField]
+    private bool _turnOffSprite = false;
+    [SerializeField]
+    private GameObject _bBPlane = null;
+
+    void Start()
+    {
+        if (_turnOffSprite)
+        {
+            if(_bBPlane)
+            {
+                _bBPlane.SetActive(false);
+            }
+
+            // Layer index becomes a bit mask, e.g. layer 9 gives 1 << 9 = 512.
+            int spriteLayer = 1 << LayerMask.NameToLayer("Beatbuddy_Sprite");
+            int oldCullingMask = Camera.main.cullingMask;
+
+            // Adds the sprite layer to the main camera's culling mask, so it is shown rather than
+            // hidden.
+            Camera.main.cullingMask = oldCullingMask | spriteLayer;
+        }
+    }
+}

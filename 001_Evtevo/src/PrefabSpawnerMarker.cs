@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Has no members in this file.
+/// </summary>
+public class PrefabSpawnerMarker : MonoBehaviour
+{
+}

@@ -1,0 +1,26 @@
+using UnityEngine;
+using System.Collections;
+using Object = UnityEngine.Object;
+
+public class RepeatTrigger : global::Evtevo.TriggerSystem.Trigger
+{
+    [SerializeField]
+    private float _repeatTime;
+
+	void Start () {
+
+        StartCoroutine(Repeat());
+	}
+
+    /// <summary>
+    /// Fires immediately, then again every _repeatTime seconds; each cycle nests a new coroutine,
+    /// so the chain grows for as long as the object lives.
+    /// </summary>
+    IEnumerator Repeat()
+    {
+        Run();
+        yield return new WaitForSeconds(_repeatTime);
+
+        yield return StartCoroutine(Repeat());
+    }
+}

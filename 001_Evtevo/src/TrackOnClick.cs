@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class TrackOnClick : MonoBehaviour
+{
+    [SerializeField]
+    private string _trackingEventName = "Menu:Button:XY";
+
+    private void OnClick()
+    {
+    }
+}
