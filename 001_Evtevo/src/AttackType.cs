@@ -21,5 +21,10 @@ public enum AttackType
 	/// <summary>
 	/// Attack used in dialog
 	/// </summary>
-	Dialog
+	Dialog,
+
+	/// <summary>
+	/// Standard attack
+	/// </summary>
+	Standard
 }

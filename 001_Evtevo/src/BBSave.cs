@@ -71,7 +71,7 @@ public class BBSave : MonoBehaviour, ISaveLoad
         PlayerInteractions.Instance.TeleportPlayerInstantly(CheckpointManager.Instance.RespawnPoint);
         // The camera is set at a fixed height of 18 above the respawn point's x and z.
         CameraMovement.Instance.SetPosition(new Vector3(CheckpointManager.Instance.RespawnPoint.x, 18f, CheckpointManager.Instance.RespawnPoint.z));
-        if (PlayerInteractions.Instance.State == PlayerState.BeatBuddy)
+        if (PlayerInteractions.Instance.State == PlayerState.Beatbuddy)
         {
             PlayerPollingStation.Instance.PlayerValues.Set(PlayerValuesPollingTypeFloat.Health, PlayerInteractions.Instance.StartHealthPoints, this);
         }

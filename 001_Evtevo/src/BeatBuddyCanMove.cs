@@ -9,6 +9,6 @@ public class BeatBuddyCanMove : Evtevo.TriggerSystem.Action {
 
     public override void Trigger()
     {
-		PlayerInteractions.Instance.RespondToInputForces(_canMove, durationOfForcedReset:-1);
+		PlayerInteractions.Instance.RespondToInputForces(_canMove, timeInactive:-1);
     }
 }

@@ -10,7 +10,7 @@ public class BeatbuddyBounceBack : Evtevo.TriggerSystem.Action {
     
 	public override void Trigger()
 	{
-		if(PlayerInteractions.Instance.State == PlayerState.Default)
+		if(PlayerInteractions.Instance.State == PlayerState.Beatbuddy)
 		{
 			// The normal points from this object toward the player.
 			Vector3 bounceBackNormal = (Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.Position, this) - transform.position);

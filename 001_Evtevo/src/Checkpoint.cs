@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Evtevo.TriggerSystem;
 using UnityEngine;
+using Action = Evtevo.TriggerSystem.Action;
 
 /// <summary>
 /// Trigger action that records itself as the current checkpoint and, when it is the checkpoint

@@ -98,7 +98,7 @@ public class CheckpointManager : Singleton<CheckpointManager>
         {
             this.DelayExec(0f, delegate
             {
-                if (SaveManager.IsBeatmobile && PlayerInteractions.Instance.State == PlayerState.BeatBuddy)
+                if (SaveManager.IsBeatmobile && PlayerInteractions.Instance.State == PlayerState.Beatbuddy)
                 {
                     PlayerInteractions.Instance.SwitchToBeatMobile();
                 }

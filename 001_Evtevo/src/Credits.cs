@@ -55,7 +55,7 @@ public class Credits : Singleton<Credits>
         if (Singleton<InputDeviceManager>.Instance.InputDeviceSelect == InputDevice.MobileOnScreen)
         {
             _changeBackToOnscreen = true;
-            PlayerPrefs.SetInt("InputDevice", (int) InputDevice.Touch);
+            PlayerPrefs.SetInt("InputDevice", (int) InputDevice.Mobile);
             Singleton<InputDeviceManager>.Instance.ResetToNewInputDevice();
         }
         

@@ -152,7 +152,7 @@ public class DirectedBubble : Bubble, IAudioBeatObserver, IAudioNoteObserver,IAu
     {
         _onWallBounceOff.transform.position = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.Position, this);
         TriggerUtility.Trigger(_onWallBounceOff,this);
-        if (PlayerInteractions.Instance.State == BeatBuddyState.OnBeat)
+        if (PlayerInteractions.Instance.State == PlayerState.Beatbuddy)
         {
             CollisionDetectionBB.Instance.TriggerCollisionExternal(pushDirection);
         }

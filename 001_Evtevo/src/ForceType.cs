@@ -7,5 +7,6 @@ internal enum ForceType
     /// Constant or time-dependent force.
     /// </summary>
     Constant,
-    TimeDependent
+    TimeDependent,
+    AreaEffector
 }

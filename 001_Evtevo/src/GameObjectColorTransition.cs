@@ -62,7 +62,7 @@ public class GameObjectColorTransition : Action {
                        Random.Range( 0.05f, 0.2f ),
                        () => {
                            if( _useBeatbuddy ) {
-                               if( PlayerInteractions.Instance.State == PlayerState.BB ) {
+                               if( PlayerInteractions.Instance.State == PlayerState.Beatbuddy ) {
                                    GetBBRenderer();
                                }
                            }

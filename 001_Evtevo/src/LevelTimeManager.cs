@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Managers;
 
 /// <summary>
 /// Times each chapter in whole seconds and records best times only once the first chapter has a

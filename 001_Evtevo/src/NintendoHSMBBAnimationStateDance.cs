@@ -104,7 +104,7 @@ public class NintendoHSMBBAnimationStateDance : HSMBBAnimationStateBase<Nintendo
         base.Execute();
 
         // Keeps moving towards the player's current position on every step of the dance.
-        Singleton<BBAnimationVehicle>.Instance.MoveToPosition(Singleton<PlayerPollingStation>.Instance.PlayerValues.Get<Vector3>(PlayerValuesPollingTypeVector3.Position, this));
+        Singleton<BBAnimationVehicle>.Instance.MoveToPosition(Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.Position, this));
     }
 
     protected override void Exit()

@@ -106,7 +106,7 @@ public class ParticleAmbient : MonoBehaviour, IAudioNoteObserver{
 
         if (_toWanderSphere)
         {
-            Vector3 playerPos = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get<Vector3>(PlayerValuesPollingTypeVector3.Position, this);
+            Vector3 playerPos = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.Position, this);
 
             // _angle advances by _centrifugalSpeed degrees per second and is kept in the range
             // 0..360.
@@ -161,7 +161,7 @@ public class ParticleAmbient : MonoBehaviour, IAudioNoteObserver{
         // The player position is polled only when a mode uses it; otherwise it stays at zero.
         if (_moveToPlayer || _moveToPlayerAndBack || _toWanderSphere)
         {
-            playerPos = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get<Vector3>(PlayerValuesPollingTypeVector3.Position, this);
+            playerPos = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.Position, this);
         }
 
         if (_switchColorAfterRandomBeat)
@@ -305,7 +305,7 @@ public class ParticleAmbient : MonoBehaviour, IAudioNoteObserver{
         Vector3 playerPos = Vector3.zero;
         if (_moveToPlayerAndBack)
         {
-            playerPos = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get<Vector3>(PlayerValuesPollingTypeVector3.Position, this);
+            playerPos = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.Position, this);
         }
 
         for (int i = 0; i < count; i++)

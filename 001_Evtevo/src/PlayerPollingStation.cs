@@ -203,7 +203,7 @@ public class PlayerPollingStation : Singleton<PlayerPollingStation>
                 Input.Get(BBInputPollingTypeBool.IsActionButtonUsable, this) ?
                 Input.Get(BBInputPollingTypeBool.IsActionButtonDownFixedUpdate, this) :
                 false;
-        }, updateOnces: true);
+        }, direct: true);
 
         Input.SetDataUpdateFunction(BBInputPollingTypeBool.IsAttackButtonDownAndUsableFixedUpdate, () =>
         {
@@ -211,7 +211,7 @@ public class PlayerPollingStation : Singleton<PlayerPollingStation>
                 Input.Get(BBInputPollingTypeBool.IsAttackButtonUsable, this) ?
                 Input.Get(BBInputPollingTypeBool.IsAttackButtonDownFixedUpdate, this) :
                 false;
-        }, updateOnces: true);
+        }, direct: true);
 
         Input.SetDataUpdateFunction(BBInputPollingTypeBool.IsUseButtonDownAndUsableFixedUpdate, () =>
         {
@@ -219,7 +219,7 @@ public class PlayerPollingStation : Singleton<PlayerPollingStation>
                 Input.Get(BBInputPollingTypeBool.IsUseButtonUsable, this) ?
                 Input.Get(BBInputPollingTypeBool.IsUseButtonDownFixedUpdate, this) :
                 false;
-        }, updateOnces: true);
+        }, direct: true);
 
         Input.SetDataUpdateFunction(BBInputPollingTypeBool.IsUseButtonUpAndUsableFixedUpdate, () =>
         {
@@ -227,7 +227,7 @@ public class PlayerPollingStation : Singleton<PlayerPollingStation>
                 Input.Get(BBInputPollingTypeBool.IsUseButtonUsable, this) ?
                 Input.Get(BBInputPollingTypeBool.IsUseButtonUpFixedUpdate, this) :
                 false;
-        }, updateOnces: true);
+        }, direct: true);
 
         Input.SetDataUpdateFunction(BBInputPollingTypeBool.IsSoundInfoModeButtonDownAndUsableFixedUpdate, () =>
         {
@@ -235,18 +235,18 @@ public class PlayerPollingStation : Singleton<PlayerPollingStation>
                 Input.Get(BBInputPollingTypeBool.IsSoundInfoModeUsable, this) ?
                 Input.Get(BBInputPollingTypeBool.IsSoundInfoModeButtonDownFixedUpdate, this) :
                 false;
-        }, updateOnces: true);
+        }, direct: true);
 
         Input.SetDataUpdateFunction(BBInputPollingTypeVector3.DirectionVector, InputDeviceManager.GetDirectionVector);
 
         // These read ForceManager and PlayerInteractions singletons, which must already exist when
         // Start runs.
-        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeVector3.ExternalForce, ForceManager.Instance.GetAccumulatedForce, updateOnces: true);
-        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeFloat.DragForceMagnitude, ForceManager.Instance.GetAccumulatedDragForceMagnitude, updateOnces: true);
+        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeVector3.ExternalForce, ForceManager.Instance.GetAccumulatedForce, direct: true);
+        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeFloat.DragForceMagnitude, ForceManager.Instance.GetAccumulatedDragForceMagnitude, direct: true);
 
-        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeVector3.Position, () => PlayerInteractions.Instance.Player.transform.position, updateOnces: true);
-        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeFloat.PhysicsOrientationAngle, () => PlayerInteractions.Instance.Player.transform.rotation.eulerAngles.y, updateOnces: true);
-        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeFloat.RespawnHitPoints, () => PlayerInteractions.Instance.RespawnHeatlthPoints, updateOnces: false);
+        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeVector3.Position, () => PlayerInteractions.Instance.Player.transform.position, direct: true);
+        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeFloat.PhysicsOrientationAngle, () => PlayerInteractions.Instance.Player.transform.rotation.eulerAngles.y, direct: true);
+        PlayerValues.SetDataUpdateFunction(PlayerValuesPollingTypeFloat.RespawnHitPoints, () => PlayerInteractions.Instance.RespawnHeatlthPoints, direct: false);
     }
 
     // Update is called once per frame

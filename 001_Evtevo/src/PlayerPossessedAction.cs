@@ -1,6 +1,7 @@
 using System;
 using Evtevo.TriggerSystem;
 using UnityEngine;
+using Action = Evtevo.TriggerSystem.Action;
 
 public class PlayerPossessedAction : Action 
 {
@@ -25,7 +26,7 @@ public class PlayerPossessedAction : Action
 			case PlayerPossessedActionType.Reset:
 				// Clears the polled possessed flag first, so pollers read the player as free again
 				// before input returns.
-				Singleton<PlayerPollingStation>.Instance.PlayerValues.Set<Boolean>(PlayerValuesPollingTypeBool.Possessed, false, this);
+				Singleton<PlayerPollingStation>.Instance.PlayerValues.Set(PlayerValuesPollingTypeBool.Possessed, false, this);
 				// Gives the normal input device back before the possessed state is reset.
 				PlayerInteractions.Instance.RevertInputDevice();
 				PlayerInteractions.Instance.ResetPossessed();
@@ -40,7 +41,7 @@ public class PlayerPossessedAction : Action
 					return;
 				}
 				
-				Singleton<PlayerPollingStation>.Instance.PlayerValues.Set<Boolean>(PlayerValuesPollingTypeBool.Possessed, true, this);
+				Singleton<PlayerPollingStation>.Instance.PlayerValues.Set(PlayerValuesPollingTypeBool.Possessed, true, this);
 				// The last argument picks the movement: false here, true in the navmesh case.
 				PlayerInteractions.Instance.SetPossessedDestination(_target.position, _alignment, false);
 				// The destination is set before input switches, so the possessed device starts
@@ -55,7 +56,7 @@ public class PlayerPossessedAction : Action
 					return;
 				}
 				
-				Singleton<PlayerPollingStation>.Instance.PlayerValues.Set<Boolean>(PlayerValuesPollingTypeBool.Possessed, true, this);
+				Singleton<PlayerPollingStation>.Instance.PlayerValues.Set(PlayerValuesPollingTypeBool.Possessed, true, this);
 				PlayerInteractions.Instance.SetPossessedDestination(_target.position, _alignment, true);
 				PlayerInteractions.Instance.ChangeToInputDevicePossessed();
 				break;

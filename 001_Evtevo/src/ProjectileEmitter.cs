@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Evtevo.TriggerSystem;
 using UnityEngine;
+using Action = Evtevo.TriggerSystem.Action;
 
 [ExecuteInEditMode]
 public class ProjectileEmitter : Action

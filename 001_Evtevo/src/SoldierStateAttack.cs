@@ -23,7 +23,7 @@ public class SoldierStateAttack : SoldierStateBase
 	[SerializeField] private float _stunTime = 0.5f;
 	private float _fallBackTime = 0.5f;
 	[SerializeField] private bool _showDebug = false;
-    [SerializeField, InspectorComment("Stun In Attack: \nAttack: Manager JumpTo playerPosition", true)]
+    [SerializeField, InspectorComment("Stun In Attack: \nAttack: Manager JumpTo playerPosition", hideField: true)]
     private bool _commentVariable;
 
 	private bool _finished;

@@ -10,7 +10,7 @@ public class SoldierStateReturn : SoldierStateBase
 	[SerializeField] private float _steerForFloatFieldWeightAdjusted = 5f;
 	[SerializeField] bool _showDebug = false;
     [SerializeField, InspectorComment("Enter: TargetReynolds on \n    Set Weigting of Flow Field higher" +
-        "Exeute: Recalculate Path. SetTargetVector TargetReynolds \nExit: target Reynolds off", true)]
+        "Exeute: Recalculate Path. SetTargetVector TargetReynolds \nExit: target Reynolds off", hideField: true)]
     bool _commentVariable;
 	
 	private float timeTemp;

@@ -8,7 +8,7 @@ public class SoldierStateStun : SoldierStateBase
 {
 	private float _stateExecutionTime;
 	public float StateExecutionTime { get { return _stateExecutionTime; }}
-    [SerializeField, InspectorComment("Enter: Vehicle cant Move \nExit: Vehicle can Move", true)]
+    [SerializeField, InspectorComment("Enter: Vehicle cant Move \nExit: Vehicle can Move", hideField: true)]
     private bool _commentVariable;
 
 	protected override void Awake()

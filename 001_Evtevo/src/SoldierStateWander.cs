@@ -3,7 +3,7 @@ using UnityEngine;
 public class SoldierStateWander : SoldierStateBase 
 {
    [InspectorComment("Start: Theter On \nNavmeshAgent Radius, ObstacleAvoidance changed, when Enter or Exit\n" +
-        "Exit Theter Off", true)]
+        "Exit Theter Off", hideField: true)]
     [SerializeField] private float _navmeshAgentRadius;
 
 	/// <summary>

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class SoldierStateWanderFree : SoldierStateBase 
 {
-    [SerializeField, InspectorComment("Enter: WanderReynolds on, Separation off\nExit  : WanderReynolds off, Separation on  ", true)]
+    [SerializeField, InspectorComment("Enter: WanderReynolds on, Separation off\nExit  : WanderReynolds off, Separation on  ", hideField: true)]
     private bool _commentVariable;
 
 	protected override void Awake()

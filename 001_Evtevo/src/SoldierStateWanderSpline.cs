@@ -7,7 +7,7 @@ using UnityEngine;
 public class SoldierStateWanderSpline : SoldierStateBase 
 {
 	private GameObject _target;
-    [SerializeField, InspectorComment("Enter: TargetReynolds on, Separation off \nExit: TargetReynolds off, Separation on  ", true)]
+    [SerializeField, InspectorComment("Enter: TargetReynolds on, Separation off \nExit: TargetReynolds off, Separation on  ", hideField: true)]
     private bool _commentVariable;
 
 	protected override void Awake()

@@ -87,9 +87,9 @@ public class SoundObjectMarker : MonoBehaviour
 
     private void Enter()
     {
-        // Start fires only for the first marker entered and only while the player is Hebe;
+        // Start fires only for the first marker entered and only while the player is Beatbuddy;
         // re-entering an already listed marker is not counted twice.
-        if (_activeInstances.Count == 0 && PlayerInteractions.Instance.State == PlayerState.Hebe)
+        if (_activeInstances.Count == 0 && PlayerInteractions.Instance.State == PlayerState.Beatbuddy)
         {
             OnNearObjectStart();
         }

@@ -1,6 +1,7 @@
 using System;
 using Evtevo.TriggerSystem;
 using UnityEngine;
+using Action = Evtevo.TriggerSystem.Action;
 
 public class IncrementStat : Action
 {

@@ -46,7 +46,7 @@ public class TestPlayerState : MonoBehaviour, IAudioNoteOffsetObserver
 	// Update is called once per frame
 	void Update ()
 	{
-        if(Singleton<PlayerPollingStation>.Instance.Input.Get<bool>(BBInputPollingTypeBool.IsAttackButtonDownAndUsable, this))
+        if(Singleton<PlayerPollingStation>.Instance.Input.Get(BBInputPollingTypeBool.IsAttackButtonDownAndUsable, this))
         {
             Debug.Log("Attack: " + Singleton<PlayerPollingStation>.Instance.CurrentState);
         }
