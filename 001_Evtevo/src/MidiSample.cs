@@ -94,7 +94,7 @@ public class MidiSample : ScriptableObject
             float offset = nextNote.Start - (currentNote.Start + currentNote.Duration);
 
             // modulo does not work with negative numbers in c#!
-            offset = MathUtility.Mod(offset, _length);
+            offset = THMath.Mod(offset, _length);
 
             // set
             currentNote.NextNoteOffset = offset;

@@ -107,7 +107,7 @@ public class MultiSplineMover : Action, IAudioBeatObserver, ISaveLoad
     {
         this._splineEndReached = true;
         MultiSplineHolder multiSpline = this._multiSplines[this._currentIndex];
-        TriggerUtility.Trigger(multiSpline.OnEndReached);
+        TriggerUtility.Trigger(multiSpline.OnEndReached, this);
     }
 
     private IEnumerator UpdateJump()

@@ -109,7 +109,7 @@ public class MultiSplineMoverSafe : Action, IAudioBeatObserver, ISaveLoad
     {
         this._splineEndReached = true;
         MultiSplineHolder multiSpline = this._multiSplines[this._currentIndex];
-        TriggerUtility.Trigger(multiSpline.OnEndReached);
+        TriggerUtility.Trigger(multiSpline.OnEndReached, this);
     }
 
     private IEnumerator UpdateJump()

@@ -182,7 +182,7 @@ public class SnarePlug : Pickup, ISaveLoad
                 _onHiglightEnd.Trigger(this);
                 // The last socket is used because the nearby one may already be null when the
                 // highlight has to be cleared.
-                _lastSocket.Highlight(false);
+                ((ISocket)_lastSocket).Highlight(false);
             }
         }
 

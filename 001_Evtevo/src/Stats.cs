@@ -45,3 +45,15 @@ public class UserStats
     }
 
 }
+
+/// <summary>
+/// The tracked stats; each value is its index in UserStats.Stats.
+/// </summary>
+public enum Stats
+{
+    BeatCount,
+    ContainerCount,
+    RhythmCount,
+    SnarestreamCount,
+    SoldierCount,
+}

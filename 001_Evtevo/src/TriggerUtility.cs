@@ -8,7 +8,7 @@ public static class TriggerUtility {
 	/// Fires every Action on one object. A null object is ignored, and so is an inactive one unless
 	/// allowed.
 	/// </summary>
-	public static void Trigger(GameObject obj, MonoBehaviour source, EventData data = null, TriggerResponse callback = null, bool allowInactiveObjects = false) {
+	public static void Trigger(this GameObject obj, MonoBehaviour source, EventData data = null, TriggerResponse callback = null, bool allowInactiveObjects = false) {
 		if (obj == null || ((!obj.activeSelf || !obj.activeInHierarchy) && !allowInactiveObjects)) {
 			return;
 		}
@@ -93,7 +93,7 @@ public static class TriggerUtility {
 	/// Rotates the object about Y to face direction in the XZ plane. A zero vector resets it to 0
 	/// degrees.
 	/// </summary>
-	public static void SetObjectOrientation(GameObject gameObject, Vector3 direction)
+	public static void SetObjectOrientation(this GameObject gameObject, Vector3 direction)
 	{
 		if(gameObject == null || !gameObject.activeSelf || !gameObject.activeInHierarchy)
 			return;

@@ -16,6 +16,7 @@ namespace UnityEngine
 		internal readonly string MethodName;
 		internal object Waiting;
 		internal float WaitUntil;
+		internal int YieldPass;
 		internal bool Started;
 		internal bool Done;
 

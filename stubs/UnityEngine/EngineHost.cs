@@ -18,6 +18,7 @@ namespace UnityEngine
 		static readonly List<Behaviour> PendingStart = new List<Behaviour>();
 		static List<Component> _deferred;
 		static float _fixedAccumulator;
+		static int _updatePass;
 
 		/// <summary>Exceptions that the game's code threw inside a message; Unity logs them and goes on.</summary>
 		public static readonly List<Exception> Exceptions = new List<Exception>();
@@ -53,11 +54,12 @@ namespace UnityEngine
 				Time.InFixedStep = false;
 				RunStarts();
 			}
+			_updatePass++;
 			CallAll("Update");
 			FrameStep?.Invoke();
 			RunInvokes();
-			Resume(c => c.Waiting == null || (c.Waiting is WaitForSeconds w && Time.time >= c.WaitUntil)
-				|| (c.Waiting is Coroutine child && child.Done) || (c.Waiting is AsyncOperation op && op.isDone));
+			Resume(c => c.YieldPass < _updatePass && (c.Waiting == null || (c.Waiting is WaitForSeconds w && Time.time >= c.WaitUntil)
+				|| (c.Waiting is Coroutine child && child.Done) || (c.Waiting is AsyncOperation op && op.isDone)));
 			CallAll("LateUpdate");
 			Resume(c => c.Waiting is WaitForEndOfFrame);
 			DestroyPending();
@@ -122,6 +124,7 @@ namespace UnityEngine
 			Exceptions.Clear();
 			_fixedAccumulator = 0f;
 			Time.Reset();
+			Input.Reset();
 			Application.Reset();
 		}
 
@@ -250,6 +253,7 @@ namespace UnityEngine
 					continue;
 				}
 				c.Waiting = yielded;
+				c.YieldPass = _updatePass;
 				if (yielded is WaitForSeconds w)
 				{
 					c.WaitUntil = Time.time + w.Seconds;

@@ -370,7 +370,7 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.Components.ToArray())
 				{
-					if (!c.IsDestroyed)
+					if (c is MonoBehaviour && !c.IsDestroyed)
 					{
 						received |= Call(c, name, value, true);
 					}

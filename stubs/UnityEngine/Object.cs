@@ -129,12 +129,21 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfType(Type type)
 		{
-			return All.Where(o => !o.IsDestroyed && type.IsInstanceOfType(o) && IsLoaded(o)).ToArray();
+			return Typed(type, All.Where(o => !o.IsDestroyed && type.IsInstanceOfType(o) && IsLoaded(o)));
 		}
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
-			return All.Where(o => !o.IsDestroyed && type.IsInstanceOfType(o)).ToArray();
+			return Typed(type, All.Where(o => !o.IsDestroyed && type.IsInstanceOfType(o)));
+		}
+
+		/// <summary>An array of the asked type, as Unity gives, so that callers may cast it.</summary>
+		static Object[] Typed(Type type, IEnumerable<Object> found)
+		{
+			Object[] list = found.ToArray();
+			Array typed = Array.CreateInstance(typeof(Object).IsAssignableFrom(type) ? type : typeof(Object), list.Length);
+			Array.Copy(list, typed, list.Length);
+			return (Object[])typed;
 		}
 
 		static bool IsLoaded(Object o)

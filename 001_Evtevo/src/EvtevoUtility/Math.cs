@@ -1,0 +1,17 @@
+// The game's own math helpers (missing from the first commit), written from their callers.
+using UnityEngine;
+
+namespace EvtevoUtility
+{
+	public static class Math
+	{
+		/// <summary>
+		/// Per channel from a to b, t clamped to 0..1.
+		/// </summary>
+		public static Color ColorLerp(Color a, Color b, float t)
+		{
+			t = Mathf.Clamp01(t);
+			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Value type of a Stat.
+/// </summary>
+public enum StatsType
+{
+	Int,
+}

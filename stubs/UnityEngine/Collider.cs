@@ -1,0 +1,261 @@
+// Stand-in for the Unity engine: colliders (world bounds from shape and transform, ray tests) and the character controller.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Collider : Component
+	{
+		internal static readonly List<Collider> All = new List<Collider>();
+		bool _enabled = true;
+
+		public Collider()
+		{
+			Physics.Use();
+			All.Add(this);
+		}
+
+		public bool enabled
+		{
+			get { return _enabled; }
+			set { _enabled = value; }
+		}
+
+		public bool isTrigger { get; set; }
+
+		internal bool IsLive
+		{
+			get { return !IsDestroyed && _enabled && gameObject != null && gameObject.activeInHierarchy; }
+		}
+
+		/// <summary>The Rigidbody on this object or the nearest parent.</summary>
+		public Rigidbody attachedRigidbody
+		{
+			get
+			{
+				for (Transform t = transform; t != null; t = t.parent)
+				{
+					Rigidbody body = t.GetComponent<Rigidbody>();
+					if (body != null)
+					{
+						return body;
+					}
+				}
+				return null;
+			}
+		}
+
+		/// <summary>World-space box around the collider.</summary>
+		public Bounds bounds
+		{
+			get { return WorldBounds(); }
+		}
+
+		internal virtual Bounds LocalBox
+		{
+			get { return new Bounds(Vector3.zero, Vector3.zero); }
+		}
+
+		internal virtual Bounds WorldBounds()
+		{
+			Bounds local = LocalBox;
+			Vector3 min = local.min, max = local.max;
+			Bounds result = new Bounds(transform.TransformPoint(min), Vector3.zero);
+			for (int i = 1; i < 8; i++)
+			{
+				result.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+			}
+			return result;
+		}
+
+		/// <summary>Ray (swept by a sphere of the radius) against the shape; no hit when the ray starts inside.</summary>
+		internal virtual bool Cast(Ray ray, float radius, out float distance, out Vector3 normal)
+		{
+			Bounds b = WorldBounds();
+			b.Expand(radius * 2f);
+			return CastBox(b, ray, out distance, out normal);
+		}
+
+		internal static bool CastBox(Bounds b, Ray ray, out float distance, out Vector3 normal)
+		{
+			distance = 0f;
+			normal = Vector3.zero;
+			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
+			int axis = -1;
+			for (int i = 0; i < 3; i++)
+			{
+				float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+				if (Mathf.Abs(d) < 1e-8f)
+				{
+					if (o < lo || o > hi)
+					{
+						return false;
+					}
+					continue;
+				}
+				float t1 = (lo - o) / d, t2 = (hi - o) / d;
+				if (t1 > t2)
+				{
+					(t1, t2) = (t2, t1);
+				}
+				if (t1 > tMin)
+				{
+					tMin = t1;
+					axis = i;
+				}
+				tMax = Mathf.Min(tMax, t2);
+			}
+			if (axis < 0 || tMin > tMax || tMin < 0f)
+			{
+				return false;
+			}
+			distance = tMin;
+			Vector3 n = Vector3.zero;
+			n[axis] = ray.direction[axis] > 0f ? -1f : 1f;
+			normal = n;
+			return true;
+		}
+
+		/// <summary>Whether the shape reaches within the radius of the point.</summary>
+		internal virtual bool TouchesSphere(Vector3 center, float radius)
+		{
+			return WorldBounds().SqrDistance(center) <= radius * radius;
+		}
+	}
+
+	public sealed class BoxCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public Vector3 size { get; set; } = Vector3.one;
+
+		internal override Bounds LocalBox
+		{
+			get { return new Bounds(center, size); }
+		}
+	}
+
+	public sealed class SphereCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+
+		internal Vector3 WorldCenter
+		{
+			get { return transform.TransformPoint(center); }
+		}
+
+		internal float WorldRadius
+		{
+			get
+			{
+				Vector3 s = transform.lossyScale;
+				return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			}
+		}
+
+		internal override Bounds WorldBounds()
+		{
+			return new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius));
+		}
+
+		internal override bool Cast(Ray ray, float radius, out float distance, out Vector3 normal)
+		{
+			distance = 0f;
+			normal = Vector3.zero;
+			Vector3 c = WorldCenter;
+			float r = WorldRadius + radius;
+			Vector3 m = ray.origin - c;
+			float b = Vector3.Dot(m, ray.direction), cc = Vector3.Dot(m, m) - r * r;
+			float disc = b * b - cc;
+			if (cc < 0f || b > 0f || disc < 0f)
+			{
+				return false;
+			}
+			distance = -b - Mathf.Sqrt(disc);
+			normal = (ray.GetPoint(distance) - c).normalized;
+			return true;
+		}
+
+		internal override bool TouchesSphere(Vector3 point, float radius)
+		{
+			float r = WorldRadius + radius;
+			return (point - WorldCenter).sqrMagnitude <= r * r;
+		}
+	}
+
+	public sealed class CapsuleCollider : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+
+		/// <summary>Axis of the capsule: 0 x, 1 y, 2 z.</summary>
+		public int direction { get; set; } = 1;
+
+		internal override Bounds LocalBox
+		{
+			get
+			{
+				Vector3 size = Vector3.one * (2f * radius);
+				size[direction] = Mathf.Max(height, 2f * radius);
+				return new Bounds(center, size);
+			}
+		}
+	}
+
+	public sealed class MeshCollider : Collider
+	{
+		public Mesh sharedMesh { get; set; }
+
+		internal override Bounds LocalBox
+		{
+			get { return sharedMesh != null ? sharedMesh.bounds : base.LocalBox; }
+		}
+	}
+
+	[Flags]
+	public enum CollisionFlags
+	{
+		None = 0,
+		Sides = 1,
+		Above = 2,
+		Below = 4
+	}
+
+	/// <summary>Moves by Move, pushed out of the solid colliders it runs into.</summary>
+	public sealed class CharacterController : Collider
+	{
+		public Vector3 center { get; set; }
+		public float radius { get; set; } = 0.5f;
+		public float height { get; set; } = 2f;
+		public Vector3 velocity { get; private set; }
+
+		internal override Bounds LocalBox
+		{
+			get { return new Bounds(center, new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius)); }
+		}
+
+		public CollisionFlags Move(Vector3 motion)
+		{
+			Vector3 start = transform.position;
+			transform.position = start + motion;
+			CollisionFlags flags = CollisionFlags.None;
+			if (IsLive)
+			{
+				foreach (Collider other in All.ToArray())
+				{
+					if (other == this || !other.IsLive || other.isTrigger || Physics.Ignored(this, other)
+						|| !Physics.Overlap(this, other, out Vector3 normal, out float depth, out Vector3 point))
+					{
+						continue;
+					}
+					transform.position += normal * depth;
+					flags |= normal.y > 0.7f ? CollisionFlags.Below : normal.y < -0.7f ? CollisionFlags.Above : CollisionFlags.Sides;
+				}
+			}
+			float dt = Time.deltaTime;
+			velocity = dt > 0f ? (transform.position - start) / dt : Vector3.zero;
+			return flags;
+		}
+	}
+}
