@@ -474,6 +474,7 @@ public class AudioTrack : ScriptableObject
         // Clear the playing flag so that Play recomputes the loop start and first start time from
         // the new beat.
         _isPlaying = false;
+        _nextPossibleScheduleBeat = 0;
         Play(beat, nextBeatTime);
     }
     public void Reset2()

@@ -214,7 +214,7 @@ public class Crab : CrabCountdownBase, IAudioBeatObserver, IAudioNoteOffsetObser
                 // unmuted while other members are still hidden.
                 if (!PartOfGroup)
                 {
-                    AudioSequencer.Instance.Unmute(this, _audioTrackMechanic.THToSingleArray(), reschedule: true);
+                    AudioSequencer.Instance.Unmute(this, _audioTrackMechanic.THToSingleArray(), canStartTrack: true);
                 }
                 if (Unhidden != null)
                 {

@@ -126,7 +126,7 @@ public class CrabGroup : CrabCountdownBase
 
     private void OnUnhidden(Crab crab)
     {
-        AudioSequencer.Instance.Unmute(this, crab.AudioTrackMechanic.THToSingleArray(), reschedule: true);
+        AudioSequencer.Instance.Unmute(this, crab.AudioTrackMechanic.THToSingleArray(), canStartTrack: true);
     }
 
     private void OnContdown(int i)

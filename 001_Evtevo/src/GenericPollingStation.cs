@@ -62,17 +62,17 @@ public class GenericPollingStation<TBoolEnum, TFloatEnum, TVector3Enum>
 
 
 
-    public float Get(TFloatEnum key, MonoBehaviour script)
+    public float Get(TFloatEnum key, MonoBehaviour script = null)
     {
         return GetCheckableValueFloat(_dataFloat[key]);
     }
 
-    public bool Get(TBoolEnum key, MonoBehaviour script)
+    public bool Get(TBoolEnum key, MonoBehaviour script = null)
     {
         return GetCheckableValueBool(_dataBool[key]);
     }
 
-    public Vector3 Get(TVector3Enum key, MonoBehaviour script)
+    public Vector3 Get(TVector3Enum key, MonoBehaviour script = null)
     {
         return GetCheckableValueVector3(_dataVector3[key]);
     }

@@ -13,7 +13,7 @@ public class HidePlayer : Action
     {
         // Dropping first keeps a pickup from staying attached to a hidden, frozen player.
         PlayerInteractions.Instance.DropPickupForced();
-        PlayerInteractions.Instance.FreezePlayer(gameObject, _hide, pauseSounds: true);
+        PlayerInteractions.Instance.FreezePlayer(gameObject, _hide);
         PlayerInteractions.Instance.HidePlayer(_hide);
     }
 }

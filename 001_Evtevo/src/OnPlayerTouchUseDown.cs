@@ -33,7 +33,7 @@ public class OnPlayerTouchUseDown : TriggerPlayer {
     {	
 		// Polled in Update rather than in trigger callbacks so a single-frame button-down is not
 		// missed between physics steps.
-		if (_inside && Singleton<PlayerPollingStation>.Instance.Input.Get(BBInputPollingTypeBool.IsUseButtonDownAndUsable, this) 
+		if (_inside && Singleton<PlayerPollingStation>.Instance.Input.Get(BBInputPollingTypeBool.IsUseButtonDownAndUsable) 
 			&& !Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.CarryingPickup)) {
 			Run();
 		}

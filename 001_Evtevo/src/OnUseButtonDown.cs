@@ -6,7 +6,7 @@ public class OnUseButtonDown : global::Evtevo.TriggerSystem.Trigger {
 	void Update () {
 	
         // Fires on the frame the use button goes down while use is possible.
-        if (Singleton<PlayerPollingStation>.Instance.Input.Get(BBInputPollingTypeBool.IsUseButtonDownAndUsable, this))
+        if (Singleton<PlayerPollingStation>.Instance.Input.Get(BBInputPollingTypeBool.IsUseButtonDownAndUsable))
         {
             Run();
         }

@@ -76,7 +76,7 @@ public class ShockFenceActivator : Action
 
         if (eventData.State == ShockFenceState.On)
         {
-            if (eventData.Type == ShockFenceTriggerType.Static)
+            if (eventData.Type == ShockFenceType.Static)
             {
                 if (_idleShock != null)
                 {
@@ -100,7 +100,7 @@ public class ShockFenceActivator : Action
         // ON -> OFF
         else
         {
-            if (eventData.Type == ShockFenceTriggerType.Static)
+            if (eventData.Type == ShockFenceType.Static)
             {
                 if (_idleShock != null)
                 {

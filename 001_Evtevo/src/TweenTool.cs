@@ -5,7 +5,7 @@ public class TweenTool {
 	/// Plays every UITweener on go, and on its children by default, whose tweenGroup matches.
 	/// Tweens in other groups are left untouched.
 	/// </summary>
-	public static void Play (GameObject go, int tweenGroup, bool inChildren = true, bool forward = true) {
+	public static void Play (GameObject go, int tweenGroup = 0, bool inChildren = true, bool forward = true) {
 		UITweener[] tweens = inChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
 
 		if (tweens.Length != 0) {

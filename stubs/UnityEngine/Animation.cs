@@ -41,13 +41,13 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>Writes the clip's values at the time onto the object's hierarchy.</summary>
-		internal void SampleOnto(GameObject root, float time)
+		/// <summary>Writes the clip's values at the time onto the object's hierarchy (only under the mixing transforms, if any).</summary>
+		internal void SampleOnto(GameObject root, float time, List<(Transform Root, bool Recursive)> mixing)
 		{
 			foreach ((string path, Type type, string property, AnimationCurve curve) in Curves)
 			{
 				Transform target = string.IsNullOrEmpty(path) ? root.transform : root.transform.Find(path);
-				Component c = target != null ? target.gameObject.GetComponent(type) : null;
+				Component c = target != null && (mixing.Count == 0 || mixing.Any(m => m.Root != null && (m.Recursive ? target.IsChildOf(m.Root) : target == m.Root))) ? target.gameObject.GetComponent(type) : null;
 				if (c != null)
 				{
 					SetMember(c, property, curve.Evaluate(time));
@@ -98,7 +98,7 @@ namespace UnityEngine
 		internal float FadeSpeed;
 		internal bool StopWhenFaded;
 		internal bool QueuedClone;
-		internal readonly List<Transform> Mixing = new List<Transform>();
+		internal List<(Transform Root, bool Recursive)> Mixing = new List<(Transform, bool)>();
 		bool _enabled;
 
 		public string name { get; set; }
@@ -135,7 +135,7 @@ namespace UnityEngine
 
 		public void AddMixingTransform(Transform mix, bool recursive = true)
 		{
-			Mixing.Add(mix);
+			Mixing.Add((mix, recursive));
 		}
 
 		internal WrapMode Wrap
@@ -174,6 +174,7 @@ namespace UnityEngine
 		{
 			AnimationState copy = (AnimationState)MemberwiseClone();
 			copy.Owner = owner;
+			copy.Mixing = new List<(Transform, bool)>(Mixing);
 			return copy;
 		}
 	}
@@ -181,7 +182,6 @@ namespace UnityEngine
 	public struct AnimationInfo
 	{
 		public AnimationClip clip { get; internal set; }
-		public float weight { get; internal set; }
 	}
 
 	public sealed class Animation : Behaviour, IEnumerable
@@ -220,8 +220,6 @@ namespace UnityEngine
 				return _states;
 			}
 		}
-
-		public bool playAutomatically { get; set; } = true;
 
 		/// <summary>The default clip; it gets a state of its own.</summary>
 		public AnimationClip clip
@@ -392,7 +390,7 @@ namespace UnityEngine
 		{
 			foreach (AnimationState s in States.Where(s => s.enabled && s.weight > 0f && s.clip != null).OrderBy(s => s.layer))
 			{
-				s.clip.SampleOnto(gameObject, s.SampleTime);
+				s.clip.SampleOnto(gameObject, s.SampleTime, s.Mixing);
 			}
 		}
 
@@ -403,9 +401,10 @@ namespace UnityEngine
 			_syncedLayers.Add(layer);
 		}
 
+		/// <summary>The default clip plays automatically, as Unity's playAutomatically does.</summary>
 		void OnEnable()
 		{
-			if (playAutomatically && _clip != null)
+			if (_clip != null)
 			{
 				Play();
 			}
@@ -491,7 +490,7 @@ namespace UnityEngine
 						}
 					}
 					WrapMode wrap = s.Wrap;
-					bool ended = s.speed >= 0f ? s.time >= s.length : s.time <= 0f;
+					bool ended = step > 0f ? s.time >= s.length : step < 0f && s.time <= 0f;
 					if (ended && (wrap == WrapMode.Once || wrap == WrapMode.Clamp))
 					{
 						s.Stop();
@@ -545,7 +544,7 @@ namespace UnityEngine
 		public AnimationInfo[] GetCurrentAnimationClipState(int layerIndex)
 		{
 			return _current.TryGetValue(layerIndex, out AnimationClip clip)
-				? new[] { new AnimationInfo { clip = clip, weight = 1f } }
+				? new[] { new AnimationInfo { clip = clip } }
 				: new AnimationInfo[0];
 		}
 	}

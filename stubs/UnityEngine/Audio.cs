@@ -1,25 +1,23 @@
 // Stand-in for the Unity engine: audio (silent; play positions follow the unscaled audio clock).
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace UnityEngine
 {
 	public sealed class AudioClip : Object
 	{
-		public int samples { get; private set; }
-		public int channels { get; private set; }
-		public int frequency { get; private set; }
+		int _samples;
+		int _frequency;
 
 		public float length
 		{
-			get { return frequency > 0 ? (float)samples / frequency : 0f; }
+			get { return _frequency > 0 ? (float)_samples / _frequency : 0f; }
 		}
 
 		/// <summary>A silent clip of the given length in samples.</summary>
 		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
 		{
-			return new AudioClip { name = name, samples = lengthSamples, channels = channels, frequency = frequency };
+			return new AudioClip { name = name, _samples = lengthSamples, _frequency = frequency };
 		}
 	}
 
@@ -28,11 +26,6 @@ namespace UnityEngine
 		public static double dspTime
 		{
 			get { return Time.realtimeSinceStartup; }
-		}
-
-		public static int outputSampleRate
-		{
-			get { return 44100; }
 		}
 	}
 
@@ -79,14 +72,38 @@ namespace UnityEngine
 		float _pitch = 1f;
 		float _volume = 1f;
 		bool _ignoreListenerPause;
+		bool _loop;
+		AudioClip _clip;
 
 		public AudioSource()
 		{
 			Sources.Add(this);
 		}
 
-		public AudioClip clip { get; set; }
-		public bool loop { get; set; }
+		/// <summary>A new clip stops the source.</summary>
+		public AudioClip clip
+		{
+			get { return _clip; }
+			set
+			{
+				if (value != _clip)
+				{
+					Stop();
+				}
+				_clip = value;
+			}
+		}
+
+		public bool loop
+		{
+			get { return _loop; }
+			set
+			{
+				Sync();
+				_loop = value;
+			}
+		}
+
 		public bool mute { get; set; }
 		public bool playOnAwake { get; set; } = true;
 		public bool ignoreListenerVolume { get; set; }
@@ -143,33 +160,16 @@ namespace UnityEngine
 			}
 		}
 
-		public int timeSamples
-		{
-			get { return clip == null ? 0 : (int)(time * clip.frequency); }
-			set { time = clip == null || clip.frequency == 0 ? 0f : (float)value / clip.frequency; }
-		}
-
 		public void Play()
 		{
 			PlayScheduled(AudioSettings.dspTime);
-		}
-
-		/// <summary>Plays after a delay given in samples of the output rate.</summary>
-		public void Play(ulong delay)
-		{
-			PlayScheduled(AudioSettings.dspTime + (double)delay / AudioSettings.outputSampleRate);
-		}
-
-		public void PlayDelayed(float delay)
-		{
-			PlayScheduled(AudioSettings.dspTime + Math.Max(0f, delay));
 		}
 
 		/// <summary>Starts at the given time of the audio clock; an unpaused source starts from the beginning.</summary>
 		public void PlayScheduled(double time)
 		{
 			Sync();
-			if (clip == null)
+			if (clip == null || !isActiveAndEnabled)
 			{
 				return;
 			}
@@ -183,12 +183,6 @@ namespace UnityEngine
 			_syncedAt = AudioSettings.dspTime;
 		}
 
-		public void SetScheduledStartTime(double time)
-		{
-			Sync();
-			_startAt = time;
-		}
-
 		public void SetScheduledEndTime(double time)
 		{
 			Sync();
@@ -197,7 +191,7 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip, float volumeScale = 1f)
 		{
-			if (clip != null && _pitch > 0f)
+			if (clip != null && _pitch > 0f && isActiveAndEnabled)
 			{
 				_oneShotUntil = Math.Max(_oneShotUntil, AudioSettings.dspTime + clip.length / _pitch);
 			}
@@ -255,16 +249,16 @@ namespace UnityEngine
 			{
 				_syncedAt = now;
 			}
-			if (_state == State.Playing && clip != null)
+			if (_state == State.Playing && _clip != null)
 			{
 				double from = Math.Max(_syncedAt, _startAt);
 				double to = Math.Min(now, _endAt);
 				bool held = AudioListener.pause && !_ignoreListenerPause;
 				if (to > from && !held)
 				{
-					double length = clip.length;
+					double length = _clip.length;
 					_position += (to - from) * _pitch;
-					if (loop && length > 0.0)
+					if (_loop && length > 0.0)
 					{
 						_position %= length;
 						if (_position < 0.0)

@@ -8,6 +8,16 @@ namespace UnityEngine
 	{
 		internal static readonly List<Collider> All = new List<Collider>();
 		bool _enabled = true;
+		Pose[] _poses;
+		Bounds _bounds;
+
+		struct Pose
+		{
+			internal Transform T;
+			internal Vector3 P;
+			internal Quaternion R;
+			internal Vector3 S;
+		}
 
 		public Collider()
 		{
@@ -56,14 +66,65 @@ namespace UnityEngine
 			get { return new Bounds(Vector3.zero, Vector3.zero); }
 		}
 
-		internal virtual Bounds WorldBounds()
+		/// <summary>The world box, worked out again only when the shape or a transform up the chain changed.</summary>
+		internal Bounds WorldBounds()
+		{
+			if (_poses == null || Moved())
+			{
+				Pose[] poses = new Pose[Depth()];
+				int i = 0;
+				for (Transform t = transform; t != null; t = t.parent)
+				{
+					poses[i++] = new Pose { T = t, P = t.localPosition, R = t.localRotation, S = t.localScale };
+				}
+				_poses = poses;
+				_bounds = Compute(transform.localToWorldMatrix);
+			}
+			return _bounds;
+		}
+
+		/// <summary>Shape changed: the next query works the bounds out again.</summary>
+		internal void Invalidate()
+		{
+			_poses = null;
+		}
+
+		int Depth()
+		{
+			int n = 0;
+			for (Transform t = transform; t != null; t = t.parent)
+			{
+				n++;
+			}
+			return n;
+		}
+
+		bool Moved()
+		{
+			int i = 0;
+			for (Transform t = transform; t != null; t = t.parent, i++)
+			{
+				if (i >= _poses.Length)
+				{
+					return true;
+				}
+				Pose p = _poses[i];
+				if (!ReferenceEquals(p.T, t) || !p.P.Equals(t.localPosition) || !p.R.Equals(t.localRotation) || !p.S.Equals(t.localScale))
+				{
+					return true;
+				}
+			}
+			return i != _poses.Length;
+		}
+
+		internal virtual Bounds Compute(Matrix4x4 m)
 		{
 			Bounds local = LocalBox;
 			Vector3 min = local.min, max = local.max;
-			Bounds result = new Bounds(transform.TransformPoint(min), Vector3.zero);
+			Bounds result = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
 			for (int i = 1; i < 8; i++)
 			{
-				result.Encapsulate(transform.TransformPoint(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+				result.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
 			}
 			return result;
 		}
@@ -82,9 +143,10 @@ namespace UnityEngine
 			normal = Vector3.zero;
 			float tMin = float.NegativeInfinity, tMax = float.PositiveInfinity;
 			int axis = -1;
+			Vector3 origin = ray.origin, direction = ray.direction, min = b.min, max = b.max;
 			for (int i = 0; i < 3; i++)
 			{
-				float o = ray.origin[i], d = ray.direction[i], lo = b.min[i], hi = b.max[i];
+				float o = origin[i], d = direction[i], lo = min[i], hi = max[i];
 				if (Mathf.Abs(d) < 1e-8f)
 				{
 					if (o < lo || o > hi)
@@ -111,7 +173,7 @@ namespace UnityEngine
 			}
 			distance = tMin;
 			Vector3 n = Vector3.zero;
-			n[axis] = ray.direction[axis] > 0f ? -1f : 1f;
+			n[axis] = direction[axis] > 0f ? -1f : 1f;
 			normal = n;
 			return true;
 		}
@@ -125,8 +187,20 @@ namespace UnityEngine
 
 	public sealed class BoxCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public Vector3 size { get; set; } = Vector3.one;
+		Vector3 _center;
+		Vector3 _size = Vector3.one;
+
+		public Vector3 center
+		{
+			get { return _center; }
+			set { _center = value; Invalidate(); }
+		}
+
+		public Vector3 size
+		{
+			get { return _size; }
+			set { _size = value; Invalidate(); }
+		}
 
 		internal override Bounds LocalBox
 		{
@@ -136,26 +210,36 @@ namespace UnityEngine
 
 	public sealed class SphereCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
+		Vector3 _center;
+		float _radius = 0.5f;
+
+		public Vector3 center
+		{
+			get { return _center; }
+			set { _center = value; Invalidate(); }
+		}
+
+		public float radius
+		{
+			get { return _radius; }
+			set { _radius = value; Invalidate(); }
+		}
 
 		internal Vector3 WorldCenter
 		{
-			get { return transform.TransformPoint(center); }
+			get { return WorldBounds().center; }
 		}
 
 		internal float WorldRadius
 		{
-			get
-			{
-				Vector3 s = transform.lossyScale;
-				return radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
-			}
+			get { return WorldBounds().extents.x; }
 		}
 
-		internal override Bounds WorldBounds()
+		internal override Bounds Compute(Matrix4x4 m)
 		{
-			return new Bounds(WorldCenter, Vector3.one * (2f * WorldRadius));
+			Vector3 s = transform.lossyScale;
+			float r = _radius * Mathf.Max(Mathf.Abs(s.x), Mathf.Max(Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			return new Bounds(m.MultiplyPoint3x4(_center), Vector3.one * (2f * r));
 		}
 
 		internal override bool Cast(Ray ray, float radius, out float distance, out Vector3 normal)
@@ -185,31 +269,60 @@ namespace UnityEngine
 
 	public sealed class CapsuleCollider : Collider
 	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
+		Vector3 _center;
+		float _radius = 0.5f;
+		float _height = 2f;
+		int _direction = 1;
+
+		public Vector3 center
+		{
+			get { return _center; }
+			set { _center = value; Invalidate(); }
+		}
+
+		public float radius
+		{
+			get { return _radius; }
+			set { _radius = value; Invalidate(); }
+		}
+
+		public float height
+		{
+			get { return _height; }
+			set { _height = value; Invalidate(); }
+		}
 
 		/// <summary>Axis of the capsule: 0 x, 1 y, 2 z.</summary>
-		public int direction { get; set; } = 1;
+		public int direction
+		{
+			get { return _direction; }
+			set { _direction = value; Invalidate(); }
+		}
 
 		internal override Bounds LocalBox
 		{
 			get
 			{
-				Vector3 size = Vector3.one * (2f * radius);
-				size[direction] = Mathf.Max(height, 2f * radius);
-				return new Bounds(center, size);
+				Vector3 size = Vector3.one * (2f * _radius);
+				size[_direction] = Mathf.Max(_height, 2f * _radius);
+				return new Bounds(_center, size);
 			}
 		}
 	}
 
 	public sealed class MeshCollider : Collider
 	{
-		public Mesh sharedMesh { get; set; }
+		Mesh _sharedMesh;
+
+		public Mesh sharedMesh
+		{
+			get { return _sharedMesh; }
+			set { _sharedMesh = value; Invalidate(); }
+		}
 
 		internal override Bounds LocalBox
 		{
-			get { return sharedMesh != null ? sharedMesh.bounds : base.LocalBox; }
+			get { return _sharedMesh != null ? _sharedMesh.bounds : base.LocalBox; }
 		}
 	}
 
@@ -225,14 +338,32 @@ namespace UnityEngine
 	/// <summary>Moves by Move, pushed out of the solid colliders it runs into.</summary>
 	public sealed class CharacterController : Collider
 	{
-		public Vector3 center { get; set; }
-		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
+		Vector3 _center;
+		float _radius = 0.5f;
+		float _height = 2f;
+
+		public Vector3 center
+		{
+			get { return _center; }
+			set { _center = value; Invalidate(); }
+		}
+
+		public float radius
+		{
+			get { return _radius; }
+			set { _radius = value; Invalidate(); }
+		}
+
+		public float height
+		{
+			get { return _height; }
+			set { _height = value; Invalidate(); }
+		}
 		public Vector3 velocity { get; private set; }
 
 		internal override Bounds LocalBox
 		{
-			get { return new Bounds(center, new Vector3(2f * radius, Mathf.Max(height, 2f * radius), 2f * radius)); }
+			get { return new Bounds(_center, new Vector3(2f * _radius, Mathf.Max(_height, 2f * _radius), 2f * _radius)); }
 		}
 
 		public CollisionFlags Move(Vector3 motion)

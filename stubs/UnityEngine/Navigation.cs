@@ -35,10 +35,6 @@ namespace UnityEngine
 	public struct NavMeshHit
 	{
 		public Vector3 position { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public float distance { get; internal set; }
-		public int mask { get; internal set; }
-		public bool hit { get; internal set; }
 	}
 
 	/// <summary>The whole world counts as walkable: paths are straight lines.</summary>
@@ -73,14 +69,14 @@ namespace UnityEngine
 
 		public static bool SamplePosition(Vector3 sourcePosition, out NavMeshHit hit, float maxDistance, int allowedMask)
 		{
-			hit = new NavMeshHit { position = sourcePosition, normal = Vector3.up, distance = 0f, mask = allowedMask, hit = true };
+			hit = new NavMeshHit { position = sourcePosition };
 			return true;
 		}
 
 		/// <summary>No edges: the line is never blocked.</summary>
 		public static bool Raycast(Vector3 sourcePosition, Vector3 targetPosition, out NavMeshHit hit, int passableMask)
 		{
-			hit = new NavMeshHit { position = targetPosition, normal = Vector3.zero, distance = Vector3.Distance(sourcePosition, targetPosition), mask = passableMask, hit = false };
+			hit = new NavMeshHit { position = targetPosition };
 			return false;
 		}
 	}
@@ -114,7 +110,6 @@ namespace UnityEngine
 		public float acceleration { get; set; } = 8f;
 		public float stoppingDistance { get; set; }
 		public float radius { get; set; } = 0.5f;
-		public float height { get; set; } = 2f;
 		public bool updatePosition { get; set; } = true;
 		public bool updateRotation { get; set; } = true;
 		public int walkableMask { get; set; } = -1;
@@ -139,12 +134,6 @@ namespace UnityEngine
 		public NavMeshPathStatus pathStatus
 		{
 			get { return _path.status; }
-		}
-
-		public Vector3 destination
-		{
-			get { return _hasPath ? _destination : transform.position; }
-			set { SetDestination(value); }
 		}
 
 		public float remainingDistance

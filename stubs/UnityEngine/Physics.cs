@@ -35,19 +35,19 @@ namespace UnityEngine
 	/// <summary>A contact as seen by one side: the members name the other side.</summary>
 	public class Collision
 	{
-		internal Collider collider;
-		internal Rigidbody rigidbody;
+		internal Collider Other;
+		internal Rigidbody OtherBody;
 
 		public ContactPoint[] contacts { get; internal set; }
 
 		public GameObject gameObject
 		{
-			get { return collider != null ? collider.gameObject : null; }
+			get { return Other != null ? Other.gameObject : null; }
 		}
 
 		public Transform transform
 		{
-			get { return rigidbody != null ? rigidbody.transform : collider != null ? collider.transform : null; }
+			get { return OtherBody != null ? OtherBody.transform : Other != null ? Other.transform : null; }
 		}
 	}
 
@@ -138,10 +138,10 @@ namespace UnityEngine
 			return Live(layerMask).Where(c => c.TouchesSphere(position, radius)).ToArray();
 		}
 
-		static IEnumerable<Collider> Live(int layerMask)
+		static List<Collider> Live(int layerMask)
 		{
 			Collider.All.RemoveAll(c => c.IsDestroyed);
-			return Collider.All.Where(c => c.IsLive && (layerMask & (1 << c.gameObject.layer)) != 0).ToList();
+			return Collider.All.FindAll(c => (layerMask & (1 << c.gameObject.layer)) != 0 && c.IsLive);
 		}
 
 		/// <summary>Hits of the ray (swept by a sphere of the radius), nearest first.</summary>
@@ -234,26 +234,45 @@ namespace UnityEngine
 			}
 			Collider.All.RemoveAll(c => c.IsDestroyed);
 			List<Collider> live = Collider.All.Where(c => c.IsLive).ToList();
-			Dictionary<Collider, Rigidbody> bodies = live.ToDictionary(c => c, c => c.attachedRigidbody);
 			Dictionary<Collider, Bounds> bounds = live.ToDictionary(c => c, c => c.WorldBounds());
-			List<Collider> moving = live.Where(c => bodies[c] != null || c is CharacterController).ToList();
+			Dictionary<Collider, Rigidbody> moving = new Dictionary<Collider, Rigidbody>();
+			foreach (Rigidbody body in Rigidbody.All.Where(r => r.IsLive))
+			{
+				foreach (Collider c in body.GetComponentsInChildren<Collider>().Where(c => c.IsLive && ReferenceEquals(c.attachedRigidbody, body)))
+				{
+					moving[c] = body;
+				}
+			}
+			foreach (Collider c in live.OfType<CharacterController>())
+			{
+				moving[c] = c.attachedRigidbody;
+			}
 			Dictionary<(Collider, Collider), bool> now = new Dictionary<(Collider, Collider), bool>();
 			List<(Collider A, Collider B, Vector3 Normal, Vector3 Point)> contacts = new List<(Collider, Collider, Vector3, Vector3)>();
-			foreach (Collider a in moving)
+			foreach (KeyValuePair<Collider, Rigidbody> entry in moving)
 			{
-				Rigidbody ra = bodies[a];
+				Collider a = entry.Key;
+				Rigidbody ra = entry.Value;
+				Bounds ba = bounds[a];
 				foreach (Collider b in live)
 				{
-					Rigidbody rb = bodies[b];
-					bool bothMoving = rb != null || b is CharacterController;
-					if (a == b || bothMoving && b.GetInstanceID() < a.GetInstanceID() || ra != null && ra == rb
-						|| a.gameObject == b.gameObject || Ignored(a, b))
+					if (ReferenceEquals(a, b) || !ba.Intersects(bounds[b]))
+					{
+						continue;
+					}
+					bool bothMoving = moving.TryGetValue(b, out Rigidbody rb);
+					if (!bothMoving)
+					{
+						rb = b.attachedRigidbody;
+					}
+					if (bothMoving && b.GetInstanceID() < a.GetInstanceID() || ra != null && ReferenceEquals(ra, rb)
+						|| ReferenceEquals(a.gameObject, b.gameObject) || Ignored(a, b))
 					{
 						continue;
 					}
 					bool trigger = a.isTrigger || b.isTrigger;
 					bool dynamic = ra != null && !ra.isKinematic || rb != null && !rb.isKinematic;
-					if (!trigger && !dynamic || !Overlap(a, bounds[a], b, bounds[b], out Vector3 normal, out float depth, out Vector3 point))
+					if (!trigger && !dynamic || !Overlap(a, ba, b, bounds[b], out Vector3 normal, out float depth, out Vector3 point))
 					{
 						continue;
 					}
@@ -339,7 +358,7 @@ namespace UnityEngine
 		static Collision Describe(Collider self, Collider other, Vector3 normal, Vector3 point)
 		{
 			Rigidbody theirs = other.IsDestroyed ? null : other.attachedRigidbody;
-			return new Collision { collider = other, rigidbody = theirs, contacts = new[] { new ContactPoint { point = point, normal = normal } } };
+			return new Collision { Other = other, OtherBody = theirs, contacts = new[] { new ContactPoint { point = point, normal = normal } } };
 		}
 	}
 }
