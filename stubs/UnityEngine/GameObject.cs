@@ -11,6 +11,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> Components = new List<Component>();
 		internal bool KeepOnLoad;
+		internal bool IsAsset;
 		bool _activeSelf = true;
 
 		public GameObject() : this("New Game Object")
@@ -53,7 +54,7 @@ namespace UnityEngine
 		{
 			get
 			{
-				if (IsDestroyed || !_activeSelf)
+				if (IsDestroyed || !_activeSelf || IsAsset)
 				{
 					return false;
 				}
@@ -229,6 +230,15 @@ namespace UnityEngine
 		internal static IEnumerable<GameObject> Live
 		{
 			get { return All.OfType<GameObject>().Where(go => !go.IsDestroyed).ToList(); }
+		}
+
+		/// <summary>
+		/// A prefab: an asset, not in the scene. Its components don't run and no search finds it; scene
+		/// loads keep it; Instantiate makes live copies of it. The host builds prefabs with this.
+		/// </summary>
+		public static GameObject Prefab(string name)
+		{
+			return new GameObject(name) { IsAsset = true, KeepOnLoad = true };
 		}
 
 		public static GameObject Find(string name)
