@@ -1,0 +1,124 @@
+using Ngui;
+using UnityEngine;
+using Xunit;
+
+public class MenuTests : GameTest
+{
+	[Fact]
+	public void TheGraphicsMenuAppliesAPickedResolutionAndTheFullscreenCheckbox()
+	{
+		Screen.SetResolution(1280, 720, false);
+		GraphicsMenu graphics = null;
+		UISlideButtons resolution = null;
+		GameObject apply = null, back = null, detect = null;
+		UICheckbox fullscreen = null;
+		EngineHost.Build(() =>
+		{
+			GameObject root = SceneKit.Make("UI Root", null, typeof(UIRoot), typeof(UICamera));
+			graphics = SceneKit.Make("Graphics", root.transform, typeof(GraphicsMenu)).GetComponent<GraphicsMenu>();
+			fullscreen = Checkbox(graphics.transform, "FullScreenButtonClicked");
+			resolution = Slide(graphics.transform, typeof(MenueResolutionButton)).GetComponent<UISlideButtons>();
+			GameObject quality = Slide(graphics.transform, typeof(MenueEffectQualityButton), "Low", "Medium", "High");
+			GameObject antiAlias = Slide(graphics.transform, typeof(MenuAntiAliasButton), "Off", "On");
+			GameObject example = SceneKit.Make("Resolution", resolution.transform, typeof(UILabel));
+			(apply, back, detect) = (Button(graphics.transform), Button(graphics.transform), Button(graphics.transform));
+			graphics.Set("_fullscreenCheckbox", fullscreen).Set("_resolution", resolution).Set("_resolutionLabelsParent", resolution.transform)
+				.Set("_resolutionLabelExample", example).Set("_applyButton", apply).Set("_goBackButton", back).Set("_buttonDetect", detect)
+				.Set("_qualityButton", quality.GetComponent<MenueEffectQualityButton>()).Set("_antiAliasButton", antiAlias.GetComponent<MenuAntiAliasButton>())
+				.Set("_lightFXCheckbox", Checkbox(graphics.transform, "LightFXClicked"));
+		});
+		EngineHost.Step();
+		Assert.Equal("1280 x 720", resolution.SelectedButtonText);
+		Assert.False(apply.GetComponent<UIButton>().isEnabled);
+
+		LanguageTests.Click(resolution.RightButton);
+		Assert.Equal("1280 x 800", resolution.SelectedButtonText);
+		Assert.True(apply.GetComponent<UIButton>().isEnabled);
+		Assert.Same(apply.GetComponent<UIButtonKeys>(), back.GetComponent<UIButtonKeys>().selectOnRight);
+		Assert.Equal(720, Screen.height);
+		LanguageTests.Click(resolution.LeftButton);
+		Assert.False(apply.GetComponent<UIButton>().isEnabled);
+		Assert.Same(detect.GetComponent<UIButtonKeys>(), back.GetComponent<UIButtonKeys>().selectOnRight);
+		LanguageTests.Click(resolution.RightButton);
+
+		LanguageTests.Click(fullscreen.gameObject);
+		Assert.True(fullscreen.isChecked);
+		LanguageTests.Click(apply);
+		Assert.Equal((1280, 800, true), (Screen.width, Screen.height, Screen.fullScreen));
+		Assert.False(apply.GetComponent<UIButton>().isEnabled);
+		Assert.Same(back, UICamera.selectedObject);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ThePauseButtonStopsTimeAndMusicOpensThePauseMenuAndResumes()
+	{
+		GameObject pause = null, resume = null, panel = null;
+		AudioSource music = null;
+		int opened = 0;
+		EngineHost.Build(() =>
+		{
+			SceneKit.Make("Managers", null, typeof(PauseManager), typeof(AudioSequencer)).GetComponent<AudioSequencer>().Set("_allTracks", new AudioTrack[0]);
+			music = SceneKit.Make("Music", null, typeof(AudioSource)).GetComponent<AudioSource>();
+			music.clip = AudioClip.Create("song", 44100 * 60, 1, 44100, false);
+			GameObject root = SceneKit.Make("UI Root", null, typeof(UIRoot), typeof(UICamera));
+			pause = Button(root.transform, typeof(TogglePauseOnClick));
+			GameObject menu = SceneKit.Make("Pause Menu", root.transform, typeof(PauseMenuManager));
+			panel = Button(menu.transform);
+			resume = Button(menu.transform, typeof(TogglePauseOnClick));
+			menu.GetComponent<PauseMenuManager>().Set("_optionsBackButton", Button(menu.transform, typeof(UIForwardEvents)).GetComponent<UIForwardEvents>())
+				.Set("_panelOnPause", panel).Set("_quitButton", Button(menu.transform).GetComponent<UIButton>());
+		});
+		UIEventListener.Get(panel).onClick += go => opened++;
+		music.Play();
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(1, opened);
+
+		LanguageTests.Click(pause);
+		EngineHost.RunSeconds(0.5f);
+		float musicTime = music.time, gameTime = Time.time;
+		EngineHost.RunSeconds(1f);
+		Assert.True(PauseManager.Instance.Pause);
+		Assert.Equal(2, opened);
+		Assert.Equal((0f, true, 0f), (Time.timeScale, AudioListener.pause, AudioListener.volume));
+		Assert.Equal((musicTime, gameTime), (music.time, Time.time));
+
+		LanguageTests.Click(resume);
+		EngineHost.RunSeconds(1f);
+		Assert.False(PauseManager.Instance.Pause);
+		Assert.Equal((1f, false, GameSettings.MusicVolume), (Time.timeScale, AudioListener.pause, AudioListener.volume));
+		Assert.True(music.time > musicTime + 0.5f && Time.time > gameTime + 0.5f);
+		Assert.Equal(2, opened);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static GameObject Button(Transform parent, params System.Type[] more)
+	{
+		GameObject button = SceneKit.Make("Button", parent, typeof(UISprite), typeof(BoxCollider), typeof(UIButton), typeof(UIButtonKeys));
+		foreach (System.Type type in more)
+		{
+			button.AddComponent(type);
+		}
+		return button;
+	}
+
+	static UICheckbox Checkbox(Transform menu, string function)
+	{
+		return Button(menu, typeof(UICheckbox)).GetComponent<UICheckbox>().Set("eventReceiver", menu.gameObject).Set("functionName", function).Set("startsChecked", false);
+	}
+
+	/// <summary>A slide selector with its arrow buttons and a label per choice; its handler talks to the graphics menu.</summary>
+	static GameObject Slide(Transform menu, System.Type handler, params string[] choices)
+	{
+		GameObject slide = SceneKit.Make(handler.Name, menu, typeof(UISlideButtons), handler);
+		slide.GetComponent<UISlideButtons>().Set("_leftButton", Button(slide.transform)).Set("_rightButton", Button(slide.transform));
+		foreach (string choice in choices)
+		{
+			GameObject label = SceneKit.Make(choice, slide.transform, typeof(UILabel));
+			label.GetComponent<UILabel>().text = choice;
+			slide.GetComponent<UISlideButtons>().Buttons.Add(label);
+		}
+		slide.GetComponent(handler).Set("_graphicsMenuController", menu.GetComponent<GraphicsMenu>());
+		return slide;
+	}
+}
