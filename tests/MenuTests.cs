@@ -92,6 +92,37 @@ public class MenuTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void TheCreditsFadeOutAfterTheScrollReturnToTheMenuAndRestoreTheSavedControls()
+	{
+		PlayerPrefs.SetInt("InputDevice", (int)InputDevice.MobileOnScreen);
+		Resources.Register("cursor", new Texture2D(32, 32));
+		Application.RegisterScene("Level_Menus", () => { });
+		AudioSource music = null;
+		EngineHost.Build(() =>
+		{
+			InputDeviceTests.MakeInput();
+			Credits credits = SceneKit.Make("Credits", null, typeof(AudioSource), typeof(Credits)).GetComponent<Credits>();
+			music = credits.audio;
+			GameObject toMenu = SceneKit.Make("To Menu", null, typeof(LevelLoad));
+			toMenu.GetComponent<LevelLoad>().Set("_levelToLoad", "Level_Menus");
+			credits.Set("_audioSource", music).Set("_backButtonParent", SceneKit.Make("Back")).Set("_creditsNormalContainer", SceneKit.Make("Normal"))
+				.Set("_creditsMobileContainer", SceneKit.Make("Mobile")).Set("_goToMenuTrigger", toMenu);
+			TweenPosition scroll = SceneKit.Make("Scroll", null, typeof(CreditScrollFinished), typeof(TweenPosition)).GetComponent<TweenPosition>();
+			scroll.Set("to", new Vector3(0f, 2000f, 0f)).Set("duration", 5f).Set("callWhenFinished", "Finish").Set("eventReceiver", scroll.gameObject);
+		});
+		music.Play();
+		EngineHost.RunSeconds(4f);
+		Assert.Equal((InputDevice.Mobile, 1f), (InputDeviceManager.Instance.InputDeviceSelect, music.volume));
+		EngineHost.RunSeconds(1.5f);
+		Assert.True(music.volume < 1f);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal("Level_Menus", Application.loadedLevelName);
+		PlayerPrefs.Reload();
+		Assert.Equal((int)InputDevice.MobileOnScreen, PlayerPrefs.GetInt("InputDevice", -1));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	static GameObject Button(Transform parent, params System.Type[] more)
 	{
 		GameObject button = SceneKit.Make("Button", parent, typeof(UISprite), typeof(BoxCollider), typeof(UIButton), typeof(UIButtonKeys));
