@@ -38,6 +38,40 @@ public class InputDeviceTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void TheControlsCheckboxesSwitchToOnScreenControlsAndTheChoiceIsKeptAfterARestart()
+	{
+		UICheckbox tap = null, onScreen = null;
+		System.Action build = () => EngineHost.Build(() =>
+		{
+			MakeInput();
+			GameObject controls = SceneKit.Make("Controls", SceneKit.Make("UI Root", null, typeof(UIRoot), typeof(UICamera)).transform, typeof(SelectInputCheckboxOnEnable));
+			tap = MenuTests.Button(controls.transform, typeof(UICheckbox)).GetComponent<UICheckbox>().Set("radioButtonRoot", controls.transform).Set("startsChecked", false);
+			onScreen = MenuTests.Button(controls.transform, typeof(UICheckbox)).GetComponent<UICheckbox>().Set("radioButtonRoot", controls.transform).Set("startsChecked", false);
+			controls.GetComponent<SelectInputCheckboxOnEnable>().Set("_mappings", new System.Collections.Generic.List<InputCheckboxMapping>
+			{
+				new InputCheckboxMapping { Device = InputDevice.Mobile, Checkbox = tap },
+				new InputCheckboxMapping { Device = InputDevice.MobileOnScreen, Checkbox = onScreen }
+			});
+		});
+		build();
+		EngineHost.RunSeconds(0.5f);
+		Assert.True(tap.isChecked && InputDeviceManager.IsTouch);
+
+		LanguageTests.Click(onScreen.gameObject);
+		Assert.False(tap.isChecked);
+		Assert.Equal((InputDevice.MobileOnScreen, false), (InputDeviceManager.Instance.InputDeviceSelect, InputDeviceManager.IsTouch));
+
+		EngineHost.Reset();
+		PlayerPrefs.Reload();
+		build();
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal((InputDevice.MobileOnScreen, false), (InputDeviceManager.Instance.InputDeviceSelect, InputDeviceManager.IsTouch));
+		Assert.True(onScreen.isChecked && !tap.isChecked);
+		Assert.Same(onScreen.gameObject, UICamera.selectedObject);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	/// <summary>The level's input managers: the touch device (its manager from a prefab), the polling station and the pause state.</summary>
 	internal static void MakeInput()
 	{

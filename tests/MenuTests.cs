@@ -123,7 +123,7 @@ public class MenuTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	static GameObject Button(Transform parent, params System.Type[] more)
+	internal static GameObject Button(Transform parent, params System.Type[] more)
 	{
 		GameObject button = SceneKit.Make("Button", parent, typeof(UISprite), typeof(BoxCollider), typeof(UIButton), typeof(UIButtonKeys));
 		foreach (System.Type type in more)
