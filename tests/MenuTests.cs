@@ -123,6 +123,73 @@ public class MenuTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void PickingALevelShowsItsSongRecordsUnlockedChaptersAndBackground()
+	{
+		foreach (string key in new[] { "GP_Level1Chapter0", "GP_Level1Chapter1", "GP_Level2Chapter0", "GP_Level2Chapter1" })
+		{
+			THPlayerPrefs.SetInt(key, 1);
+		}
+		for (int chapter = 0; chapter < 5; chapter++)
+		{
+			Managers.PlayerLevelRecords.SetBestTime(2, chapter, 25);
+		}
+		Managers.PlayerLevelRecords.SetBeatpoints(2, 50);
+		THPlayerPrefs.SetInt("level_2_beatpointcount", 100);
+		UICheckbox[] levels = new UICheckbox[6], chapters = new UICheckbox[6];
+		UILabel song = null, time = null, points = null;
+		UIWidget[] stars = new UIWidget[10];
+		UISprite background = null;
+		EngineHost.Build(() =>
+		{
+			SceneKit.Make("Localization", null, typeof(Localization));
+			GameObject root = SceneKit.Make("UI Root", null, typeof(UIRoot), typeof(UICamera));
+			for (int i = 0; i < 6; i++)
+			{
+				levels[i] = Button(root.transform, typeof(UICheckbox)).GetComponent<UICheckbox>().Set("radioButtonRoot", root.transform).Set("startsChecked", i == 0);
+				chapters[i] = Button(root.transform, i == 0 ? typeof(UIButtonMultipleAlpha) : typeof(UIButton), typeof(UICheckbox)).GetComponent<UICheckbox>().Set("startsChecked", false);
+			}
+			GameObject chapterRoot = SceneKit.Make("Chapters", root.transform);
+			System.Array.ForEach(chapters, c => c.Set("radioButtonRoot", chapterRoot.transform).transform.SetParent(chapterRoot.transform, false));
+			(song, time, points) = (Label(root.transform), Label(root.transform), Label(root.transform));
+			UIWidget[] locks = new UIWidget[10];
+			for (int i = 0; i < 10; i++)
+			{
+				(stars[i], locks[i]) = (Label(root.transform), Label(root.transform));
+			}
+			background = SceneKit.Make("Jungle 1", root.transform, typeof(UISprite)).GetComponent<UISprite>();
+			SceneKit.Make("Backgrounds", root.transform, typeof(MenuLevelBackground)).GetComponent<MenuLevelBackground>()
+				.Set("_backgroundPanel", SceneKit.Make("Panel", root.transform, typeof(UIPanel)).GetComponent<UIPanel>())
+				.Set("_backgrounds", new[] { new MenuLevelBackgroundClassification { Level = 2, Chapter = 1, Sprite = background } });
+			StartLevelChapterOnClick start = Button(root.transform, typeof(StartLevelChapterOnClick)).GetComponent<StartLevelChapterOnClick>();
+			SceneKit.Make("Stats", root.transform, typeof(MenuStatsDisplayNew)).GetComponent<MenuStatsDisplayNew>().Set("_timeDisplay", time)
+				.Set("_beatpointDisplay", points).Set("_artistSongLabel", song).Set("_stars", stars).Set("_locks", locks).Set("_startLevelChapter", start);
+			SceneKit.Make("Levels", root.transform, typeof(LevelSelectionButtons)).GetComponent<LevelSelectionButtons>().Set("_levelCheckboxes", levels)
+				.Set("_chapterCheckboxes", chapters).Set("_startLevelChapter", start).Set("_dlcNextSongButton", SceneKit.Make("Next Song", root.transform));
+		});
+		EngineHost.Step();
+		Assert.Equal("Beatbuddy Swing - Parov Stelar", song.text);
+		bool[] Enabled(UICheckbox[] boxes) => System.Array.ConvertAll(boxes, b => b.collider.enabled);
+		Assert.Equal(new[] { true, true, false, false, false, false }, Enabled(levels));
+		Assert.Equal(new[] { true, true, false, false, false, false }, Enabled(chapters));
+
+		LanguageTests.Click(levels[1].gameObject);
+		Assert.Equal(("Love Swing - Sabrepulse", "2:05 Min", "50 / 100"), (song.text, time.text, points.text));
+		Assert.Equal(new[] { 1f, 1f, 1f, 1f, 1f, 0f, 0f, 0f, 0f, 0f }, System.Array.ConvertAll(stars, s => s.alpha));
+		Assert.Equal(new[] { false, true, true, false, false, false }, Enabled(chapters));
+		Assert.True(chapters[1].isChecked);
+		LanguageTests.Click(chapters[3].gameObject);
+		Assert.True(chapters[1].isChecked && !chapters[3].isChecked);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(1f, background.alpha);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static UILabel Label(Transform parent)
+	{
+		return SceneKit.Make("Label", parent, typeof(UILabel)).GetComponent<UILabel>();
+	}
+
 	internal static GameObject Button(Transform parent, params System.Type[] more)
 	{
 		GameObject button = SceneKit.Make("Button", parent, typeof(UISprite), typeof(BoxCollider), typeof(UIButton), typeof(UIButtonKeys));

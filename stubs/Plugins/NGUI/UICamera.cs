@@ -185,7 +185,8 @@ public class UICamera : MonoBehaviour
 
 	void ProcessKeys(bool submitDown, bool submitUp)
 	{
-		if (submitDown && _selected != null)
+		// A disabled button (its collider off) gets no press or click, as under a touch.
+		if (submitDown && _selected != null && (_selected.collider == null || _selected.collider.enabled))
 		{
 			_pressed = _selected;
 			Notify(_pressed, "OnPress", true);
