@@ -185,6 +185,52 @@ public class MenuTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void TheExtrasUnlockByBeatpointsAndTheFullscreenViewBrowsesOnlyUnlockedImages()
+	{
+		THPlayerPrefs.SetInt("level_1_beatpointcount", 10);
+		Managers.PlayerLevelRecords.SetBeatpoints(1, 2);
+		Resources.Register("Extras/1", new Texture2D(8, 8));
+		Resources.Register("Extras/2", new Texture2D(8, 8));
+		GameObject[] thumbs = new GameObject[4];
+		UISlideButtons slide = null;
+		GameObject back = null;
+		EngineHost.Build(() =>
+		{
+			GameObject root = SceneKit.Make("UI Root", null, typeof(UIRoot), typeof(UICamera));
+			for (int i = 0; i < 4; i++)
+			{
+				thumbs[i] = Button(root.transform);
+			}
+			slide = Slide(root.transform, null).GetComponent<UISlideButtons>();
+			back = Button(root.transform);
+			MenueExtrasThumbnailController table = SceneKit.Make("Table", root.transform, typeof(MenueExtrasThumbnailController)).GetComponent<MenueExtrasThumbnailController>();
+			(table._thumbnails, table._uiSprites, table._backButton) = (thumbs, System.Array.ConvertAll(thumbs, t => t.GetComponent<UISprite>()), back);
+			table.Set("_lock", SceneKit.Make("Lock", root.transform, typeof(UISprite)));
+			GameObject image = SceneKit.Make("Image", slide.transform, typeof(UITexture));
+			image.GetComponent<UITexture>().enabled = false;
+			SceneKit.Make("Extras", root.transform, typeof(MenuExtrasController)).GetComponent<MenuExtrasController>().Set("_tableExtras", table).Set("_extrasCount", 4)
+				.Set("_backButtonFullscreen", back).Set("_slideButtonsFullscreen", slide).Set("_slideButtonsLabelFullscreen", image);
+		});
+		EngineHost.Run(3);
+		Assert.Equal(new[] { true, true, false, false }, System.Array.ConvertAll(thumbs, t => t.collider.enabled));
+		LanguageTests.Click(thumbs[3]);
+		Assert.Empty(slide.Buttons);
+
+		LanguageTests.Click(thumbs[1]);
+		UITexture Image(int i) => slide.Buttons[i].GetComponent<UITexture>();
+		Assert.Equal((2, true, 1f, false), (slide.Buttons.Count, Image(1).enabled, Image(1).alpha, Image(0).enabled));
+		LanguageTests.Click(slide.LeftButton);
+		Assert.Equal((true, 1f, false), (Image(0).enabled, Image(0).alpha, Image(1).enabled));
+		LanguageTests.Click(slide.LeftButton);
+		Assert.Equal(0, MenuExtrasController.Instance.CurrentIndex);
+
+		LanguageTests.Click(back);
+		Assert.Empty(slide.Buttons);
+		Assert.Same(thumbs[0], UICamera.selectedObject);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	static UILabel Label(Transform parent)
 	{
 		return SceneKit.Make("Label", parent, typeof(UILabel)).GetComponent<UILabel>();
@@ -205,10 +251,10 @@ public class MenuTests : GameTest
 		return Button(menu, typeof(UICheckbox)).GetComponent<UICheckbox>().Set("eventReceiver", menu.gameObject).Set("functionName", function).Set("startsChecked", false);
 	}
 
-	/// <summary>A slide selector with its arrow buttons and a label per choice; its handler talks to the graphics menu.</summary>
+	/// <summary>A slide selector with its arrow buttons and a label per choice; its handler (if any) talks to the graphics menu.</summary>
 	static GameObject Slide(Transform menu, System.Type handler, params string[] choices)
 	{
-		GameObject slide = SceneKit.Make(handler.Name, menu, typeof(UISlideButtons), handler);
+		GameObject slide = SceneKit.Make("Slide", menu, typeof(UISlideButtons));
 		slide.GetComponent<UISlideButtons>().Set("_leftButton", Button(slide.transform)).Set("_rightButton", Button(slide.transform));
 		foreach (string choice in choices)
 		{
@@ -216,7 +262,10 @@ public class MenuTests : GameTest
 			label.GetComponent<UILabel>().text = choice;
 			slide.GetComponent<UISlideButtons>().Buttons.Add(label);
 		}
-		slide.GetComponent(handler).Set("_graphicsMenuController", menu.GetComponent<GraphicsMenu>());
+		if (handler != null)
+		{
+			slide.AddComponent(handler).Set("_graphicsMenuController", menu.GetComponent<GraphicsMenu>());
+		}
 		return slide;
 	}
 }
