@@ -5,9 +5,11 @@ using Xunit;
 public class MenuTests : GameTest
 {
 	[Fact]
-	public void TheGraphicsMenuAppliesAPickedResolutionAndTheFullscreenCheckbox()
+	public void TheOptionsApplyAPickedResolutionTheFullscreenCheckboxAndTheMusicVolume()
 	{
 		Screen.SetResolution(1280, 720, false);
+		GameSettings.MusicVolume = 0.55f;
+		UISlider music = null;
 		GraphicsMenu graphics = null;
 		UISlideButtons resolution = null;
 		GameObject apply = null, back = null, detect = null;
@@ -26,8 +28,13 @@ public class MenuTests : GameTest
 				.Set("_resolutionLabelExample", example).Set("_applyButton", apply).Set("_goBackButton", back).Set("_buttonDetect", detect)
 				.Set("_qualityButton", quality.GetComponent<MenueEffectQualityButton>()).Set("_antiAliasButton", antiAlias.GetComponent<MenuAntiAliasButton>())
 				.Set("_lightFXCheckbox", Checkbox(graphics.transform, "LightFXClicked"));
+			music = SceneKit.Make("Audio", root.transform, typeof(UISlider), typeof(AudioMenu)).GetComponent<UISlider>();
+			music.Set("eventReceiver", music.gameObject).GetComponent<AudioMenu>().Set("_musicSlider", music);
 		});
 		EngineHost.Step();
+		Assert.Equal(0.5f, music.sliderValue, 3);
+		music.sliderValue = 1f;
+		Assert.Equal((1f, 1f), (GameSettings.MusicVolume, AudioListener.volume));
 		Assert.Equal("1280 x 720", resolution.SelectedButtonText);
 		Assert.False(apply.GetComponent<UIButton>().isEnabled);
 
@@ -44,7 +51,9 @@ public class MenuTests : GameTest
 		LanguageTests.Click(fullscreen.gameObject);
 		Assert.True(fullscreen.isChecked);
 		LanguageTests.Click(apply);
-		Assert.Equal((1280, 800, true), (Screen.width, Screen.height, Screen.fullScreen));
+		(int, int, bool) applied = (Screen.width, Screen.height, Screen.fullScreen);
+		Screen.SetResolution(1280, 720, false);
+		Assert.Equal((1280, 800, true), applied);
 		Assert.False(apply.GetComponent<UIButton>().isEnabled);
 		Assert.Same(back, UICamera.selectedObject);
 		Assert.Empty(EngineHost.Exceptions);
