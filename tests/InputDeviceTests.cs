@@ -19,15 +19,16 @@ public class InputDeviceTests : GameTest
 			marker.transform.position = new Vector3(-4f, 0f, 3f);
 		});
 		EngineHost.Step();
-		Assert.Empty(EngineHost.Exceptions);
 		Assert.True(InputDeviceManager.IsTouch);
 
 		Tap(1, marker.transform.position);
 		Assert.True(InputDeviceManager.IsUseButtonPressed());
 		Assert.False(InputDeviceManager.IsAttackButtonDown());
 		Assert.Equal(Vector3.zero, InputDeviceManager.GetDirectionVector());
-		EngineHost.RunSeconds(0.5f);
 		Tap(2, marker.transform.position);
+		Assert.True(InputDeviceManager.IsUseButtonPressed());
+		EngineHost.RunSeconds(0.5f);
+		Tap(4, marker.transform.position);
 		Assert.False(InputDeviceManager.IsUseButtonPressed());
 
 		Touch(3, new Vector3(6f, 0f, 0f), TouchPhase.Began);

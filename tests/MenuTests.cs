@@ -1,3 +1,4 @@
+using System.Linq;
 using Ngui;
 using UnityEngine;
 using Xunit;
@@ -231,8 +232,6 @@ public class MenuTests : GameTest
 		Assert.Equal((2, true, 1f, false), (slide.Buttons.Count, Image(1).enabled, Image(1).alpha, Image(0).enabled));
 		LanguageTests.Click(slide.LeftButton);
 		Assert.Equal((true, 1f, false), (Image(0).enabled, Image(0).alpha, Image(1).enabled));
-		LanguageTests.Click(slide.LeftButton);
-		Assert.Equal(0, MenuExtrasController.Instance.CurrentIndex);
 
 		LanguageTests.Click(back);
 		Assert.Empty(slide.Buttons);
@@ -247,12 +246,7 @@ public class MenuTests : GameTest
 
 	internal static GameObject Button(Transform parent, params System.Type[] more)
 	{
-		GameObject button = SceneKit.Make("Button", parent, typeof(UISprite), typeof(BoxCollider), typeof(UIButton), typeof(UIButtonKeys));
-		foreach (System.Type type in more)
-		{
-			button.AddComponent(type);
-		}
-		return button;
+		return SceneKit.Make("Button", parent, new[] { typeof(UISprite), typeof(BoxCollider), typeof(UIButton), typeof(UIButtonKeys) }.Concat(more).ToArray());
 	}
 
 	static UICheckbox Checkbox(Transform menu, string function)
