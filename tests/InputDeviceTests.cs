@@ -25,6 +25,7 @@ public class InputDeviceTests : GameTest
 		Assert.True(InputDeviceManager.IsUseButtonPressed());
 		Assert.False(InputDeviceManager.IsAttackButtonDown());
 		Assert.Equal(Vector3.zero, InputDeviceManager.GetDirectionVector());
+		// A second tap within the double tap time is a double tap, which this marker ignores.
 		Tap(2, marker.transform.position);
 		Assert.True(InputDeviceManager.IsUseButtonPressed());
 		EngineHost.RunSeconds(0.5f);
