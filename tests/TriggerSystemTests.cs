@@ -1,0 +1,235 @@
+using Evtevo.TriggerSystem;
+using UnityEngine;
+using Xunit;
+
+public class TriggerSystemTests : GameTest
+{
+	[Fact]
+	public void AStartTriggerSwitchesTheLevelThroughItsChain()
+	{
+		GameObject door = null, lamp = null;
+		EngineHost.Build(() =>
+		{
+			door = new GameObject("Door");
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			GameObject toggle = Make<Toggle>("Switch").Set("_onSwitchOn", Activator(ToggleType.Toggle, door, lamp)).gameObject;
+			Make<OnStart>("Start").Set("ObjectsToTrigger", new[] { toggle }).Set("_conditions", new Condition[0]);
+		});
+		EngineHost.Step();
+		Assert.False(door.activeSelf);
+		Assert.True(lamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void DelayedTriggersFireAfterTheirGameTimeDelayAndNotBefore()
+	{
+		GameObject door = null, lamp = null;
+		Relay relay = null;
+		EngineHost.Build(() =>
+		{
+			door = new GameObject("Door");
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			Make<OnStart>("Start").Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, door) }).Set("_conditions", new Condition[0]).Set("_delay", 0.5f);
+			relay = Make<Relay>("Relay").Set("_dynamic", true).Set("ObjectsToTrigger", new[] { Activator(ToggleType.OneEnable, lamp) });
+		});
+		EngineHost.RunSeconds(0.45f);
+		Assert.True(door.activeSelf);
+		Time.timeScale = 0f;
+		EngineHost.RunSeconds(1f);
+		Assert.True(door.activeSelf);
+		Time.timeScale = 1f;
+		EngineHost.RunSeconds(0.1f);
+		Assert.False(door.activeSelf);
+
+		// A dynamic relay takes its delay from the event's FloatData.
+		relay.gameObject.Trigger(relay, new FloatData(0.2f));
+		EngineHost.RunSeconds(0.15f);
+		Assert.False(lamp.activeSelf);
+		EngineHost.RunSeconds(0.1f);
+		Assert.True(lamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void EachToggleTypeGivesTheStateItsActivatorExpects()
+	{
+		GameObject on = null, off = null, single = null, followOn = null, faded = null;
+		GameObject toggle = null, oneEnable = null, inverse = null, singleToggle = null, fade = null;
+		EngineHost.Build(() =>
+		{
+			on = new GameObject("On");
+			off = new GameObject("Off");
+			off.SetActive(false);
+			single = new GameObject("Single");
+			single.SetActive(false);
+			followOn = new GameObject("FollowOn");
+			followOn.SetActive(false);
+			toggle = Activator(ToggleType.Toggle, on, off);
+			oneEnable = Activator(ToggleType.OneEnable, on, off);
+			inverse = Activator(ToggleType.INVERSE, on, off);
+			singleToggle = Activator(ToggleType.Toggle, single);
+			singleToggle.GetComponent<GameObjectActivator>().Set("_onToggleOn", Activator(ToggleType.OneEnable, followOn));
+			faded = new GameObject("Faded", typeof(MeshRenderer));
+			faded.SetActive(false);
+			faded.renderer.material = new Material(Shader.Find("Diffuse")) { color = new Color(1f, 1f, 1f, 0f) };
+			fade = Make<GameObjectActivatorFade>("Fade").Set("_objects", new[] { faded }).Set("_state", ToggleType.INVERSE).Set("_fadeTime", 0.5f).Set("_fromAlpha", 0f).Set("_toAlpha", 1f).gameObject;
+		});
+		EngineHost.Step();
+
+		toggle.Trigger(null);
+		Assert.Equal((false, true), (on.activeSelf, off.activeSelf));
+		inverse.Trigger(null);
+		Assert.Equal((true, false), (on.activeSelf, off.activeSelf));
+		oneEnable.Trigger(null);
+		oneEnable.Trigger(null);
+		Assert.Equal((true, true), (on.activeSelf, off.activeSelf));
+
+		// A toggle of one object also fires the follow-up for the state it set.
+		singleToggle.Trigger(null);
+		Assert.True(single.activeSelf);
+		Assert.True(followOn.activeSelf);
+
+		// The fading activator shows its object at once and fades it in; INVERSE then fades it out and hides it at the end.
+		fade.Trigger(null);
+		Assert.True(faded.activeSelf);
+		EngineHost.RunSeconds(0.6f);
+		Assert.Equal(1f, faded.renderer.material.color.a);
+		fade.Trigger(null);
+		EngineHost.RunSeconds(0.3f);
+		Assert.True(faded.activeSelf);
+		EngineHost.RunSeconds(0.3f);
+		Assert.False(faded.activeSelf);
+		Assert.Equal(0f, faded.renderer.material.color.a);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ATriggerWithAFalseConditionFiresNothing()
+	{
+		GameObject flag = null, flag2 = null, lamp = null;
+		OnClickTrigger click = null;
+		IsActivated activated = null;
+		EngineHost.Build(() =>
+		{
+			flag = new GameObject("Flag");
+			flag2 = new GameObject("Flag2");
+			flag2.SetActive(false);
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			activated = Make<IsActivated>("Activated").Set("_activated", true);
+			var notActivated = Make<ConditionNOT>("NotActivated").Set("_condition", activated);
+			var either = Make<ConditionOR>("Either").Set("_conditions", new Condition[] { notActivated, IsEnabled(flag2) });
+			var both = Make<ConditionAND>("Both").Set("_conditions", new Condition[] { IsEnabled(flag), either });
+			click = Make<OnClickTrigger>("Click").Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, lamp) }).Set("_conditions", new Condition[] { both });
+		});
+		EngineHost.Step();
+
+		// IsActivated starts cleared, whatever the scene set, so NOT holds.
+		click.SendMessage("OnClick");
+		Assert.True(lamp.activeSelf);
+		activated.Activated = true;
+		click.SendMessage("OnClick");
+		Assert.True(lamp.activeSelf);
+		flag2.SetActive(true);
+		click.SendMessage("OnClick");
+		Assert.False(lamp.activeSelf);
+		flag.SetActive(false);
+		click.SendMessage("OnClick");
+		Assert.False(lamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void RelaysAndLogicSwitchesFollowTheirConditions()
+	{
+		GameObject lamp = null, elseLamp = null;
+		IsActivated activated = null;
+		Relay relay = null;
+		LogicSwitch logic = null;
+		EngineHost.Build(() =>
+		{
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			elseLamp = new GameObject("ElseLamp");
+			elseLamp.SetActive(false);
+			activated = Make<IsActivated>("Activated");
+			GameObject flip = Activator(ToggleType.Toggle, lamp);
+			relay = Make<Relay>("Relay").Set("_condition", activated).Set("_triggerOnceOnly", true).Set("ObjectsToTrigger", new[] { flip });
+			var expressions = new[] { new Evtevo.Expression { Condition = activated, Operator = Operator.False } };
+			logic = Make<LogicSwitch>("Logic").Set("_expressions", expressions).Set("ObjectsToTrigger", new[] { flip }).Set("_onElse", Activator(ToggleType.OneEnable, elseLamp));
+		});
+		EngineHost.Step();
+
+		// A failed condition does not use up the relay's single run.
+		relay.gameObject.Trigger(relay);
+		EngineHost.Step();
+		Assert.False(lamp.activeSelf);
+		activated.Activated = true;
+		relay.gameObject.Trigger(relay);
+		relay.gameObject.Trigger(relay);
+		EngineHost.Run(2);
+		Assert.True(lamp.activeSelf);
+
+		// The expression wants the condition false; it is true, so the switch fires its else branch.
+		logic.gameObject.Trigger(logic);
+		Assert.True(lamp.activeSelf);
+		Assert.True(elseLamp.activeSelf);
+		activated.Activated = false;
+		logic.gameObject.Trigger(logic);
+		Assert.False(lamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AnAnimationEventTriggerDeliversItsEventOncePerPlay()
+	{
+		AnimationEventTrigger trigger = null;
+		Animation anim = null;
+		EngineHost.Build(() =>
+		{
+			GameObject go = new GameObject("Animated", typeof(Animation));
+			anim = go.GetComponent<Animation>();
+			AnimationClip clip = new AnimationClip { name = "Open" };
+			clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+			anim.clip = clip;
+			trigger = Make<AnimationEventTrigger>("Event").Set("_anim", anim).Set("_delay", 0.2f);
+		});
+		int received = 0;
+		trigger.TriggerEvent += (sender, data, callback) =>
+		{
+			received++;
+			Assert.Same(trigger, sender);
+			Assert.NotNull(data);
+			Assert.Same(trigger, callback.Target);
+		};
+		EngineHost.Step();
+		anim.Play();
+		EngineHost.RunSeconds(0.15f);
+		Assert.Equal(0, received);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(1, received);
+		EngineHost.RunSeconds(1f);
+		anim.Play();
+		EngineHost.RunSeconds(0.3f);
+		Assert.Equal(2, received);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static T Make<T>(string name) where T : Component
+	{
+		return SceneKit.Make(name, null, typeof(T)).GetComponent<T>();
+	}
+
+	static Condition IsEnabled(GameObject target)
+	{
+		return SceneKit.Make("IsEnabled", null, typeof(Condition).Assembly.GetType("IsGameobjectEnabledCondition")).GetComponent<Condition>().Set("_gameobjectToCheck", target);
+	}
+
+	static GameObject Activator(ToggleType state, params GameObject[] objects)
+	{
+		return Make<GameObjectActivator>("Activator").Set("_objects", objects).Set("_state", state).gameObject;
+	}
+}
