@@ -1,3 +1,4 @@
+using System;
 using Evtevo.TriggerSystem;
 using UnityEngine;
 using Xunit;
@@ -25,24 +26,31 @@ public class TriggerSystemTests : GameTest
 	[Fact]
 	public void DelayedTriggersFireAfterTheirGameTimeDelayAndNotBefore()
 	{
-		GameObject door = null, lamp = null;
+		GameObject door = null, lamp = null, blink = null;
 		Relay relay = null;
 		EngineHost.Build(() =>
 		{
 			door = new GameObject("Door");
 			lamp = new GameObject("Lamp");
 			lamp.SetActive(false);
+			blink = new GameObject("Blink");
+			blink.SetActive(false);
 			Make<OnStart>("Start").Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, door) }).Set("_conditions", new Condition[0]).Set("_delay", 0.5f);
+			Make<RepeatTrigger>("Repeat").Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, blink) }).Set("_conditions", new Condition[0]).Set("_repeatTime", 0.5f);
 			relay = Make<Relay>("Relay").Set("_dynamic", true).Set("ObjectsToTrigger", new[] { Activator(ToggleType.OneEnable, lamp) });
 		});
+		// The repeating trigger fires at once, then every half second.
 		EngineHost.RunSeconds(0.45f);
 		Assert.True(door.activeSelf);
+		Assert.True(blink.activeSelf);
 		Time.timeScale = 0f;
 		EngineHost.RunSeconds(1f);
 		Assert.True(door.activeSelf);
+		Assert.True(blink.activeSelf);
 		Time.timeScale = 1f;
 		EngineHost.RunSeconds(0.1f);
 		Assert.False(door.activeSelf);
+		Assert.False(blink.activeSelf);
 
 		// A dynamic relay takes its delay from the event's FloatData.
 		relay.gameObject.Trigger(relay, new FloatData(0.2f));
@@ -184,6 +192,62 @@ public class TriggerSystemTests : GameTest
 	}
 
 	[Fact]
+	public void AnObjectComingIntoViewFiresItsVisibleTrigger()
+	{
+		GameObject thing = null, lamp = null;
+		EngineHost.Build(() =>
+		{
+			new GameObject("Camera", typeof(Camera));
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			thing = new GameObject("Thing", typeof(MeshRenderer), typeof(OnVisible));
+			thing.transform.position = new Vector3(0f, 0f, -10f);
+			thing.GetComponent<OnVisible>().Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, lamp) }).Set("_conditions", new Condition[0]);
+		});
+		EngineHost.Run(3);
+		Assert.False(lamp.activeSelf);
+		thing.transform.position = new Vector3(0f, 0f, 10f);
+		EngineHost.Run(3);
+		Assert.True(lamp.activeSelf);
+		thing.transform.position = new Vector3(0f, 0f, -10f);
+		EngineHost.Run(3);
+		thing.transform.position = new Vector3(0f, 0f, 10f);
+		EngineHost.Run(3);
+		Assert.False(lamp.activeSelf);
+	}
+
+	[Fact]
+	public void FadeAndColourActionsWorkOnTheirRenderersOverTime()
+	{
+		GameObject ghost = null, crate = null, lamp = null;
+		EngineHost.Build(() =>
+		{
+			new GameObject("Camera", typeof(Camera));
+			SceneKit.Make("ColorTransitions", null, typeof(GameObjectColorTransitionManager));
+			ghost = new GameObject("Ghost", typeof(MeshRenderer));
+			crate = new GameObject("Crate", typeof(MeshRenderer));
+			crate.transform.position = new Vector3(0f, 0f, 10f);
+			foreach (GameObject go in new[] { ghost, crate })
+			{
+				go.renderer.material = new Material(Shader.Find("Diffuse")) { color = Color.white };
+			}
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			GameObject fade = Make<GameObjectActivatorFadeSingle>("FadeOut").Set("_gameObject", ghost).Set("_fadeDirection", GameObjectFadeManager.Fade.Out).Set("_fadeTime", 0.5f).gameObject;
+			GameObject colour = Make<GameObjectColorTransition>("Redden").Set("_renderers", new[] { crate.renderer }).Set("_color", Color.red).Set("_transitionTime", 1f).Set("_onFinished", Activator(ToggleType.OneEnable, lamp)).gameObject;
+			Make<OnStart>("Start").Set("ObjectsToTrigger", new[] { fade, colour }).Set("_conditions", new Condition[0]).Set("_delay", 0.3f);
+		});
+		EngineHost.RunSeconds(0.9f);
+		Assert.False(ghost.activeSelf);
+		Assert.Equal(0f, ghost.renderer.material.color.a);
+		Assert.InRange(crate.renderer.material.color.g, 0.3f, 0.7f);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Equal(Color.red, crate.renderer.material.color);
+		Assert.True(lamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void AnAnimationEventTriggerDeliversItsEventOncePerPlay()
 	{
 		AnimationEventTrigger trigger = null;
@@ -218,6 +282,40 @@ public class TriggerSystemTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void ThePlayerEnteringAndLeavingATriggerVolumeFiresItsTriggers()
+	{
+		GameObject player = null, lamp = null, exitLamp = null;
+		EngineHost.Build(() =>
+		{
+			player = MakePlayer(new Vector3(0f, 0f, -10f));
+			lamp = new GameObject("Lamp");
+			lamp.SetActive(false);
+			exitLamp = new GameObject("ExitLamp");
+			exitLamp.SetActive(false);
+			GameObject volume = SceneKit.Make("Volume", null, typeof(BoxCollider), typeof(OnPlayerTouch), typeof(OnPlayerTouchExit));
+			volume.collider.isTrigger = true;
+			volume.GetComponent<OnPlayerTouch>().Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, lamp) }).Set("_conditions", new Condition[0]);
+			volume.GetComponent<OnPlayerTouchExit>().Set("ObjectsToTrigger", new[] { Activator(ToggleType.OneEnable, exitLamp) }).Set("_conditions", new Condition[0]);
+		});
+		EngineHost.Run(5);
+		Assert.False(lamp.activeSelf);
+		player.transform.position = Vector3.zero;
+		EngineHost.Run(5);
+		Assert.True(lamp.activeSelf);
+		Assert.False(exitLamp.activeSelf);
+		player.transform.position = new Vector3(0f, 0f, -10f);
+		EngineHost.Run(5);
+		Assert.True(exitLamp.activeSelf);
+
+		// A dead player sets nothing off.
+		PlayerPollingStation.Instance.PlayerValues.Set(PlayerValuesPollingTypeBool.IsDead, true, null);
+		player.transform.position = Vector3.zero;
+		EngineHost.Run(5);
+		Assert.True(lamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	static T Make<T>(string name) where T : Component
 	{
 		return SceneKit.Make(name, null, typeof(T)).GetComponent<T>();
@@ -231,5 +329,25 @@ public class TriggerSystemTests : GameTest
 	static GameObject Activator(ToggleType state, params GameObject[] objects)
 	{
 		return Make<GameObjectActivator>("Activator").Set("_objects", objects).Set("_state", state).gameObject;
+	}
+
+	/// <summary>The level's player as its scene holds it, with the input managers it needs.</summary>
+	internal static GameObject MakePlayer(Vector3 position)
+	{
+		LayerMask.SetLayerName(9, "PlayerTrigger");
+		GameObject prefabs = SceneKit.Make("Prefabs");
+		prefabs.SetActive(false);
+		TouchInputManager touch = SceneKit.Make("TouchInput", prefabs.transform, typeof(TouchInputManager)).GetComponent<TouchInputManager>();
+		SceneKit.Make("Managers", null, typeof(PlayerPollingStation), typeof(ForceManager), typeof(InputDeviceManager))
+			.GetComponent<InputDeviceManager>().Set("_mobile", new TouchInput { InputManagerPrefab = touch });
+		GameObject holder = new GameObject("Player") { tag = "Player" };
+		foreach (Type vehicle in new[] { typeof(BB_Vehicle), typeof(HSMBeatmobileVehicle) })
+		{
+			SceneKit.Make(vehicle.Name, holder.transform, typeof(Rigidbody), typeof(SphereCollider), vehicle).rigidbody.useGravity = false;
+		}
+		holder.transform.GetChild(0).position = position;
+		SceneKit.Make("CameraDistanceObject").tag = "CameraDistanceObject";
+		holder.AddComponent<PlayerInteractions>();
+		return holder.transform.GetChild(0).gameObject;
 	}
 }

@@ -1,0 +1,128 @@
+using System;
+using MiveRix;
+using UnityEngine;
+using Xunit;
+
+public class CameraSplineTests : GameTest
+{
+	[Fact]
+	public void TheCameraRootStateDrivesItsChildToFollowThePlayer()
+	{
+		GameObject cam = null, child = null;
+		EngineHost.Build(() =>
+		{
+			TriggerSystemTests.MakePlayer(new Vector3(4f, 0f, 3f));
+			cam = MakeCamera(out GameObject root);
+			child = SceneKit.Make("BeatBuddy", root.transform, typeof(HSBCameraStateBeatBuddy));
+			child.GetComponent<HSBCameraStateBeatBuddy>().Set("_targetHeight", 20f).Set("_maxAccelerationPosition", 8f).Set("_maxAccelerationHeight", 5f);
+			root.GetComponent<HSMState>().Set("_initialState", child.GetComponent<HSMState>());
+		});
+		EngineHost.RunSeconds(10f);
+		Assert.Same(child.GetComponent<HSMState>(), CameraPollingStation.Instance.GetState());
+		Assert.Equal(8f, CameraMovement.Instance.MaxSpeed);
+		// It sinks to the state's height and closes in on the player below.
+		Assert.Equal(20f, cam.transform.position.y);
+		Assert.True(Vector2.Distance(new Vector2(4f, 3f), new Vector2(cam.transform.position.x, cam.transform.position.z)) < 0.2f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AMultiSplineMoverHopsToEachCurvesEndOnTheBeatAndFiresItsEndTrigger()
+	{
+		GameObject mover = null, endA = null, endB = null, splineEnd = null;
+		EngineHost.Build(() =>
+		{
+			SceneKit.Make("AudioSequencer", null, typeof(AudioSequencer));
+			AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>().Set("_loopDuration", 4);
+			splineEnd = new GameObject("SplineEnd");
+			splineEnd.SetActive(false);
+			endA = new GameObject("EndA");
+			endA.SetActive(false);
+			endB = new GameObject("EndB");
+			endB.SetActive(false);
+			var holders = new[]
+			{
+				new MultiSplineMover.MultiSplineHolder { Curve = Curve(new Vector3(0f, 0f, 0f), new Vector3(5f, 0f, 0f), new Vector3(10f, 0f, 0f)), OnEndReached = Activator(endA), TotalJumps = 2 },
+				new MultiSplineMover.MultiSplineHolder { Curve = Curve(new Vector3(10f, 0f, 0f), new Vector3(10f, 0f, 5f), new Vector3(10f, 0f, 10f)), OnEndReached = Activator(endB), TotalJumps = 2 },
+			};
+			mover = SceneKit.Make("Mover", null, typeof(Rigidbody), typeof(SplineMover), typeof(MultiSplineMover));
+			mover.rigidbody.isKinematic = true;
+			SplineMover spline = mover.GetComponent<SplineMover>().Set("_objectToMove", mover.transform);
+			spline.OnEndReachedBehaviour = SplineMover.OnEndReachedBehaviourType.Deactivate;
+			spline.Set("_onEndReached", Activator(splineEnd)).enabled = false;
+			mover.GetComponent<MultiSplineMover>().Set("_splineMover", spline).Set("_multiSplines", holders).Set("_track", track).Set("_jumpAnim", AnimationCurve.Linear(0f, 0f, 1f, 1f)).Set("_saveLoadId", 1);
+		});
+		EngineHost.Step();
+
+		// After the music's warm-up, one jump per beat (120 bpm): two jumps cover a curve, the third beat ends it.
+		mover.Trigger(null);
+		EngineHost.RunSeconds(3.4f);
+		Assert.False(endA.activeSelf);
+		EngineHost.RunSeconds(0.3f);
+		Assert.True(endA.activeSelf);
+		Assert.True(splineEnd.activeSelf);
+		Assert.True(mover.transform.position.x > 9.5f);
+		Assert.False(endB.activeSelf);
+		mover.Trigger(null);
+		EngineHost.RunSeconds(1.6f);
+		Assert.True(endB.activeSelf);
+		Assert.True(mover.transform.position.z > 9.5f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ATriggerSendsTheCameraAlongASplineToItsEnd()
+	{
+		GameObject cam = null;
+		EngineHost.Build(() =>
+		{
+			TriggerSystemTests.MakePlayer(new Vector3(0f, 0f, -10f));
+			cam = MakeCamera(out GameObject root);
+			GameObject splineMover = SceneKit.Make("CameraSplineMover", null, typeof(Rigidbody), typeof(SplineMover));
+			splineMover.GetComponent<SplineMover>().Set("_objectToMove", splineMover.transform).Set("_speed", 1f).enabled = false;
+			GameObject follow = SceneKit.Make("FollowSpline", root.transform, typeof(HSMCameraStateFollowSpline));
+			follow.GetComponent<HSMCameraStateFollowSpline>().Set("_splineMover", splineMover.GetComponent<SplineMover>()).Set("_maxAccelerationPosition", 20f).Set("_maxAccelerationHeight", 20f);
+			root.GetComponent<HSMState>().Set("_initialState", follow.GetComponent<HSMState>());
+			GameObject action = SceneKit.Make("MoveOnSpline", null, typeof(HSMCameraMoveOnSpline));
+			action.GetComponent<HSMCameraMoveOnSpline>().Set("_spline", Curve(new Vector3(0f, 0f, 0f), new Vector3(10f, 0f, 0f), new Vector3(20f, 0f, 0f))).Set("_speedCurve", AnimationCurve.Linear(0f, 5f, 1f, 5f));
+			SceneKit.Make("OnStart", null, typeof(OnStart)).GetComponent<OnStart>().Set("ObjectsToTrigger", new[] { action }).Set("_conditions", new Condition[0]);
+		});
+		EngineHost.RunSeconds(2f);
+		CameraPollingStation station = CameraPollingStation.Instance;
+		Assert.True(station.Values.Get(CameraValuesBool.IsFollowingSpline, null));
+		Assert.True(cam.transform.position.x > 3f);
+		// The height shows the action's 20 by 20 rect at the camera's 60 degree field of view.
+		Assert.Equal(17.32f, cam.transform.position.y, 2);
+
+		// 20 units at 5 per second: the spline's end hands the camera back.
+		EngineHost.RunSeconds(2.2f);
+		Assert.False(station.Values.Get(CameraValuesBool.IsFollowingSpline, null));
+		Assert.Null(station.SplineToFollow);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static BezierCurve Curve(params Vector3[] points)
+	{
+		GameObject curve = SceneKit.Make("Curve", null, typeof(BezierCurve));
+		for (int i = 0; i < points.Length; i++)
+		{
+			SceneKit.Make("P" + i, curve.transform, typeof(BezierTriple)).transform.position = points[i];
+		}
+		return curve.GetComponent<BezierCurve>();
+	}
+
+	static GameObject Activator(GameObject target)
+	{
+		return SceneKit.Make("Activator", null, typeof(GameObjectActivator)).GetComponent<GameObjectActivator>().Set("_objects", new[] { target }).Set("_state", ToggleType.OneEnable).gameObject;
+	}
+
+	/// <summary>The main camera with its mover and polling station, 30 up; root gets the camera's root state.</summary>
+	static GameObject MakeCamera(out GameObject root)
+	{
+		GameObject cam = SceneKit.Make("Camera", null, typeof(Camera), typeof(CameraMovement), typeof(CameraPollingStation));
+		cam.tag = "MainCamera";
+		cam.transform.position = new Vector3(0f, 30f, 0f);
+		root = SceneKit.Make("CameraStates", null, typeof(HSMCameraStateZero));
+		return cam;
+	}
+}
