@@ -34,22 +34,19 @@ public class CameraSplineTests : GameTest
 		{
 			SceneKit.Make("AudioSequencer", null, typeof(AudioSequencer));
 			AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>().Set("_loopDuration", 4);
-			splineEnd = new GameObject("SplineEnd");
-			splineEnd.SetActive(false);
-			endA = new GameObject("EndA");
-			endA.SetActive(false);
-			endB = new GameObject("EndB");
-			endB.SetActive(false);
+			splineEnd = TriggerSystemTests.Off("SplineEnd");
+			endA = TriggerSystemTests.Off("EndA");
+			endB = TriggerSystemTests.Off("EndB");
 			var holders = new[]
 			{
-				new MultiSplineMover.MultiSplineHolder { Curve = Curve(new Vector3(0f, 0f, 0f), new Vector3(5f, 0f, 0f), new Vector3(10f, 0f, 0f)), OnEndReached = Activator(endA), TotalJumps = 2 },
-				new MultiSplineMover.MultiSplineHolder { Curve = Curve(new Vector3(10f, 0f, 0f), new Vector3(10f, 0f, 5f), new Vector3(10f, 0f, 10f)), OnEndReached = Activator(endB), TotalJumps = 2 },
+				new MultiSplineMover.MultiSplineHolder { Curve = Curve(new Vector3(0f, 0f, 0f), new Vector3(5f, 0f, 0f), new Vector3(10f, 0f, 0f)), OnEndReached = TriggerSystemTests.Activator(ToggleType.OneEnable, endA), TotalJumps = 2 },
+				new MultiSplineMover.MultiSplineHolder { Curve = Curve(new Vector3(10f, 0f, 0f), new Vector3(10f, 0f, 5f), new Vector3(10f, 0f, 10f)), OnEndReached = TriggerSystemTests.Activator(ToggleType.OneEnable, endB), TotalJumps = 2 },
 			};
 			mover = SceneKit.Make("Mover", null, typeof(Rigidbody), typeof(SplineMover), typeof(MultiSplineMover));
 			mover.rigidbody.isKinematic = true;
 			SplineMover spline = mover.GetComponent<SplineMover>().Set("_objectToMove", mover.transform);
 			spline.OnEndReachedBehaviour = SplineMover.OnEndReachedBehaviourType.Deactivate;
-			spline.Set("_onEndReached", Activator(splineEnd)).enabled = false;
+			spline.Set("_onEndReached", TriggerSystemTests.Activator(ToggleType.OneEnable, splineEnd)).enabled = false;
 			mover.GetComponent<MultiSplineMover>().Set("_splineMover", spline).Set("_multiSplines", holders).Set("_track", track).Set("_jumpAnim", AnimationCurve.Linear(0f, 0f, 1f, 1f)).Set("_saveLoadId", 1);
 		});
 		EngineHost.Step();
@@ -85,7 +82,7 @@ public class CameraSplineTests : GameTest
 			root.GetComponent<HSMState>().Set("_initialState", follow.GetComponent<HSMState>());
 			GameObject action = SceneKit.Make("MoveOnSpline", null, typeof(HSMCameraMoveOnSpline));
 			action.GetComponent<HSMCameraMoveOnSpline>().Set("_spline", Curve(new Vector3(0f, 0f, 0f), new Vector3(10f, 0f, 0f), new Vector3(20f, 0f, 0f))).Set("_speedCurve", AnimationCurve.Linear(0f, 5f, 1f, 5f));
-			SceneKit.Make("OnStart", null, typeof(OnStart)).GetComponent<OnStart>().Set("ObjectsToTrigger", new[] { action }).Set("_conditions", new Condition[0]);
+			TriggerSystemTests.Fires<OnStart>("OnStart", action);
 		});
 		EngineHost.RunSeconds(2f);
 		CameraPollingStation station = CameraPollingStation.Instance;
@@ -109,11 +106,6 @@ public class CameraSplineTests : GameTest
 			SceneKit.Make("P" + i, curve.transform, typeof(BezierTriple)).transform.position = points[i];
 		}
 		return curve.GetComponent<BezierCurve>();
-	}
-
-	static GameObject Activator(GameObject target)
-	{
-		return SceneKit.Make("Activator", null, typeof(GameObjectActivator)).GetComponent<GameObjectActivator>().Set("_objects", new[] { target }).Set("_state", ToggleType.OneEnable).gameObject;
 	}
 
 	/// <summary>The main camera with its mover and polling station, 30 up; root gets the camera's root state.</summary>

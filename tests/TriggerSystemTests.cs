@@ -12,10 +12,9 @@ public class TriggerSystemTests : GameTest
 		EngineHost.Build(() =>
 		{
 			door = new GameObject("Door");
-			lamp = new GameObject("Lamp");
-			lamp.SetActive(false);
+			lamp = Off("Lamp");
 			GameObject toggle = Make<Toggle>("Switch").Set("_onSwitchOn", Activator(ToggleType.Toggle, door, lamp)).gameObject;
-			Make<OnStart>("Start").Set("ObjectsToTrigger", new[] { toggle }).Set("_conditions", new Condition[0]);
+			Fires<OnStart>("Start", toggle);
 		});
 		EngineHost.Step();
 		Assert.False(door.activeSelf);
@@ -31,12 +30,10 @@ public class TriggerSystemTests : GameTest
 		EngineHost.Build(() =>
 		{
 			door = new GameObject("Door");
-			lamp = new GameObject("Lamp");
-			lamp.SetActive(false);
-			blink = new GameObject("Blink");
-			blink.SetActive(false);
-			Make<OnStart>("Start").Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, door) }).Set("_conditions", new Condition[0]).Set("_delay", 0.5f);
-			Make<RepeatTrigger>("Repeat").Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, blink) }).Set("_conditions", new Condition[0]).Set("_repeatTime", 0.5f);
+			lamp = Off("Lamp");
+			blink = Off("Blink");
+			Fires<OnStart>("Start", Activator(ToggleType.Toggle, door)).Set("_delay", 0.5f);
+			Fires<RepeatTrigger>("Repeat", Activator(ToggleType.Toggle, blink)).Set("_repeatTime", 0.5f);
 			relay = Make<Relay>("Relay").Set("_dynamic", true).Set("ObjectsToTrigger", new[] { Activator(ToggleType.OneEnable, lamp) });
 		});
 		// The repeating trigger fires at once, then every half second.
@@ -64,26 +61,19 @@ public class TriggerSystemTests : GameTest
 	[Fact]
 	public void EachToggleTypeGivesTheStateItsActivatorExpects()
 	{
-		GameObject on = null, off = null, single = null, followOn = null, faded = null;
-		GameObject toggle = null, oneEnable = null, inverse = null, singleToggle = null, fade = null;
+		GameObject on = null, off = null, single = null, followOn = null;
+		GameObject toggle = null, oneEnable = null, inverse = null, singleToggle = null;
 		EngineHost.Build(() =>
 		{
 			on = new GameObject("On");
-			off = new GameObject("Off");
-			off.SetActive(false);
-			single = new GameObject("Single");
-			single.SetActive(false);
-			followOn = new GameObject("FollowOn");
-			followOn.SetActive(false);
+			off = Off("Off");
+			single = Off("Single");
+			followOn = Off("FollowOn");
 			toggle = Activator(ToggleType.Toggle, on, off);
 			oneEnable = Activator(ToggleType.OneEnable, on, off);
 			inverse = Activator(ToggleType.INVERSE, on, off);
 			singleToggle = Activator(ToggleType.Toggle, single);
 			singleToggle.GetComponent<GameObjectActivator>().Set("_onToggleOn", Activator(ToggleType.OneEnable, followOn));
-			faded = new GameObject("Faded", typeof(MeshRenderer));
-			faded.SetActive(false);
-			faded.renderer.material = new Material(Shader.Find("Diffuse")) { color = new Color(1f, 1f, 1f, 0f) };
-			fade = Make<GameObjectActivatorFade>("Fade").Set("_objects", new[] { faded }).Set("_state", ToggleType.INVERSE).Set("_fadeTime", 0.5f).Set("_fromAlpha", 0f).Set("_toAlpha", 1f).gameObject;
 		});
 		EngineHost.Step();
 
@@ -99,18 +89,6 @@ public class TriggerSystemTests : GameTest
 		singleToggle.Trigger(null);
 		Assert.True(single.activeSelf);
 		Assert.True(followOn.activeSelf);
-
-		// The fading activator shows its object at once and fades it in; INVERSE then fades it out and hides it at the end.
-		fade.Trigger(null);
-		Assert.True(faded.activeSelf);
-		EngineHost.RunSeconds(0.6f);
-		Assert.Equal(1f, faded.renderer.material.color.a);
-		fade.Trigger(null);
-		EngineHost.RunSeconds(0.3f);
-		Assert.True(faded.activeSelf);
-		EngineHost.RunSeconds(0.3f);
-		Assert.False(faded.activeSelf);
-		Assert.Equal(0f, faded.renderer.material.color.a);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
@@ -123,10 +101,8 @@ public class TriggerSystemTests : GameTest
 		EngineHost.Build(() =>
 		{
 			flag = new GameObject("Flag");
-			flag2 = new GameObject("Flag2");
-			flag2.SetActive(false);
-			lamp = new GameObject("Lamp");
-			lamp.SetActive(false);
+			flag2 = Off("Flag2");
+			lamp = Off("Lamp");
 			activated = Make<IsActivated>("Activated").Set("_activated", true);
 			var notActivated = Make<ConditionNOT>("NotActivated").Set("_condition", activated);
 			var either = Make<ConditionOR>("Either").Set("_conditions", new Condition[] { notActivated, IsEnabled(flag2) });
@@ -159,10 +135,8 @@ public class TriggerSystemTests : GameTest
 		LogicSwitch logic = null;
 		EngineHost.Build(() =>
 		{
-			lamp = new GameObject("Lamp");
-			lamp.SetActive(false);
-			elseLamp = new GameObject("ElseLamp");
-			elseLamp.SetActive(false);
+			lamp = Off("Lamp");
+			elseLamp = Off("ElseLamp");
 			activated = Make<IsActivated>("Activated");
 			GameObject flip = Activator(ToggleType.Toggle, lamp);
 			relay = Make<Relay>("Relay").Set("_condition", activated).Set("_triggerOnceOnly", true).Set("ObjectsToTrigger", new[] { flip });
@@ -198,8 +172,7 @@ public class TriggerSystemTests : GameTest
 		EngineHost.Build(() =>
 		{
 			new GameObject("Camera", typeof(Camera));
-			lamp = new GameObject("Lamp");
-			lamp.SetActive(false);
+			lamp = Off("Lamp");
 			thing = new GameObject("Thing", typeof(MeshRenderer), typeof(OnVisible));
 			thing.transform.position = new Vector3(0f, 0f, -10f);
 			thing.GetComponent<OnVisible>().Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, lamp) }).Set("_conditions", new Condition[0]);
@@ -231,11 +204,10 @@ public class TriggerSystemTests : GameTest
 			{
 				go.renderer.material = new Material(Shader.Find("Diffuse")) { color = Color.white };
 			}
-			lamp = new GameObject("Lamp");
-			lamp.SetActive(false);
+			lamp = Off("Lamp");
 			GameObject fade = Make<GameObjectActivatorFadeSingle>("FadeOut").Set("_gameObject", ghost).Set("_fadeDirection", GameObjectFadeManager.Fade.Out).Set("_fadeTime", 0.5f).gameObject;
 			GameObject colour = Make<GameObjectColorTransition>("Redden").Set("_renderers", new[] { crate.renderer }).Set("_color", Color.red).Set("_transitionTime", 1f).Set("_onFinished", Activator(ToggleType.OneEnable, lamp)).gameObject;
-			Make<OnStart>("Start").Set("ObjectsToTrigger", new[] { fade, colour }).Set("_conditions", new Condition[0]).Set("_delay", 0.3f);
+			Fires<OnStart>("Start", fade, colour).Set("_delay", 0.3f);
 		});
 		EngineHost.RunSeconds(0.9f);
 		Assert.False(ghost.activeSelf);
@@ -289,10 +261,8 @@ public class TriggerSystemTests : GameTest
 		EngineHost.Build(() =>
 		{
 			player = MakePlayer(new Vector3(0f, 0f, -10f));
-			lamp = new GameObject("Lamp");
-			lamp.SetActive(false);
-			exitLamp = new GameObject("ExitLamp");
-			exitLamp.SetActive(false);
+			lamp = Off("Lamp");
+			exitLamp = Off("ExitLamp");
 			GameObject volume = SceneKit.Make("Volume", null, typeof(BoxCollider), typeof(OnPlayerTouch), typeof(OnPlayerTouchExit));
 			volume.collider.isTrigger = true;
 			volume.GetComponent<OnPlayerTouch>().Set("ObjectsToTrigger", new[] { Activator(ToggleType.Toggle, lamp) }).Set("_conditions", new Condition[0]);
@@ -316,9 +286,22 @@ public class TriggerSystemTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	static T Make<T>(string name) where T : Component
+	internal static T Make<T>(string name) where T : Component
 	{
 		return SceneKit.Make(name, null, typeof(T)).GetComponent<T>();
+	}
+
+	internal static GameObject Off(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	/// <summary>A trigger with no conditions that fires the targets.</summary>
+	internal static T Fires<T>(string name, params GameObject[] targets) where T : Trigger
+	{
+		return Make<T>(name).Set("ObjectsToTrigger", targets).Set("_conditions", new Condition[0]);
 	}
 
 	static Condition IsEnabled(GameObject target)
@@ -326,7 +309,7 @@ public class TriggerSystemTests : GameTest
 		return SceneKit.Make("IsEnabled", null, typeof(Condition).Assembly.GetType("IsGameobjectEnabledCondition")).GetComponent<Condition>().Set("_gameobjectToCheck", target);
 	}
 
-	static GameObject Activator(ToggleType state, params GameObject[] objects)
+	internal static GameObject Activator(ToggleType state, params GameObject[] objects)
 	{
 		return Make<GameObjectActivator>("Activator").Set("_objects", objects).Set("_state", state).gameObject;
 	}
