@@ -12,10 +12,10 @@ public class CameraSplineTests : GameTest
 		EngineHost.Build(() =>
 		{
 			TriggerSystemTests.MakePlayer(new Vector3(4f, 0f, 3f));
-			cam = MakeCamera(out GameObject root);
-			child = SceneKit.Make("BeatBuddy", root.transform, typeof(HSBCameraStateBeatBuddy));
+			cam = MakeCamera();
+			child = SceneKit.Make("BeatBuddy", cam.transform, typeof(HSBCameraStateBeatBuddy));
 			child.GetComponent<HSBCameraStateBeatBuddy>().Set("_targetHeight", 20f).Set("_maxAccelerationPosition", 8f).Set("_maxAccelerationHeight", 5f);
-			root.GetComponent<HSMState>().Set("_initialState", child.GetComponent<HSMState>());
+			cam.GetComponent<HSMState>().Set("_initialState", child.GetComponent<HSMState>());
 		});
 		EngineHost.RunSeconds(10f);
 		Assert.Same(child.GetComponent<HSMState>(), CameraPollingStation.Instance.GetState());
@@ -74,12 +74,12 @@ public class CameraSplineTests : GameTest
 		EngineHost.Build(() =>
 		{
 			TriggerSystemTests.MakePlayer(new Vector3(0f, 0f, -10f));
-			cam = MakeCamera(out GameObject root);
-			GameObject splineMover = SceneKit.Make("CameraSplineMover", null, typeof(Rigidbody), typeof(SplineMover));
+			cam = MakeCamera();
+			GameObject follow = SceneKit.Make("FollowSpline", cam.transform, typeof(HSMCameraStateFollowSpline));
+			GameObject splineMover = SceneKit.Make("SplineMover", follow.transform, typeof(Rigidbody), typeof(SplineMover));
 			splineMover.GetComponent<SplineMover>().Set("_objectToMove", splineMover.transform).Set("_speed", 1f).enabled = false;
-			GameObject follow = SceneKit.Make("FollowSpline", root.transform, typeof(HSMCameraStateFollowSpline));
 			follow.GetComponent<HSMCameraStateFollowSpline>().Set("_splineMover", splineMover.GetComponent<SplineMover>()).Set("_maxAccelerationPosition", 20f).Set("_maxAccelerationHeight", 20f);
-			root.GetComponent<HSMState>().Set("_initialState", follow.GetComponent<HSMState>());
+			cam.GetComponent<HSMState>().Set("_initialState", follow.GetComponent<HSMState>());
 			GameObject action = SceneKit.Make("MoveOnSpline", null, typeof(HSMCameraMoveOnSpline));
 			action.GetComponent<HSMCameraMoveOnSpline>().Set("_spline", Curve(new Vector3(0f, 0f, 0f), new Vector3(10f, 0f, 0f), new Vector3(20f, 0f, 0f))).Set("_speedCurve", AnimationCurve.Linear(0f, 5f, 1f, 5f));
 			TriggerSystemTests.Fires<OnStart>("OnStart", action);
@@ -108,13 +108,12 @@ public class CameraSplineTests : GameTest
 		return curve.GetComponent<BezierCurve>();
 	}
 
-	/// <summary>The main camera with its mover and polling station, 30 up; root gets the camera's root state.</summary>
-	static GameObject MakeCamera(out GameObject root)
+	/// <summary>The main camera, 30 up, with its mover, polling station and root state (its states go below it).</summary>
+	static GameObject MakeCamera()
 	{
-		GameObject cam = SceneKit.Make("Camera", null, typeof(Camera), typeof(CameraMovement), typeof(CameraPollingStation));
+		GameObject cam = SceneKit.Make("Camera", null, typeof(Camera), typeof(CameraMovement), typeof(CameraPollingStation), typeof(HSMCameraStateZero));
 		cam.tag = "MainCamera";
 		cam.transform.position = new Vector3(0f, 30f, 0f);
-		root = SceneKit.Make("CameraStates", null, typeof(HSMCameraStateZero));
 		return cam;
 	}
 }
