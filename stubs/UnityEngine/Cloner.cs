@@ -93,6 +93,45 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>
+		/// Unity's serializer leaves no serialized field null on a new component: arrays and lists are
+		/// empty, strings empty, [Serializable] classes made.
+		/// </summary>
+		internal static void FillDefaults(object target, int depth = 0)
+		{
+			for (Type t = target.GetType(); t != null && t.Assembly != typeof(Object).Assembly && t.Assembly.GetName().Name != "Plugins"; t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					if (!IsSerialized(f) || f.GetValue(target) != null)
+					{
+						continue;
+					}
+					Type type = f.FieldType;
+					if (type == typeof(string))
+					{
+						f.SetValue(target, string.Empty);
+					}
+					else if (type.IsArray && type.GetArrayRank() == 1)
+					{
+						f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
+					}
+					else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+					{
+						f.SetValue(target, Activator.CreateInstance(type));
+					}
+					else if (depth < 7 && type.IsClass && !type.IsAbstract && !type.IsGenericType && type.IsSerializable && type.Assembly != typeof(object).Assembly
+						&& !type.Assembly.GetName().Name.StartsWith("System") && !typeof(Object).IsAssignableFrom(type)
+						&& !typeof(Delegate).IsAssignableFrom(type) && type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+					{
+						object value = Activator.CreateInstance(type, true);
+						FillDefaults(value, depth + 1);
+						f.SetValue(target, value);
+					}
+				}
+			}
+		}
+
 		static bool IsSerialized(FieldInfo f)
 		{
 			return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && !f.IsInitOnly

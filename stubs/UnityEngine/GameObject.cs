@@ -104,6 +104,7 @@ namespace UnityEngine
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(c);
 			c.Attach(this);
 			EngineHost.ComponentAdded(c);
 			return c;
