@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
@@ -19,7 +20,7 @@ public static class Program
 			switch (args[i])
 			{
 				case "--seconds":
-					seconds = float.Parse(args[++i], System.Globalization.CultureInfo.InvariantCulture);
+					seconds = float.Parse(args[++i], CultureInfo.InvariantCulture);
 					break;
 				case "--save":
 					Application.persistentDataPath = args[++i];
@@ -31,17 +32,29 @@ public static class Program
 		}
 		Directory.CreateDirectory(Application.persistentDataPath);
 		InputScript script = scriptPath != null ? InputScript.Load(scriptPath) : new InputScript(new string[0]);
-		if (seconds < 0f)
-		{
-			seconds = script.Length + 2f;
-		}
-		EngineHost.BeforeFrame += () => script.Apply(Time.realtimeSinceStartup);
-		Scenes.Register();
-		Application.StartWith(Scenes.First);
-		while (Time.realtimeSinceStartup < seconds && !Application.Quitting)
-		{
-			EngineHost.Step();
-		}
+		Play(script, seconds < 0f ? script.Length + 2f : seconds);
+		GameObject player = PlayerInteractions.Instance != null ? PlayerInteractions.Instance.Player : null;
+		Console.WriteLine("Scene " + Application.loadedLevelName + (player != null ? ", player at " + player.transform.position : ""));
 		return 0;
+	}
+
+	/// <summary>Opens the first scene and runs frames for the seconds (unscaled), feeding the script's input.</summary>
+	public static void Play(InputScript script, float seconds)
+	{
+		Action feed = () => script.Apply(Time.realtimeSinceStartup);
+		EngineHost.BeforeFrame += feed;
+		try
+		{
+			Scenes.Register();
+			Application.StartWith(Scenes.First);
+			while (Time.realtimeSinceStartup < seconds && !Application.Quitting)
+			{
+				EngineHost.Step();
+			}
+		}
+		finally
+		{
+			EngineHost.BeforeFrame -= feed;
+		}
 	}
 }
