@@ -22,6 +22,9 @@ public static class Level
 	public const float BeatpointX = 5f;
 	public const float EndX = 16f;
 
+	/// <summary>The track of the part's music zone (the part's scene refers to the level's asset).</summary>
+	static AudioTrack MusicZoneTrack;
+
 	/// <summary>
 	/// Opens the level alone through the game's chapter load (as IntroVideo starts it, from the loading
 	/// screen): chapter 0 starts at the origin, chapter 1 at the second checkpoint with punch and stroke
@@ -47,6 +50,7 @@ public static class Level
 		prefabs.SetActive(false);
 		AudioTrack track = Track("Mine_Theme", 16);
 		AudioTrack snare = Track("Mine_Snare", 4, 1, 3);
+		AudioTrack bass = MusicZoneTrack = Track("Mine_Bass", 16);
 		GameObject managers = Make("Managers", null, typeof(LevelProgressManager), typeof(LevelTimeManager), typeof(BeatpointManager),
 			typeof(ForceManager), typeof(AttackControllerManager), typeof(PauseManager), typeof(CheckpointManager), typeof(ChapterManager),
 			typeof(DynLevelPartManager), typeof(DynLevelPart), typeof(SoundInfoModeManager), typeof(PostEffectManagerHurt), typeof(DialogManager));
@@ -57,7 +61,7 @@ public static class Level
 		attacks.Set("_attackNormal", new AttackDataNormal { Damage = 1, HitCenterDistance = 1.5f, HitRadius = 1.5f, Delay = 0.1f });
 		DynLevelPart part = managers.GetComponent<DynLevelPart>().Set("_levelPartRootObjectName", PartName);
 		GameObject audio = Make("AudioSequencer", null, typeof(AudioTrackReplacementSettings), typeof(AudioSequencer));
-		audio.GetComponent<AudioSequencer>().Set("_allTracks", new[] { track, snare }).LoadPriority = 0;
+		audio.GetComponent<AudioSequencer>().Set("_allTracks", new[] { track, bass, snare }).LoadPriority = 0;
 		audio.GetComponent<AudioSequencer>().Set("_saveLoadId", 4);
 
 		managers.GetComponent<SoundInfoModeManager>().Set("_effectAnimationClip", Effects[0]).NoiseTrack = Track("Mine_Noise", 16);
@@ -78,6 +82,9 @@ public static class Level
 	{
 		GameObject root = Make(PartName, null);
 		root.tag = "LevelPart";
+		GameObject music = Make("MusicZone", root.transform, typeof(AudioTrigger3D));
+		music.transform.position = new Vector3(8f, 0f, 0f);
+		music.GetComponent<AudioTrigger3D>().Set("_tracks", new[] { MusicZoneTrack }).Set("_maxDistance", 20).Set("_minDistance", 10);
 		GameObject zone = Zone("PunchTutorial", root.transform, new Vector3(2f, 0f, 0f), typeof(SetGlobalProgressSetting));
 		zone.GetComponent<SetGlobalProgressSetting>().Set("_setting", GlobalProgressManager.Settings.PunchUnlocked).Set("_value", true);
 		GameObject beatpoint = Make("Beatpoint", root.transform, typeof(SphereCollider), typeof(Rigidbody), typeof(BeatpointCollectable));
