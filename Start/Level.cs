@@ -10,9 +10,9 @@ using static SceneKit;
 /// <summary>
 /// The first level, "Level_1_Mine_loader", as its scene file would hold it: the level's managers,
 /// the player (Beatbuddy and the Beatmobile with their state machines and animation), the camera,
-/// the HUD and complete screen, the chapter checkpoint and a second checkpoint, and one level part
-/// (a scene loaded additively) holding an ability zone, a beatpoint and the level end. The player
-/// starts at the origin; the level runs along +x.
+/// the HUD and complete screen, two checkpoints (each a chapter start), and one level part (a scene
+/// loaded additively) holding a music zone, a punch tutorial zone, a beatpoint and the level end. The
+/// player starts at the origin; the level runs along +x.
 /// </summary>
 public static class Level
 {
@@ -38,7 +38,7 @@ public static class Level
 		UnityEngine.Object.DontDestroyOnLoad(host);
 		MonoBehaviour loader = host.AddComponent<MonoBehaviour>();
 		loader.StartCoroutine(LoadingManager.LoadChapter(Name, 0, chapter, loader.StartCoroutine));
-		for (int i = 0; i < 600 && LoadingManager.Instance != null; i++)
+		for (int i = 0; i < 600 && (LoadingManager.Instance != null || !PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.CanMove, null)); i++)
 		{
 			EngineHost.Step();
 		}

@@ -38,7 +38,8 @@ public static class Scenes
 		Make("Localization", null, typeof(Localization));
 		Make("InputSetup", null, typeof(InputSetup));
 		LoadingScreen();
-		Transform root = UiRoot("UI Root (Menu)", true).transform;
+		Transform root = Make("UI Root (Menu)", null, typeof(UIRoot)).transform;
+		Make("Camera", root, typeof(Camera), typeof(UICamera)).tag = "MainCamera";
 		MainMenueController menu = Make("MainMenu", root, typeof(UIPanel), typeof(MainMenueController)).GetComponent<MainMenueController>();
 		GameObject story = Make("StartStory", root, typeof(UIPanel), typeof(MenuStartStory));
 		story.GetComponent<MenuStartStory>().Set("_panelThis", story.GetComponent<UIPanel>());
@@ -58,7 +59,7 @@ public static class Scenes
 	/// <summary>The intro video scene: no movie here, IntroVideo goes on to the first chapter.</summary>
 	static void IntroVideoScene()
 	{
-		Make("Intro", UiRoot("UI Root (Intro)", false).transform, typeof(IntroVideo));
+		Make("Intro", Make("UI Root (Intro)", null, typeof(UIRoot)).transform, typeof(IntroVideo));
 	}
 
 	/// <summary>
@@ -67,19 +68,10 @@ public static class Scenes
 	/// </summary>
 	static void LoadingScreen()
 	{
-		GameObject root = UiRoot("UI Root (Loading)", false);
+		GameObject root = Make("UI Root (Loading)", null, typeof(UIRoot));
 		GameObject panel = Make("LoadingPanel", root.transform, typeof(UIPanel));
 		root.Add<LoadingManager>().Set("_panel", panel);
 		Make("Listener", root.transform, typeof(AudioListener));
-	}
-
-	/// <summary>An NGUI root with its camera that sends the UI events (the menu's is the main camera).</summary>
-	static GameObject UiRoot(string name, bool main)
-	{
-		GameObject root = Make(name, null, typeof(UIRoot));
-		GameObject cam = Make("Camera", root.transform, typeof(Camera), typeof(UICamera));
-		cam.tag = main ? "MainCamera" : "Untagged";
-		return root;
 	}
 
 	/// <summary>A menu button: collider, NGUI button and key navigation, a localized label, and its click handlers.</summary>
