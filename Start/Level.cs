@@ -106,12 +106,12 @@ public static class Level
 	/// </summary>
 	static AudioTrack Track(string name, int beats, params int[] notes)
 	{
-		AudioTrack track = Defaults(ScriptableObject.CreateInstance<AudioTrack>());
+		AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>();
 		track.name = name;
 		track.Set("_loopDuration", beats).Set("_maxVolume", 1f);
 		if (notes.Length == 0)
 		{
-			AudioSection section = Defaults(new AudioSection());
+			AudioSection section = EngineHost.Deserialized(new AudioSection());
 			section.Set("_clip", AudioClip.Create(name, 44100 * beats / 2, 2, 44100, false)).Set("_end", beats).Set("_duration", beats);
 			track.Set("_audioSections", new[] { section });
 			return track;
@@ -357,7 +357,7 @@ public static class Level
 
 	static PlayableAnimation Playable(Animation animation, string name, Type type = null)
 	{
-		PlayableAnimation playable = (PlayableAnimation)Defaults(Activator.CreateInstance(type ?? typeof(PlayableAnimation)));
+		PlayableAnimation playable = (PlayableAnimation)EngineHost.Deserialized(Activator.CreateInstance(type ?? typeof(PlayableAnimation)));
 		playable.AnimationClip = Clip(name);
 		animation.AddClip(playable.AnimationClip, name);
 		return playable;

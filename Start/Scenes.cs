@@ -70,7 +70,7 @@ public static class Scenes
 	{
 		GameObject root = Make("UI Root (Loading)", null, typeof(UIRoot));
 		GameObject panel = Make("LoadingPanel", root.transform, typeof(UIPanel));
-		root.Add<LoadingManager>().Set("_panel", panel);
+		root.AddComponent<LoadingManager>().Set("_panel", panel);
 		Make("Listener", root.transform, typeof(AudioListener));
 	}
 
@@ -81,7 +81,7 @@ public static class Scenes
 		Make("Label", go.transform, typeof(UILabel), typeof(UILocalize)).GetComponent<UILocalize>().key = key;
 		foreach (Type handler in handlers)
 		{
-			go.Add(handler);
+			go.AddComponent(handler);
 		}
 		return go.GetComponent<UIButton>();
 	}

@@ -116,7 +116,7 @@ namespace UnityEngine
 					{
 						f.SetValue(target, Array.CreateInstance(type.GetElementType(), 0));
 					}
-					else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+					else if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>) || type == typeof(AnimationCurve))
 					{
 						f.SetValue(target, Activator.CreateInstance(type));
 					}

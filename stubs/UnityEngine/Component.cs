@@ -231,6 +231,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(so);
 			Messages.Call(so, "Awake");
 			Messages.Call(so, "OnEnable");
 			return so;

@@ -110,6 +110,13 @@ namespace UnityEngine
 			}
 		}
 
+		/// <summary>A plain serializable object as a scene or asset file would give it: its null serialized fields filled.</summary>
+		public static T Deserialized<T>(T target) where T : class
+		{
+			Cloner.FillDefaults(target);
+			return target;
+		}
+
 		/// <summary>Empties the world: every object, running routine and timer goes, the clock starts again.</summary>
 		public static void Reset()
 		{
