@@ -117,10 +117,10 @@ public class THTriangulator
             reflex  = true;
 
         if(pr > p && n > p)
-            return (reflex ? THVertexType.End : THVertexType.Split);
+            return (reflex ? THVertexType.End : THVertexType.Merge);
 
         if(pr < p && n < p)
-            return (reflex ? THVertexType.Start : THVertexType.Merge);
+            return (reflex ? THVertexType.Start : THVertexType.Split);
 
         // Reached when p compares equal to a neighbour, and MakeMonotone skips such points.
         return THVertexType.Undefined;

@@ -5,21 +5,9 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 
-/// <summary>Alienware AlienFX lighting: keeps the colour it is given; no lighting device is present here.</summary>
+/// <summary>Alienware AlienFX lighting; the game only names the type (no lighting device here).</summary>
 public class AlienFX
 {
-	public Color Color { get; private set; }
-
-	/// <summary>Whether a lighting device answered: none here.</summary>
-	public bool Initialize()
-	{
-		return false;
-	}
-
-	public void SetColor(Color color)
-	{
-		Color = color;
-	}
 }
 
 /// <summary>An event of the iOS native plug-in with its payload.</summary>

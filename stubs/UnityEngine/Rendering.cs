@@ -6,7 +6,33 @@ namespace UnityEngine
 {
 	public class Renderer : Component
 	{
+		static readonly List<Renderer> Live = new List<Renderer>();
 		Material[] _materials = new Material[0];
+		bool _seen;
+
+		static Renderer()
+		{
+			EngineHost.FrameStep += SendVisibility;
+		}
+
+		public Renderer()
+		{
+			Live.Add(this);
+		}
+
+		/// <summary>Once a frame, as the cameras render: OnBecameVisible/OnBecameInvisible to a renderer's object when it comes into some camera's view or leaves them all.</summary>
+		static void SendVisibility()
+		{
+			Live.RemoveAll(r => r.IsDestroyed);
+			foreach (Renderer r in Live.ToList())
+			{
+				if (r.isVisible != r._seen)
+				{
+					r._seen = !r._seen;
+					r.gameObject.SendMessage(r._seen ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
+				}
+			}
+		}
 
 		public bool enabled { get; set; } = true;
 		public bool castShadows { get; set; } = true;
