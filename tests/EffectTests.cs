@@ -93,24 +93,29 @@ public class EffectTests : GameTest
 	}
 
 	[Fact]
-	public void APointLightShaftJoinsTheCameraEffectWhileInView()
+	public void TheCameraEffectsFocusOnThePlayerAndTakeInPointLightShaftsInView()
 	{
-		PointLightShafts shafts = null;
-		GameObject lamp = null;
+		GameObject cam = null, lamp = null, player = null;
 		EngineHost.Build(() =>
 		{
-			GameObject cam = SceneKit.Make("Main Camera", null, typeof(Camera), typeof(PointLightShafts));
+			player = SceneKit.Make("Player");
+			player.tag = "Player";
+			cam = SceneKit.Make("Main Camera", null, typeof(Camera), typeof(PointLightShafts), typeof(DepthOfFieldScatter), typeof(DepthOfFieldPlayerFocus), typeof(CameraEffects));
 			cam.tag = "MainCamera";
-			shafts = cam.GetComponent<PointLightShafts>();
 			lamp = SceneKit.Make("Lamp", null, typeof(Light), typeof(PointLightShaft));
 			lamp.transform.position = new Vector3(0f, 0f, 10f);
 		});
 		EngineHost.Run(2);
+		Assert.Equal(player.transform, cam.GetComponent<DepthOfFieldScatter>().focalTransform);
+		System.Collections.IDictionary shafts = (System.Collections.IDictionary)cam.GetComponent<PointLightShafts>().Get("visibleLightShafts");
 		Assert.False(lamp.light.enabled);
-		Assert.Equal(1, ((System.Collections.IDictionary)shafts.Get("visibleLightShafts")).Count);
+		Assert.Equal(1, shafts.Count);
 		lamp.transform.position = new Vector3(0f, 0f, -10f);
 		EngineHost.Run(2);
-		Assert.Equal(0, ((System.Collections.IDictionary)shafts.Get("visibleLightShafts")).Count);
+		Assert.Equal(0, shafts.Count);
+		Input.SetKey(KeyCode.Keypad3, true);
+		EngineHost.Step();
+		Assert.False(cam.GetComponent<PointLightShafts>().enabled);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -24,9 +24,10 @@ namespace UnityEngine
 		static void SendVisibility()
 		{
 			Live.RemoveAll(r => r.IsDestroyed);
+			Camera[] cameras = Camera.Live.ToArray();
 			foreach (Renderer r in Live.ToList())
 			{
-				if (r.isVisible != r._seen)
+				if ((r.enabled && r.gameObject.activeInHierarchy && cameras.Any(c => c.Sees(r.bounds, r.gameObject.layer))) != r._seen)
 				{
 					r._seen = !r._seen;
 					r.gameObject.SendMessage(r._seen ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
