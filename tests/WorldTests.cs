@@ -155,4 +155,58 @@ public class WorldTests : GameTest
 		Assert.False(lamp.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	/// <summary>A soldier in a group: manager, UnitySteer vehicle, radar, steerings and its state machine.</summary>
+	static SoldierManager MakeSoldier(Vector3 position)
+	{
+		SceneKit.Make("Soldiers", null, typeof(SoldierLevelManager));
+		GameObject group = SceneKit.Make("Group", null, typeof(SoldierGroupManager));
+		Type[] steerings = { typeof(SteerForTargetReynolds), typeof(SteerForWanderReynolds), typeof(SteerForSeparation), typeof(SteerForTether) };
+		GameObject soldier = SceneKit.Make("Soldier", group.transform, new[] { typeof(Rigidbody), typeof(NavMeshAgent), typeof(Radar), typeof(SoldierManager), typeof(SoldierVehicle) }.Concat(steerings).ToArray());
+		soldier.transform.position = position;
+		soldier.rigidbody.isKinematic = true;
+		SoldierManager manager = soldier.GetComponent<SoldierManager>();
+		manager.Set("_radar", soldier.GetComponent<Radar>());
+		manager.Set("_steeringBehaviors", steerings.Select(t => (Steering)soldier.GetComponent(t)).ToList());
+		SoldierStateZero zero = State<SoldierStateZero>(soldier.transform);
+		SoldierStateMovement movement = State<SoldierStateMovement>(zero.transform);
+		SoldierStateAttack attack = State<SoldierStateAttack>(movement.transform, (typeof(SoldierTAttackStun1), State<SoldierStateStun>(movement.transform)));
+		attack.Set("_playerDragForce", Curve(1f, 0.2f));
+		SoldierFindPlayer find = State<SoldierFindPlayer>(movement.transform, (typeof(SoldierTFindAttack1), attack));
+		SoldierStateWander wander = State<SoldierStateWander>(movement.transform, (typeof(SoldierTWanderFind1), find));
+		zero.Set("_initialState", movement);
+		movement.Set("_initialState", wander);
+		wander.Set("_initialState", State<SoldierStateWanderFree>(wander.transform));
+		return manager;
+	}
+
+	[Fact]
+	public void ASoldierNoticingThePlayerSteersTowardIt()
+	{
+		SoldierManager soldier = null;
+		EngineHost.Build(() =>
+		{
+			MakePlayer(new Vector3(0f, 0f, 6f));
+			soldier = MakeSoldier(Vector3.zero);
+		});
+		EngineHost.RunSeconds(2f);
+		Assert.IsType<SoldierFindPlayer>(soldier.CurrentState);
+		Assert.True(soldier.transform.position.z > 1f, soldier.transform.position.ToString());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ASoldierLeapsAtANearPlayerAndHurtsIt()
+	{
+		GameObject player = null;
+		EngineHost.Build(() =>
+		{
+			player = MakePlayer(new Vector3(0f, 0f, 2f));
+			MakeSoldier(Vector3.zero);
+		});
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(24f, PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeFloat.Health));
+		Assert.True(player.transform.position.z > 4f, player.transform.position.ToString());
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }
