@@ -13,7 +13,7 @@ public class WorldTests : GameTest
 	const int PlayerLayer = 8, PlayerTriggerLayer = 9;
 
 	/// <summary>The level's player as its scene holds it; the Beatbuddy stands at position.</summary>
-	static GameObject MakePlayer(Vector3 position)
+	static GameObject MakePlayer(Vector3 position, PlayerState state = PlayerState.Beatbuddy)
 	{
 		LayerMask.SetLayerName(PlayerLayer, "Player");
 		LayerMask.SetLayerName(PlayerTriggerLayer, "PlayerTrigger");
@@ -25,13 +25,13 @@ public class WorldTests : GameTest
 			.GetComponent<InputDeviceManager>().Set("_mobile", new TouchInput { InputManagerPrefab = touch });
 		GameObject holder = SceneKit.Make("Player");
 		holder.tag = "Player";
+		holder.transform.position = position;
 		GameObject bb = Vehicle("Beatbuddy", holder, typeof(BB_Vehicle));
-		bb.transform.position = position;
 		GameObject zero = SceneKit.Make("HSM", bb.transform, typeof(HSMBBStateZero));
 		zero.GetComponent<HSMBBStateZero>().Set("_initialState", SceneKit.Make("Idle", zero.transform, typeof(HSMBBStateIdle)).GetComponent<HSMBBStateIdle>());
 		Vehicle("Beatmobile", holder, typeof(HSMBeatmobileVehicle));
 		SceneKit.Make("CameraDistanceObject").tag = "CameraDistanceObject";
-		holder.AddComponent<PlayerInteractions>();
+		holder.AddComponent<PlayerInteractions>().Set("_state", state);
 		return bb;
 	}
 
@@ -207,6 +207,137 @@ public class WorldTests : GameTest
 		EngineHost.RunSeconds(1f);
 		Assert.Equal(24f, PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeFloat.Health));
 		Assert.True(player.transform.position.z > 4f, player.transform.position.ToString());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AnEmittersProjectilesShootAShootableDown()
+	{
+		GameObject hitLamp = null, deadLamp = null, emitter = null;
+		EngineHost.Build(() =>
+		{
+			SceneKit.Make("Instances", null, typeof(InstantiateManager));
+			GameObject prefabs = SceneKit.Make("Prefabs");
+			prefabs.SetActive(false);
+			GameObject bullet = SceneKit.Make("Bullet", prefabs.transform, typeof(Rigidbody), typeof(SphereCollider), typeof(Projectile));
+			bullet.rigidbody.useGravity = false;
+			bullet.collider.isTrigger = true;
+			bullet.GetComponent<Projectile>().Set("_speed", 20f).Set("_timeToLive", 2f);
+			GameObject target = SceneKit.Make("Target", null, typeof(BoxCollider), typeof(Shootable));
+			target.transform.position = new Vector3(0f, 0f, 5f);
+			target.GetComponent<Shootable>().Set("_health", 2f).Set("_onHit", Signal(out hitLamp)).Set("_onLostAllHealth", Signal(out deadLamp));
+			emitter = SceneKit.Make("Emitter", null, typeof(ProjectileEmitter));
+			emitter.GetComponent<ProjectileEmitter>().Set("_projectile", bullet.GetComponent<Projectile>()).Set("_targets", new[] { target.transform })
+				.Set("_singleHit", true).Set("_impactDamage", 1f);
+		});
+		EngineHost.Step();
+		TriggerUtility.Trigger(emitter, null);
+		EngineHost.RunSeconds(0.5f);
+		Assert.False(hitLamp.activeSelf);
+		Assert.True(deadLamp.activeSelf);
+		TriggerUtility.Trigger(emitter, null);
+		EngineHost.RunSeconds(0.5f);
+		Assert.False(deadLamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static GameObject FenceSwitch(ShockFenceActivator fence, ShockFenceState state, params Type[] more)
+	{
+		GameObject go = SceneKit.Make("Switch " + state, null, new[] { typeof(ShockFenceTrigger) }.Concat(more).ToArray());
+		go.GetComponent<ShockFenceTrigger>().Set("_shockFenceActivators", new[] { fence }).Set("_state", state);
+		return go;
+	}
+
+	[Fact]
+	public void AShockFenceSwitchesOnItsTriggerAfterItsDelayAndTheLastStateWins()
+	{
+		GameObject shock = null, onLamp = null, on = null, off = null;
+		EngineHost.Build(() =>
+		{
+			MakePlayer(Vector3.zero);
+			shock = SceneKit.Make("IdleShock");
+			ShockFenceActivator fence = SceneKit.Make("Fence", null, typeof(ShockFenceActivator)).GetComponent<ShockFenceActivator>();
+			fence.Set("_idleShock", shock).Set("_staticOn", Signal(out onLamp)).Set("_delayOn", 0.5f).Set("_delayOff", 0.5f);
+			GameObject zone = FenceSwitch(fence, ShockFenceState.Off, typeof(BoxCollider), typeof(OnPlayerTouch));
+			zone.collider.isTrigger = true;
+			zone.GetComponent<OnPlayerTouch>().ObjectsToTrigger = new[] { zone };
+			zone.GetComponent<OnPlayerTouch>().Conditions = new Condition[0];
+			on = FenceSwitch(fence, ShockFenceState.On);
+			off = FenceSwitch(fence, ShockFenceState.Off);
+		});
+		EngineHost.RunSeconds(0.3f);
+		Assert.True(shock.activeSelf);
+		EngineHost.RunSeconds(0.4f);
+		Assert.False(shock.activeSelf);
+		TriggerUtility.Trigger(on, null);
+		EngineHost.RunSeconds(0.2f);
+		TriggerUtility.Trigger(off, null);
+		EngineHost.RunSeconds(1f);
+		Assert.False(shock.activeSelf);
+		Assert.True(onLamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>A crab with its three animated parts, in a group under a group manager.</summary>
+	static CrabGroupManager MakeCrabs(AudioTrack track, Vector3 position)
+	{
+		GameObject manager = SceneKit.Make("Crabs", null, typeof(AudioTrigger3D), typeof(CrabGroupManager));
+		manager.GetComponent<AudioTrigger3D>().Tracks = new[] { track };
+		GameObject group = SceneKit.Make("Group", manager.transform, typeof(CrabGroup));
+		GameObject crab = SceneKit.Make("Crab", group.transform, typeof(OnBatmanDash), typeof(Crab));
+		crab.transform.position = position;
+		Crab c = crab.GetComponent<Crab>();
+		PlayableAnimation[] anims = new[] { "tap", "show", "hide", "reset" }.Select(n => new PlayableAnimation { AnimationClip = new AnimationClip { name = n } }).ToArray();
+		foreach (string part in new[] { "_legs", "_cap", "_rattle" })
+		{
+			Animation a = SceneKit.Make(part, crab.transform, typeof(Animation)).GetComponent<Animation>();
+			foreach (PlayableAnimation p in anims)
+			{
+				a.AddClip(p.AnimationClip, p.Name);
+			}
+			c.Set(part, a.gameObject);
+		}
+		c.Set("_legTapAnims", new[] { anims[0] }).Set("_audioTrackMechanic", track).Set("_batmanDashScript", crab.GetComponent<OnBatmanDash>());
+		foreach (string part in new[] { "leg", "cap", "rattle" })
+		{
+			c.Set("_" + part + "ShowAnim", anims[1]).Set("_" + part + "HideAnim", anims[2]).Set("_" + part + "ResetAnim", anims[3]);
+			if (part != "leg")
+			{
+				c.Set("_" + part + "TapAnim", anims[0]);
+			}
+		}
+		((SphereCollider)crab.collider).radius = 3f;
+		group.GetComponent<CrabGroup>().Set("_crabs", new[] { c });
+		return manager.GetComponent<CrabGroupManager>().Set("_crabGroups", new[] { group.GetComponent<CrabGroup>() })
+			.Set("_startCountdownOnThisBeat", 4).Set("_audioTrigger", manager.GetComponent<AudioTrigger3D>());
+	}
+
+	[Fact]
+	public void TheBeatmobileNearACrabHidesItsGroupUntilTheCountdownEnds()
+	{
+		CrabGroupManager crabs = null;
+		GameObject lamp = null;
+		AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>().Set("_loopDuration", 4);
+		EngineHost.Build(() =>
+		{
+			GameObject camera = SceneKit.Make("Camera", null, typeof(Camera));
+			camera.tag = "MainCamera";
+			camera.transform.position = new Vector3(0f, 30f, 0f);
+			camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+			SceneKit.Make("Music", null, typeof(AudioSequencer));
+			MakePlayer(new Vector3(0f, 0f, 10f), PlayerState.Beatmobile);
+			crabs = MakeCrabs(track, new Vector3(0f, 0f, 8f));
+			crabs.Set("_onCountdownFinished", Signal(out lamp));
+		});
+		EngineHost.RunSeconds(1f);
+		Assert.True(crabs.Hidden);
+		Assert.True(crabs.CrabGroups[0].AllHidden);
+		Assert.True(AudioSequencer.Instance.IsMuted(track));
+		EngineHost.RunSeconds(4.5f);
+		Assert.False(crabs.Hidden);
+		Assert.False(crabs.CrabGroups[0].AllHidden);
+		Assert.False(AudioSequencer.Instance.IsMuted(track));
+		Assert.False(lamp.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }
