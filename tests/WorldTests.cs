@@ -21,14 +21,19 @@ public class WorldTests : GameTest
 		GameObject prefabs = SceneKit.Make("Prefabs");
 		prefabs.SetActive(false);
 		TouchInputManager touch = SceneKit.Make("TouchInput", prefabs.transform, typeof(TouchInputManager)).GetComponent<TouchInputManager>();
+		touch.Set("_movement", SceneKit.Make("Stick", touch.transform, typeof(GUITexture), typeof(JoystickS)).GetComponent<JoystickS>());
 		SceneKit.Make("Managers", null, typeof(PlayerPollingStation), typeof(ForceManager), typeof(InputDeviceManager))
 			.GetComponent<InputDeviceManager>().Set("_mobile", new TouchInput { InputManagerPrefab = touch });
 		GameObject holder = SceneKit.Make("Player");
 		holder.tag = "Player";
 		holder.transform.position = position;
 		GameObject bb = Vehicle("Beatbuddy", holder, typeof(BB_Vehicle));
-		GameObject zero = SceneKit.Make("HSM", bb.transform, typeof(HSMBBStateZero));
-		zero.GetComponent<HSMBBStateZero>().Set("_initialState", SceneKit.Make("Idle", zero.transform, typeof(HSMBBStateIdle)).GetComponent<HSMBBStateIdle>());
+		bb.AddComponent<NavMeshAgent>();
+		bb.AddComponent<BeatbuddyPossessed>();
+		HSMBBStateZero zero = State<HSMBBStateZero>(bb.transform);
+		zero.Set("_initialState", State<HSMBBStateIdle>(zero.transform));
+		zero.GetComponentInChildren<HSMBBStateIdle>().gameObject.AddComponent<HSMTIdleSwim1>();
+		State<HSMBBStateSwim>(zero.transform).gameObject.AddComponent<HSMTSwimIdle1>();
 		Vehicle("Beatmobile", holder, typeof(HSMBeatmobileVehicle));
 		SceneKit.Make("CameraDistanceObject").tag = "CameraDistanceObject";
 		holder.AddComponent<PlayerInteractions>().Set("_state", state);
@@ -40,6 +45,7 @@ public class WorldTests : GameTest
 		GameObject v = SceneKit.Make(name, holder.transform, typeof(Rigidbody), typeof(SphereCollider), type);
 		v.layer = PlayerLayer;
 		v.rigidbody.useGravity = false;
+		v.rigidbody.drag = 4f;
 		return v;
 	}
 
@@ -338,6 +344,73 @@ public class WorldTests : GameTest
 		Assert.False(crabs.CrabGroups[0].AllHidden);
 		Assert.False(AudioSequencer.Instance.IsMuted(track));
 		Assert.False(lamp.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void APortalSwallowsThePlayerAndItsBlowerSpitsItOut()
+	{
+		GameObject player = null;
+		AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>().Set("_loopDuration", 4);
+		EngineHost.Build(() =>
+		{
+			SceneKit.Make("Music", null, typeof(AudioSequencer));
+			player = MakePlayer(Vector3.zero);
+			Transform[] parts = new[] { "Model", "Pivot", "Plane" }.Select(n => SceneKit.Make(n).transform).ToArray();
+			SceneKit.Make("Animation", null, typeof(BBAnimationVehicle)).GetComponent<BBAnimationVehicle>().Set("_model", parts[0]).Set("_pivotBodyPart", parts[1])
+				.Set("_animationPlane", parts[2]).Set("_spriteCam", SceneKit.Make("SpriteCam", null, typeof(Camera)).camera);
+			parts[2].gameObject.tag = "BeatbuddyPlane";
+			GameObject blower = SceneKit.Make("Blower", null, typeof(Blower));
+			blower.GetComponent<Blower>().Set("_track", track);
+			blower.transform.position = new Vector3(20f, 0f, 0f);
+			GameObject exit = SceneKit.Make("Exit", blower.transform, typeof(PlayerPortalOut));
+			exit.transform.localPosition = new Vector3(0f, 0f, 2f);
+			GameObject portal = SceneKit.Make("Portal");
+			portal.transform.position = new Vector3(-10f, 0f, 0f);
+			GameObject entry = SceneKit.Make("Entry", portal.transform, typeof(PlayerPortalIn));
+			entry.GetComponent<PlayerPortalIn>().PortalOut = exit.GetComponent<PlayerPortalOut>();
+			GameObject touch = SceneKit.Make("Touch", portal.transform, typeof(BoxCollider), typeof(OnBeatbuddyTouch));
+			touch.collider.isTrigger = true;
+			touch.GetComponent<OnBeatbuddyTouch>().ObjectsToTrigger = new[] { entry };
+			touch.GetComponent<OnBeatbuddyTouch>().Conditions = new Condition[0];
+		});
+		EngineHost.RunSeconds(2.5f);
+		PlayerInteractions.Instance.TeleportPlayerInstantly(new Vector3(-10f, 0f, 0f));
+		EngineHost.RunSeconds(1.5f);
+		Assert.Equal(new Vector3(20f, 0f, 2f), player.transform.position);
+		Assert.True(PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.Freeze));
+		Assert.True(BBAnimationVehicle.Instance.Hide);
+		EngineHost.RunSeconds(1f);
+		Assert.False(PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.Freeze));
+		Assert.False(BBAnimationVehicle.Instance.Hide);
+		Assert.True(player.transform.position.z > 2.5f, player.transform.position.ToString());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void APossessedPlayerIsLedToItsTargetAndFreedAgain()
+	{
+		GameObject player = null, possess = null, release = null;
+		EngineHost.Build(() =>
+		{
+			player = MakePlayer(Vector3.zero);
+			Transform target = SceneKit.Make("Target").transform;
+			target.position = new Vector3(10f, 0f, 0f);
+			possess = SceneKit.Make("Possess", null, typeof(PlayerPossessedAction));
+			Type kind = typeof(PlayerPossessedAction).GetNestedType("PlayerPossessedActionType", System.Reflection.BindingFlags.NonPublic);
+			possess.GetComponent<PlayerPossessedAction>().Set("_type", Enum.Parse(kind, "Possessed")).Set("_target", target)
+				.Set("_alignment", BeatbuddyPossessedAlignment.NoAlignment);
+			release = SceneKit.Make("Release", null, typeof(PlayerPossessedAction));
+		});
+		EngineHost.Step();
+		TriggerUtility.Trigger(possess, null);
+		Assert.Same(BeatbuddyPossessed.Instance, InputDeviceManager.Instance.InputDeviceCurrent);
+		EngineHost.RunSeconds(4f);
+		Assert.InRange(player.transform.position.x, 7f, 13f);
+		Assert.Same(HSMBBStateIdle.Instance, PlayerPollingStation.Instance.CurrentState);
+		TriggerUtility.Trigger(release, null);
+		Assert.IsType<TouchInput>(InputDeviceManager.Instance.InputDeviceCurrent);
+		Assert.False(PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.Possessed));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }
