@@ -86,8 +86,7 @@ public class WorldTests : GameTest
 	{
 		lamp = SceneKit.Make("Lamp");
 		GameObject signal = SceneKit.Make("Signal", null, typeof(GameObjectActivator));
-		signal.GetComponent<GameObjectActivator>().Objects = new[] { lamp };
-		signal.GetComponent<GameObjectActivator>().State = ToggleType.Toggle;
+		signal.GetComponent<GameObjectActivator>().Set("_objects", new[] { lamp }).Set("_state", ToggleType.Toggle);
 		return signal;
 	}
 
@@ -279,12 +278,13 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
-	public void ASoldierNoticingThePlayerSteersTowardIt()
+	public void ASoldierNoticingThePlayerSteersTowardItAndLeapsAtIt()
 	{
 		SoldierManager soldier = null;
+		GameObject player = null;
 		EngineHost.Build(() =>
 		{
-			MakePlayer(new Vector3(0f, 0f, 12f));
+			player = MakePlayer(new Vector3(0f, 0f, 12f));
 			soldier = MakeSoldier(Vector3.zero);
 		});
 		EngineHost.RunSeconds(1f);
@@ -294,21 +294,9 @@ public class WorldTests : GameTest
 		EngineHost.RunSeconds(2f);
 		Assert.IsType<SoldierFindPlayer>(soldier.CurrentState);
 		Assert.True(Vector3.Distance(soldier.transform.position, near) < 5.5f, soldier.transform.position.ToString());
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void ASoldierLeapsAtANearPlayerAndHurtsIt()
-	{
-		GameObject player = null;
-		EngineHost.Build(() =>
-		{
-			player = MakePlayer(new Vector3(0f, 0f, 2f));
-			MakeSoldier(Vector3.zero);
-		});
-		EngineHost.RunSeconds(1f);
+		EngineHost.RunSeconds(4f);
 		Assert.Equal(24f, PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeFloat.Health));
-		Assert.True(player.transform.position.z > 4f, player.transform.position.ToString());
+		Assert.True(Vector3.Distance(player.transform.position, near) > 2f, player.transform.position.ToString());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
