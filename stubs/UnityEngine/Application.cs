@@ -183,6 +183,8 @@ namespace UnityEngine
 			_pendingOperation = null;
 			loadedLevel = 0;
 			loadedLevelName = string.Empty;
+			systemLanguage = SystemLanguage.English;
+			platform = RuntimePlatform.LinuxPlayer;
 		}
 
 		public static void OpenURL(string url)

@@ -133,6 +133,14 @@ namespace UnityEngine
 			Time.Reset();
 			Input.Reset();
 			Application.Reset();
+			Random.seed = 12345;
+			Screen.SetResolution(1280, 720, false);
+			Screen.showCursor = true;
+			Screen.lockCursor = false;
+			AudioListener.pause = false;
+			AudioListener.volume = 1f;
+			Physics.gravity = new Vector3(0f, -9.81f, 0f);
+			RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 		}
 
 		internal static void ReportException(Exception e)

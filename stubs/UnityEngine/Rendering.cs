@@ -115,26 +115,6 @@ namespace UnityEngine
 		{
 			get { return enabled && gameObject.activeInHierarchy && Camera.Live.Any(c => c.Sees(bounds, gameObject.layer)); }
 		}
-
-		bool _wasVisible;
-
-		static Renderer()
-		{
-			EngineHost.FrameStep += SendVisibility;
-		}
-
-		/// <summary>OnBecameVisible / OnBecameInvisible to the object's scripts when some camera starts or stops seeing it.</summary>
-		static void SendVisibility()
-		{
-			foreach (Renderer r in All.OfType<Renderer>().ToArray())
-			{
-				if (!r.IsDestroyed && r.isVisible != r._wasVisible)
-				{
-					r._wasVisible = !r._wasVisible;
-					r.gameObject.SendMessage(r._wasVisible ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
-				}
-			}
-		}
 	}
 
 	public class MeshRenderer : Renderer
