@@ -114,7 +114,7 @@ public class WorldTests : GameTest
 		EngineHost.Build(() =>
 		{
 			player = MakePlayer(new Vector3(1f, 0f, 0f));
-			GameObject drum = SceneKit.Make("Bassdrum", null, typeof(SphereCollider), typeof(BassdrumForce));
+			GameObject drum = SceneKit.Make("Bassdrum", null, typeof(SphereCollider), typeof(BassdrumForce), typeof(Bassdrum));
 			drum.collider.isTrigger = true;
 			((SphereCollider)drum.collider).radius = 2f;
 			drum.GetComponent<BassdrumForce>()._force = Curve(2f, 0.5f);

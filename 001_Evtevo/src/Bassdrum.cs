@@ -15,9 +15,9 @@ public class Bassdrum : MonoBehaviour {
 	// Use this for initialization
 
 	void Start () {
-		// Only Bounce is built in code. Idle comes from serialization, and CurrentState needs a
-		// value before the first Update.
+		// Only Bounce is built in code. Idle comes from serialization and is the first state.
 		Bounce = new BassdrumBounce (this);
+		CurrentState = Idle;
 	}
 	
 	// Update is called once per frame
