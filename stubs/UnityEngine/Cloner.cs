@@ -127,7 +127,8 @@ namespace UnityEngine
 			Type type = value.GetType();
 			if (!shallow && type.IsClass && type.IsSerializable && !typeof(Delegate).IsAssignableFrom(type))
 			{
-				object copy = Activator.CreateInstance(type, true);
+				object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+					? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 				CopyFields(value, copy, map);
 				return copy;
 			}
