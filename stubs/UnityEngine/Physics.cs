@@ -218,7 +218,8 @@ namespace UnityEngine
 			n[axis] = ba.center[axis] >= bb.center[axis] ? 1f : -1f;
 			normal = n;
 			point = (lo + hi) * 0.5f;
-			return depth > 0f;
+			// A sphere that gets here has its centre inside the box (a flat box too).
+			return depth > 0f || sa != null || sb != null;
 		}
 
 		static void Step()
