@@ -7,7 +7,7 @@ public class CombatTests : GameTest
 	AttackControllerManager _attacks;
 
 	/// <summary>An inactive object that the returned object's activator switches on when triggered.</summary>
-	static GameObject Shows(out GameObject marker, string name)
+	internal static GameObject Shows(out GameObject marker, string name)
 	{
 		marker = SceneKit.Make(name);
 		marker.SetActive(false);

@@ -131,4 +131,25 @@ public class MusicTests : GameTest, System.IDisposable
 		Assert.True(sequencer.IsPlaying(original));
 		Assert.Empty(EngineHost.Exceptions);
 	}
+
+	[Fact]
+	public void AnOnNoteTriggerFiresItsObjectsWhenItsTrackIsMutedOrUnmuted()
+	{
+		AudioTrack track = Track("Music");
+		GameObject muted = null, unmuted = null;
+		EngineHost.Build(() =>
+		{
+			Sequencer(track);
+			SceneKit.Make("OnNote", null, typeof(OnNote)).GetComponent<OnNote>().Set("_track", track).Set("_overrideReactOnPlayerDistance", -1f)
+				.Set("_onMute", CombatTests.Shows(out muted, "Muted")).Set("_onUnmute", CombatTests.Shows(out unmuted, "Unmuted"));
+		});
+		AudioSequencer.Instance.Play(track, null);
+		EngineHost.RunSeconds(2.6f);
+		AudioSequencer.Instance.Mute(null, track);
+		Assert.True(muted.activeSelf);
+		Assert.False(unmuted.activeSelf);
+		AudioSequencer.Instance.Unmute(null, track);
+		Assert.True(unmuted.activeSelf);
+		Assert.Empty(EngineHost.Exceptions);
+	}
 }

@@ -24,7 +24,7 @@ public class OnNote : Trigger, IAudioNoteObserver {
     /// </summary>
     public void OnEnable() {
         _track.Register(this, 0);
-        _track.RemoveMuteEvent(AudioMuteEvent);
+        _track.AddMuteEvent(AudioMuteEvent);
 	}
 
     /// <summary>
