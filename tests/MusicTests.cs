@@ -16,15 +16,14 @@ public class MusicTests : GameTest, System.IDisposable
 
 	readonly List<string> _log = new List<string>();
 
-	/// <summary>A music track: an 8-beat loop, one section of the given seconds, the MIDI notes.</summary>
-	internal static AudioTrack Track(string name, float seconds = 4f, int loop = 8)
+	/// <summary>A music track: an 8-beat loop (4 s at 120 bpm), one section of 4 s, the MIDI notes.</summary>
+	internal static AudioTrack Track(string name)
 	{
-		AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>();
+		AudioSection section = new AudioSection().Set("_clip", AudioClip.Create(name, 44100 * 4, 1, 44100, false)).Set("_end", 7).Set("_duration", 8);
+		AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>().Set("_loopDuration", 8).Set("_maxVolume", 1f)
+			.Set("_audioSections", new[] { section }).Set("_midiSample", MidiParser.CreateSample(MidiFile));
 		track.name = name;
-		AudioSection section = new AudioSection().Set("_clip", AudioClip.Create(name, (int)(44100 * seconds), 1, 44100, false))
-			.Set("_end", loop - 1).Set("_duration", loop);
-		return track.Set("_loopDuration", loop).Set("_maxVolume", 1f).Set("_audioSections", new[] { section })
-			.Set("_midiSample", MidiParser.CreateSample(MidiFile));
+		return track;
 	}
 
 	internal static AudioSequencer Sequencer(params AudioTrack[] tracks)

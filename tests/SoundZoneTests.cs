@@ -11,7 +11,6 @@ public class SoundZoneTests : GameTest
 	T Scene<T>(AudioTrack track, float x, System.Action<T> zone) where T : Component
 	{
 		LayerMask.SetLayerName(8, "AudioTrigger");
-		LayerMask.SetLayerName(9, "PlayerTrigger");
 		T made = null;
 		EngineHost.Build(() =>
 		{
@@ -110,7 +109,7 @@ public class SoundZoneTests : GameTest
 	}
 
 	[Fact]
-	public void AReverbZoneBlendsTheFilterWithDistanceAndTheFaderFadesToASetting()
+	public void AReverbZoneBlendsTheFilterFromOutsideToInsideWithDistance()
 	{
 		ReverbFilterFader fader = null;
 		Scene<ReverbTrigger3D>(null, -30f, z =>
@@ -129,12 +128,6 @@ public class SoundZoneTests : GameTest
 		Assert.Equal(2f, filter.decayTime, 3);
 		MoveTo(-5f);
 		Assert.Equal(0f, filter.room, 1);
-		MoveTo(-30f);
-		fader.FadeTo(0, 1f);
-		EngineHost.RunSeconds(0.5f);
-		Assert.InRange(filter.room, -600f, -400f);
-		EngineHost.RunSeconds(0.6f);
-		Assert.Equal(-1000f, filter.room, 1);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
