@@ -41,7 +41,21 @@ namespace UnityEngine
 
 		public string tag { get; set; } = "Untagged";
 
-		public int layer { get; set; }
+		int _layer;
+
+		public int layer
+		{
+			get { return _layer; }
+			set
+			{
+				if (value < 0 || value > 31)
+				{
+					Debug.LogError("A game object can only be in one layer. The layer needs to be in the range [0...31]");
+					return;
+				}
+				_layer = value;
+			}
+		}
 
 		public bool isStatic { get; set; }
 
