@@ -63,13 +63,12 @@ namespace UnityEngine
 	public static partial class Application
 	{
 		static readonly List<(string Name, Action Build)> Scenes = new List<(string, Action)>();
-		static string _pendingScene;
-		static bool _pendingAdditive;
-		static AsyncOperation _pendingOperation;
+		/// <summary>Loads asked for, done in order (additive async loads queue up, as in Unity).</summary>
+		static readonly List<(string Name, bool Additive, AsyncOperation Op)> Pending = new List<(string, bool, AsyncOperation)>();
 
 		public static bool isPlaying => true;
 		public static bool isEditor => false;
-		public static bool isLoadingLevel => _pendingScene != null;
+		public static bool isLoadingLevel => Pending.Count > 0;
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
@@ -127,26 +126,21 @@ namespace UnityEngine
 
 		static void Request(string name, bool additive, AsyncOperation op)
 		{
-			_pendingScene = name;
-			_pendingAdditive = additive;
-			_pendingOperation = op;
+			Pending.Add((name, additive, op));
 		}
 
 		internal static void FinishPendingLoad()
 		{
-			if (_pendingScene == null)
+			if (Pending.Count == 0)
 			{
 				return;
 			}
-			AsyncOperation op = _pendingOperation;
+			(string name, bool additive, AsyncOperation op) = Pending[0];
 			if (op != null && op.FramesLeft-- > 0)
 			{
 				return;
 			}
-			string name = _pendingScene;
-			bool additive = _pendingAdditive;
-			_pendingScene = null;
-			_pendingOperation = null;
+			Pending.RemoveAt(0);
 			Load(name, additive);
 			if (op != null)
 			{
@@ -179,8 +173,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			_pendingScene = null;
-			_pendingOperation = null;
+			Pending.Clear();
 			loadedLevel = 0;
 			loadedLevelName = string.Empty;
 		}

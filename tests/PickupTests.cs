@@ -1,0 +1,97 @@
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+public class PickupTests : GameTest
+{
+	/// <summary>A pickup (a body with its tap target) on the object.</summary>
+	static T Pickup<T>(GameObject go, Vector3 at) where T : Pickup
+	{
+		go.transform.position = at;
+		T pickup = go.AddComponent<Rigidbody>().gameObject.AddComponent<SphereCollider>().gameObject.AddComponent<T>();
+		pickup.Set("_collider", pickup.GetComponent<SphereCollider>()).Set("_magnetSpeed", 2f);
+		SceneKit.Make("Tap", pickup.transform, typeof(SphereCollider), typeof(ToggleUseOnTap));
+		return pickup;
+	}
+
+	/// <summary>A socket's trigger sphere around the place.</summary>
+	static T Socket<T>(string name, Transform parent, Vector3 at) where T : Component
+	{
+		GameObject socket = SceneKit.Make(name, parent, typeof(SphereCollider), typeof(T));
+		socket.transform.position = at;
+		socket.GetComponent<SphereCollider>().isTrigger = true;
+		socket.GetComponent<SphereCollider>().radius = 2f;
+		return socket.GetComponent<T>();
+	}
+
+	static void Ground()
+	{
+		SceneKit.Make("Ground", null, typeof(BoxCollider)).GetComponent<BoxCollider>().size = new Vector3(100f, 1f, 100f);
+	}
+
+	[Fact]
+	public void APlugSetDownByItsSocketIsPulledInAndTurnsTheBubblesIntoAStreamThatOpensTheGate()
+	{
+		GateOpenCloser gate = null;
+		SnarePlug plug = null;
+		SnareSocket socket = null;
+		EngineHost.Build(() =>
+		{
+			gate = BubbleTests.Gate(BubbleTests.Sequencer(), false);
+			Ground();
+			GameObject source = gate.transform.parent.Find("BubbleSource").gameObject;
+			socket = Socket<SnareSocket>("Socket", source.transform, new Vector3(0f, 1f, -3f));
+			socket.Set("_onPlugInserted", source).Set("_onPlugRemoved", source).Set("_saveLoadId", 2);
+			plug = Pickup<SnarePlug>(SceneKit.Make("Plug"), new Vector3(6f, 1f, -3f)).Set("_saveLoadId", 3);
+		});
+		EngineHost.RunSeconds(3f);
+		Assert.NotEmpty(Object.FindObjectsOfType<RandomBubble>());
+		plug.transform.position = new Vector3(1f, 1f, -3f);
+		EngineHost.RunSeconds(1f);
+		Assert.True(socket.PlugInserted);
+		Assert.True(plug.transform.position == socket.transform.position);
+		Assert.Empty(Object.FindObjectsOfType<RandomBubble>());
+		EngineHost.RunSeconds(4f);
+		Assert.Equal(OpenCloseState.Open, gate.State);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ASoundSourceFromItsStationSetDownByATerminalIsPulledInAndTheTerminalPlaysTheStationsTrack()
+	{
+		AudioTrack track = null;
+		SoundTerminal terminal = null;
+		GameObject station = null, door = null;
+		EngineHost.Build(() =>
+		{
+			track = BubbleTests.Sequencer();
+			BubbleTests.Player(new Vector3(0f, 1f, 30f));
+			Ground();
+			SoundSource source = Pickup<SoundSource>(BubbleTests.Prefab("SoundSource"), Vector3.zero);
+			SceneKit.Make("Speaker", source.transform, typeof(AudioTrigger3D));
+			door = SceneKit.Make("Door");
+			door.SetActive(false);
+			GameObject onInserted = SceneKit.Make("OnInserted", null, typeof(GameObjectActivator));
+			onInserted.GetComponent<GameObjectActivator>().Objects = new[] { door };
+			terminal = Socket<SoundTerminal>("Terminal", null, new Vector3(10f, 1f, 0f));
+			terminal.Set("_audioTrigger", SceneKit.Make("Speaker", terminal.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>())
+				.Set("_onSoundSourceInserted", onInserted).Set("_saveLoadId", 3);
+			station = SceneKit.Make("Station", null, typeof(SoundStation));
+			station.transform.position = new Vector3(0f, 1f, 0f);
+			station.GetComponent<SoundStation>().Set("_soundSource", source).Set("_connectedTerminals", new[] { terminal })
+				.Set("_audioTrack", track).Set("_delayBeforeSourceSpawn", 1f).Set("_saveLoadId", 2);
+		});
+		EngineHost.Step();
+		station.Trigger(null);
+		EngineHost.RunSeconds(1.5f);
+		SoundSource spawned = Assert.Single(Object.FindObjectsOfType<SoundSource>());
+		spawned.transform.position = new Vector3(9f, 1f, 0f);
+		EngineHost.RunSeconds(2f);
+		Assert.True(terminal.PlugInserted);
+		Assert.Equal(new[] { track }, terminal.GetComponentInChildren<AudioTrigger3D>().Tracks);
+		Assert.True(door.activeSelf);
+		Assert.Null(station.GetComponent<SoundStation>());
+		Assert.Single(Object.FindObjectsOfType<SoundSource>());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+}
