@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using MiveRix;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,17 @@ public class BubbleTests : GameTest
 		return track;
 	}
 
+	/// <summary>A straight spline 4 long along x.</summary>
+	static BezierCurve Spline(Transform parent)
+	{
+		BezierCurve spline = SceneKit.Make("Spline", parent, typeof(BezierCurve)).GetComponent<BezierCurve>();
+		for (int i = 0; i < 3; i++)
+		{
+			SceneKit.Make("P" + i, spline.transform, typeof(BezierTriple)).transform.position = new Vector3(2f * i, 0f, 0f);
+		}
+		return spline;
+	}
+
 	/// <summary>A gate prefab set up as the levels hold it: a bubble source whose stream runs along a spline to open the gate.</summary>
 	internal static GateOpenCloser Gate(AudioTrack track, bool autoPlay)
 	{
@@ -67,11 +79,7 @@ public class BubbleTests : GameTest
 		GateOpenCloser gate = SceneKit.Make("GateDoor", setup.transform, typeof(GateOpenCloser)).GetComponent<GateOpenCloser>();
 		gate.Set("_transforms", new[] { gate.transform }).Set("_open", new AnimationCurvesHolder()).Set("_close", new AnimationCurvesHolder());
 		setup.GetComponent<GateMultiPrefabSetup>().Set("_gateOpenCloseObject", gate);
-		BezierCurve spline = SceneKit.Make("Spline", setup.transform, typeof(BezierCurve)).GetComponent<BezierCurve>();
-		for (int i = 0; i < 3; i++)
-		{
-			SceneKit.Make("P" + i, spline.transform, typeof(BezierTriple)).transform.position = new Vector3(2f * i, 0f, 0f);
-		}
+		BezierCurve spline = Spline(setup.transform);
 		BubbleSource source = SceneKit.Make("BubbleSource", setup.transform, typeof(BubbleSource)).GetComponent<BubbleSource>();
 		SceneKit.Make("Audio", source.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>().Tracks = new[] { track };
 		source.Set("_track", track).Set("_autoPlay", autoPlay)
@@ -122,6 +130,37 @@ public class BubbleTests : GameTest
 		Assert.Equal(OpenCloseState.Open, gate.State);
 		EngineHost.RunSeconds(2f);
 		Assert.Equal(OpenCloseState.Close, gate.State);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	static float[] Places()
+	{
+		return Object.FindObjectsOfType<SnareJumper>().Select(j => Mathf.Round(j.transform.position.x)).OrderBy(x => x).ToArray();
+	}
+
+	[Fact]
+	public void SnareJumpersHopAlongTheSplineOnEverySecondBeatAndGoAtItsEnd()
+	{
+		EngineHost.Build(() =>
+		{
+			AudioTrack track = Sequencer();
+			Player(new Vector3(2f, 0f, 3f));
+			GameObject jumper = Prefab("SnareJumper", typeof(Rigidbody), typeof(SplineMover), typeof(SnareJumper));
+			jumper.GetComponent<SplineMover>().Set("_objectToMove", jumper.transform);
+			jumper.GetComponent<SnareJumper>().Set("_splineMover", jumper.GetComponent<SplineMover>()).Set("_jumpAnim", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+			GameObject emitter = SceneKit.Make("Jumpers", null, typeof(SnareJumperEmitter));
+			SceneKit.Make("Audio", emitter.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>().Tracks = new[] { track };
+			emitter.GetComponent<SnareJumperEmitter>().Set("_track", track).Set("_spline", Spline(emitter.transform)).Set("_totalJumps", 4)
+				.Set("_snareJumper", jumper.GetComponent<SnareJumper>()).Set("_shieldedSnareJumper", jumper.GetComponent<SnareJumper>());
+		});
+		EngineHost.RunSeconds(2.9f);
+		SnareJumper[] jumpers = Object.FindObjectsOfType<SnareJumper>();
+		Assert.Equal(new[] { 1f, 2f, 3f }, Places());
+		EngineHost.RunSeconds(0.7f);
+		Assert.Equal(new[] { 1f, 2f, 3f, 4f }, Places());
+		EngineHost.RunSeconds(1f);
+		Assert.Equal(new[] { 1f, 2f, 3f, 4f }, Places());
+		Assert.Contains(jumpers, j => !j.gameObject.activeSelf);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

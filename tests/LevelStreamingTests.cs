@@ -3,21 +3,23 @@ using Xunit;
 
 public class LevelStreamingTests : GameTest
 {
-	/// <summary>A streamed part: its scene builds a root tagged LevelPart of the same name; a load and an unload trigger zone.</summary>
-	static DynLevelPart Part(string name, Vector3 load, Vector3 unload)
+	/// <summary>A streamed part, its load zone at x and its unload zone at -x; its scene builds a root tagged LevelPart
+	/// of the same name holding two crates that keep their state (save ids 1801, 1802).</summary>
+	static DynLevelPart Part(string name, float x)
 	{
 		Application.RegisterScene(name, () =>
 		{
 			GameObject root = SceneKit.Make(name);
 			root.tag = "LevelPart";
-			SceneKit.Make("Floor", root.transform, typeof(BoxCollider));
+			SceneKit.Make("Crate1", root.transform, typeof(DestroyableSave)).GetComponent<DestroyableSave>().SaveLoadID = 1801;
+			SceneKit.Make("Crate2", root.transform, typeof(DestroyableSave)).GetComponent<DestroyableSave>().SaveLoadID = 1802;
 		});
 		DynLevelPart part = SceneKit.Make("DynLevelPart " + name, null, typeof(DynLevelPart)).GetComponent<DynLevelPart>()
-			.Set("_levelPartRootObjectName", name).Set("_containedSaveObjectIds", new int[0]);
-		foreach ((Vector3 at, bool isLoad) in new[] { (load, true), (unload, false) })
+			.Set("_levelPartRootObjectName", name).Set("_containedSaveObjectIds", new[] { 1801, 1802 });
+		foreach (bool isLoad in new[] { true, false })
 		{
 			GameObject zone = SceneKit.Make(isLoad ? "Load" : "Unload", part.transform, typeof(BoxCollider), typeof(DynLevelPartTriggerForwarder));
-			zone.transform.position = at;
+			zone.transform.position = new Vector3(isLoad ? x : -x, 0f, 0f);
 			zone.GetComponent<BoxCollider>().isTrigger = true;
 			zone.GetComponent<DynLevelPartTriggerForwarder>().Set("_isLoad", isLoad);
 		}
@@ -33,7 +35,7 @@ public class LevelStreamingTests : GameTest
 		{
 			SceneKit.Make("DynLevelPartManager", null, typeof(DynLevelPartManager));
 			player = BubbleTests.Player(Vector3.zero);
-			part = Part("Cave", new Vector3(10f, 0f, 0f), new Vector3(-10f, 0f, 0f));
+			part = Part("Cave", 10f);
 		});
 		EngineHost.Run(5);
 		Assert.Null(GameObject.Find("Cave"));
@@ -44,58 +46,61 @@ public class LevelStreamingTests : GameTest
 		Assert.Same(root, part.LevelPartRootObject);
 		player.transform.position = new Vector3(-10f, 0f, 0f);
 		EngineHost.Run(5);
-		Assert.Null(GameObject.Find("Cave"));
 		Assert.True(root == null);
+		Assert.Null(GameObject.Find("Cave"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	[Fact]
-	public void LoadingOnlySomePartsUnloadsTheOthersAndLoadsThemAllBeforeLoadingEnds()
+	public void APartLoadedAgainKeepsWhatHappenedToItsObjects()
+	{
+		GameObject player = null;
+		EngineHost.Build(() =>
+		{
+			SceneKit.Make("Managers", null, typeof(DynLevelPartManager), typeof(CheckpointManager));
+			player = BubbleTests.Player(Vector3.zero);
+			Part("Cave", 10f);
+		});
+		player.transform.position = new Vector3(10f, 0f, 0f);
+		EngineHost.Run(5);
+		Object.Destroy(GameObject.Find("Crate1"));
+		EngineHost.Step();
+		player.transform.position = new Vector3(-10f, 0f, 0f);
+		EngineHost.Run(5);
+		player.transform.position = new Vector3(10f, 0f, 0f);
+		EngineHost.RunSeconds(0.5f);
+		Assert.Null(GameObject.Find("Crate1"));
+		Assert.NotNull(GameObject.Find("Crate2"));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void OnlyTheNamedPartsStayLoadedAndLoadingLastsUntilAllAreIn()
 	{
 		DynLevelPart[] parts = new DynLevelPart[3];
+		GameObject swap = null;
 		EngineHost.Build(() =>
 		{
 			SceneKit.Make("DynLevelPartManager", null, typeof(DynLevelPartManager));
 			for (int i = 0; i < 3; i++)
 			{
-				parts[i] = Part("Part" + i, new Vector3(100f + 10f * i, 0f, 0f), new Vector3(-100f - 10f * i, 0f, 0f));
+				parts[i] = Part("Part" + i, 100f + 10f * i);
 			}
+			swap = SceneKit.Make("Swap", null, typeof(LoadUnloadLevelpartsOnTrigger));
+			swap.GetComponent<LoadUnloadLevelpartsOnTrigger>().Set("_loadLevelPartRootObjectNames", new[] { "Part0" })
+				.Set("_unloadLevelPartRootObjectNames", new[] { "Part1", "Part2" });
 		});
 		EngineHost.Step();
 		parts[0].TryLoad(null);
 		EngineHost.Run(5);
-		Assert.NotNull(parts[0].LevelPartRootObject);
 		DynLevelPartManager.LoadOnlyThoseParts(null, parts[1], parts[2]);
 		Assert.True(DynLevelPartManager.Loading);
 		EngineHost.Run(10);
 		Assert.False(DynLevelPartManager.Loading);
 		Assert.Equal(new[] { "Part1", "Part2" }, Singleton<DynLevelPartManager>.Instance.GetLoadedLevelparts());
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void ATriggeredLoadUnloadActionSwapsThePartsItNames()
-	{
-		DynLevelPart[] parts = new DynLevelPart[3];
-		GameObject action = null;
-		EngineHost.Build(() =>
-		{
-			SceneKit.Make("DynLevelPartManager", null, typeof(DynLevelPartManager));
-			for (int i = 0; i < 3; i++)
-			{
-				parts[i] = Part("Part" + i, new Vector3(100f + 10f * i, 0f, 0f), new Vector3(-100f - 10f * i, 0f, 0f));
-			}
-			action = SceneKit.Make("Swap", null, typeof(LoadUnloadLevelpartsOnTrigger));
-			action.GetComponent<LoadUnloadLevelpartsOnTrigger>().Set("_loadLevelPartRootObjectNames", new[] { "Part1", "Part2" })
-				.Set("_unloadLevelPartRootObjectNames", new[] { "Part0" });
-		});
-		EngineHost.Step();
-		parts[0].TryLoad(null);
+		swap.Trigger(null);
 		EngineHost.Run(5);
-		action.Trigger(null);
-		EngineHost.Run(10);
-		Assert.Equal(new[] { "Part1", "Part2" }, Singleton<DynLevelPartManager>.Instance.GetLoadedLevelparts());
-		Assert.Null(GameObject.Find("Part0"));
+		Assert.Equal(new[] { "Part0" }, Singleton<DynLevelPartManager>.Instance.GetLoadedLevelparts());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -299,7 +299,7 @@ public class SnareJumperEmitter : MonoBehaviour, IAudioBeatObserver, IAudioNoteO
 
             var snareJump = Emit();
 
-            snareJump.SetStartPos(i);
+            snareJump.SetStartPos(i + 1);
         }
     }
 
