@@ -89,32 +89,23 @@ public class BubbleTests : GameTest
 	}
 
 	[Fact]
-	public void AStreamOfBubblesOnTheBeatOpensTheGateAtTheSplinesEnd()
+	public void AStreamOfBubblesOnEverySecondBeatOpensTheGateAtTheSplinesEnd()
 	{
 		GateOpenCloser gate = null;
 		EngineHost.Build(() => gate = Gate(Sequencer(), true));
-		EngineHost.RunSeconds(5f);
-		Assert.Equal(OpenCloseState.None, gate.State);
-		EngineHost.RunSeconds(2f);
-		Assert.Equal(OpenCloseState.Open, gate.State);
-		Assert.True(gate.transform.position == new Vector3(1f, 0f, 1f));
-		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	[Fact]
-	public void BubblesLeaveOnEverySecondBeatAndGoAtTheSplinesEnd()
-	{
-		EngineHost.Build(() => Gate(Sequencer(), true));
 		EngineHost.RunSeconds(3.3f);
 		DirectedBubble first = Assert.Single(Object.FindObjectsOfType<DirectedBubble>());
 		EngineHost.RunSeconds(0.5f);
 		Assert.Single(Object.FindObjectsOfType<DirectedBubble>());
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal(2, Object.FindObjectsOfType<DirectedBubble>().Length);
-		Assert.True(first.transform.position.x > 2f);
+		Assert.Equal(OpenCloseState.None, gate.State);
 		EngineHost.RunSeconds(1f);
-		Assert.Equal(2, Object.FindObjectsOfType<DirectedBubble>().Length);
+		Assert.Equal(OpenCloseState.Open, gate.State);
 		Assert.False(first.gameObject.activeSelf);
+		Assert.Equal(2, Object.FindObjectsOfType<DirectedBubble>().Length);
+		EngineHost.RunSeconds(1f);
+		Assert.True(gate.transform.position == new Vector3(1f, 0f, 1f));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

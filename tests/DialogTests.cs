@@ -1,21 +1,29 @@
+using System.Linq;
 using Ngui;
 using UnityEngine;
 using Xunit;
 
 public class DialogTests : GameTest
 {
-	/// <summary>The level's dialog set-up: the language, the player, the DialogManager, a speech-bubble prefab (its text typed in), and a
-	/// ShowDialog of the given kind whose end switches a door object on.</summary>
+	/// <summary>The level's dialog set-up: the language, the player, the managers, a speech-bubble prefab (its text typed in, a
+	/// collider to tap, a button prompt), and a ShowDialog of the given kind whose end switches a door object on.</summary>
 	static ShowDialog Scene(DialogEntry.DialogType type, out Transform place, out GameObject door)
 	{
 		SceneKit.Make("Localization", null, typeof(Localization)).GetComponent<Localization>().languages =
-			new[] { new TextAsset("HELLO = Hello there\nBYE = Goodbye") { name = "English" } };
+			new[] { new TextAsset("HELLO = Hello there\nBYE = Goodbye\nTAP = Tap {AttackButton}") { name = "English" } };
 		BubbleTests.Player(Vector3.zero);
-		SceneKit.Make("DialogManager", null, typeof(DialogManager));
+		BubbleTests.Sequencer();
+		SceneKit.Make("DialogManager", null, typeof(DialogManager), typeof(PauseManager), typeof(LoadingManager))
+			.GetComponent<DialogManager>().Set("_dialogButton", 0);
 		GameObject bubble = BubbleTests.Prefab("DialogBubble", typeof(DialogDisplay));
 		GameObject label = SceneKit.Make("Label", bubble.transform, typeof(UILabel), typeof(UILocalize), typeof(TypewriterEffectDialog));
 		label.GetComponent<UILabel>().font = BubbleTests.Prefab("Font", typeof(UIFont)).GetComponent<UIFont>();
-		bubble.GetComponent<DialogDisplay>().Set("_labelLocalizer", label.GetComponent<UILocalize>());
+		SceneKit.Make("Tap", bubble.transform, typeof(BoxCollider));
+		GameObject prompt = BubbleTests.Prefab("Prompt", typeof(UIAnchor));
+		SceneKit.Make("Key", prompt.transform, typeof(UISprite));
+		SceneKit.Make("Text", prompt.transform, typeof(UILabel), typeof(UITokenLocalizer)).GetComponent<UITokenLocalizer>().key = "TAP";
+		bubble.GetComponent<DialogDisplay>().Set("_labelLocalizer", label.GetComponent<UILocalize>()).Set("_inputButtonPrefab", prompt)
+			.Set("_container", SceneKit.Make("Container", bubble.transform, typeof(UISprite)).transform);
 		DialogEntry entry = ScriptableObject.CreateInstance<DialogEntry>().Set("_type", type);
 		entry.FadeOutTime = 0.5f;
 		entry.DialogStringEntries = new[]
@@ -33,10 +41,10 @@ public class DialogTests : GameTest
 			.Set("_dialogDisplayPositions", new[] { place });
 	}
 
-	static string Shown(Transform place)
+	static string Shown(Transform place, string label = "Label")
 	{
-		UILabel label = place.GetComponentInChildren<UILabel>();
-		return label != null ? label.text : null;
+		UILabel shown = place.childCount > 0 ? place.GetChild(0).GetComponentsInChildren<UILabel>().FirstOrDefault(l => l.name == label) : null;
+		return shown != null ? shown.text : null;
 	}
 
 	static bool InDialog()
@@ -68,28 +76,40 @@ public class DialogTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>A finger tapping the screen (its right half: no stick there), the touch build's attack.</summary>
+	static void Tap()
+	{
+		Vector2 at = new Vector2(Screen.width * 0.75f, Screen.height * 0.5f);
+		Input.SetTouches(new Touch(1, at, TouchPhase.Began));
+		EngineHost.Step();
+		Input.SetTouches(new Touch(1, at, TouchPhase.Ended));
+		EngineHost.Step();
+		Input.SetTouches();
+	}
+
 	[Fact]
-	public void AStaticDialogMovesOnAtEachTriggerAndStartsAgainAfterItsEnd()
+	public void ADialogWaitingForInputMovesOnWhenThePlayerTaps()
 	{
 		ShowDialog dialog = null;
 		Transform place = null;
 		GameObject door = null;
-		EngineHost.Build(() => dialog = Scene(DialogEntry.DialogType.Static, out place, out door));
+		EngineHost.Build(() => dialog = Scene(DialogEntry.DialogType.InputBased, out place, out door));
 		EngineHost.Step();
 		dialog.gameObject.Trigger(null);
 		EngineHost.RunSeconds(3f);
 		Assert.Equal("Hello there", Shown(place));
-		dialog.gameObject.Trigger(null);
+		Assert.Equal("Tap $STAP$", Shown(place, "Text"));
+		Tap();
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal("Goodbye", Shown(place));
-		dialog.gameObject.Trigger(null);
+		Tap();
+		EngineHost.RunSeconds(1f);
+		Assert.Equal("Goodbye", Shown(place));
+		Tap();
 		EngineHost.RunSeconds(1f);
 		Assert.Null(Shown(place));
+		Assert.False(InDialog());
 		Assert.True(door.activeSelf);
-		dialog.gameObject.Trigger(null);
-		EngineHost.RunSeconds(0.5f);
-		Assert.Equal("Hello there", Shown(place));
-		Assert.True(InDialog());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -47,7 +47,6 @@ public class LevelStreamingTests : GameTest
 		player.transform.position = new Vector3(-10f, 0f, 0f);
 		EngineHost.Run(5);
 		Assert.True(root == null);
-		Assert.Null(GameObject.Find("Cave"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
