@@ -38,7 +38,7 @@ public class BubbleTests : GameTest
 	/// <summary>An object that only Instantiate brings into the scene, as a prefab.</summary>
 	internal static GameObject Prefab(string name, params Type[] components)
 	{
-		GameObject shelf = GameObject.Find("Prefabs") ?? SceneKit.Make("Prefabs");
+		GameObject shelf = SceneKit.Make("Prefabs");
 		shelf.SetActive(false);
 		return SceneKit.Make(name, shelf.transform, components);
 	}
@@ -48,7 +48,7 @@ public class BubbleTests : GameTest
 	{
 		AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>().Set("_loopDuration", 8).Set("_maxVolume", 1f);
 		track.name = "Mechanic";
-		SceneKit.Make("AudioSequencer", null, typeof(AudioSequencer)).GetComponent<AudioSequencer>().Set("_allTracks", new[] { track }).Set("_saveLoadId", 1);
+		SceneKit.Make("AudioSequencer", null, typeof(AudioSequencer)).GetComponent<AudioSequencer>().Set("_allTracks", new[] { track }).Set("_saveLoadId", 1301);
 		SceneKit.Make("InstantiateManager", null, typeof(InstantiateManager));
 		return track;
 	}

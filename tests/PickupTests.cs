@@ -41,8 +41,8 @@ public class PickupTests : GameTest
 			Ground();
 			GameObject source = gate.transform.parent.Find("BubbleSource").gameObject;
 			socket = Socket<SnareSocket>("Socket", source.transform, new Vector3(0f, 1f, -3f));
-			socket.Set("_onPlugInserted", source).Set("_onPlugRemoved", source).Set("_saveLoadId", 2);
-			plug = Pickup<SnarePlug>(SceneKit.Make("Plug"), new Vector3(6f, 1f, -3f)).Set("_saveLoadId", 3);
+			socket.Set("_onPlugInserted", source).Set("_onPlugRemoved", source).Set("_saveLoadId", 1402);
+			plug = Pickup<SnarePlug>(SceneKit.Make("Plug"), new Vector3(6f, 1f, -3f)).Set("_saveLoadId", 1403);
 		});
 		EngineHost.RunSeconds(3f);
 		Assert.NotEmpty(Object.FindObjectsOfType<RandomBubble>());
@@ -75,11 +75,11 @@ public class PickupTests : GameTest
 			onInserted.GetComponent<GameObjectActivator>().Objects = new[] { door };
 			terminal = Socket<SoundTerminal>("Terminal", null, new Vector3(10f, 1f, 0f));
 			terminal.Set("_audioTrigger", SceneKit.Make("Speaker", terminal.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>())
-				.Set("_onSoundSourceInserted", onInserted).Set("_saveLoadId", 3);
+				.Set("_onSoundSourceInserted", onInserted).Set("_saveLoadId", 1412);
 			station = SceneKit.Make("Station", null, typeof(SoundStation));
 			station.transform.position = new Vector3(0f, 1f, 0f);
 			station.GetComponent<SoundStation>().Set("_soundSource", source).Set("_connectedTerminals", new[] { terminal })
-				.Set("_audioTrack", track).Set("_delayBeforeSourceSpawn", 1f).Set("_saveLoadId", 2);
+				.Set("_audioTrack", track).Set("_delayBeforeSourceSpawn", 1f).Set("_saveLoadId", 1411);
 		});
 		EngineHost.Step();
 		station.Trigger(null);
