@@ -6,8 +6,9 @@ using Xunit;
 public class DialogTests : GameTest
 {
 	/// <summary>The level's dialog set-up: the language, the player, the managers, a speech-bubble prefab (its text typed in, a
-	/// collider to tap, a button prompt), and a ShowDialog of the given kind whose end switches a door object on.</summary>
-	static ShowDialog Scene(DialogEntry.DialogType type, out Transform place, out GameObject door)
+	/// collider to tap, a button prompt), and a ShowDialog of the given kind: leaving its first entry switches the lamp on, its end
+	/// the door.</summary>
+	static ShowDialog Scene(DialogEntry.DialogType type, out Transform place, out GameObject lamp, out GameObject door)
 	{
 		SceneKit.Make("Localization", null, typeof(Localization)).GetComponent<Localization>().languages =
 			new[] { new TextAsset("HELLO = Hello there\nBYE = Goodbye\nTAP = Tap {AttackButton}") { name = "English" } };
@@ -28,17 +29,22 @@ public class DialogTests : GameTest
 		entry.FadeOutTime = 0.5f;
 		entry.DialogStringEntries = new[]
 		{
-			new DialogStringEntry { DialogStringId = "HELLO", DisplayTime = 1f, DialogPrefab = bubble.GetComponent<DialogDisplay>() },
+			new DialogStringEntry { DialogStringId = "HELLO", DisplayTime = 1f, DialogPrefab = bubble.GetComponent<DialogDisplay>(), DialogTrigger = "lamp" },
 			new DialogStringEntry { DialogStringId = "BYE", DisplayTime = 1f, DialogPrefab = bubble.GetComponent<DialogDisplay>() },
 		};
 		place = SceneKit.Make("Above").transform;
-		door = SceneKit.Make("Door");
-		door.SetActive(false);
-		GameObject end = SceneKit.Make("OnEnd", null, typeof(GameObjectActivator));
-		end.GetComponent<GameObjectActivator>().Objects = new[] { door };
 		return SceneKit.Make("ShowDialog", null, typeof(ShowDialog)).GetComponent<ShowDialog>().Set("_dialogEntry", entry)
-			.Set("_onDialogEnd", end).Set("_triggerStrings", new string[0]).Set("_triggers", new GameObject[0])
-			.Set("_dialogDisplayPositions", new[] { place });
+			.Set("_onDialogEnd", SwitchOn(door = SceneKit.Make("Door"))).Set("_triggerStrings", new[] { "lamp" })
+			.Set("_triggers", new[] { SwitchOn(lamp = SceneKit.Make("Lamp")) }).Set("_dialogDisplayPositions", new[] { place });
+	}
+
+	/// <summary>The object, switched off, and an action that switches it on.</summary>
+	static GameObject SwitchOn(GameObject target)
+	{
+		target.SetActive(false);
+		GameObject action = SceneKit.Make("SwitchOn", null, typeof(GameObjectActivator));
+		action.GetComponent<GameObjectActivator>().Objects = new[] { target };
+		return action;
 	}
 
 	static string Shown(Transform place, string label = "Label")
@@ -57,8 +63,8 @@ public class DialogTests : GameTest
 	{
 		ShowDialog dialog = null;
 		Transform place = null;
-		GameObject door = null;
-		EngineHost.Build(() => dialog = Scene(DialogEntry.DialogType.TimeBased, out place, out door));
+		GameObject lamp = null, door = null;
+		EngineHost.Build(() => dialog = Scene(DialogEntry.DialogType.TimeBased, out place, out lamp, out door));
 		EngineHost.Step();
 		dialog.gameObject.Trigger(null);
 		EngineHost.Run(5);
@@ -67,8 +73,10 @@ public class DialogTests : GameTest
 		Assert.Equal("Hello there", Shown(place));
 		Assert.Null(place.GetComponentInChildren<TypewriterEffectDialog>());
 		Assert.True(InDialog());
+		Assert.False(lamp.activeSelf);
 		EngineHost.RunSeconds(1f);
 		Assert.Equal("Goodbye", Shown(place));
+		Assert.True(lamp.activeSelf);
 		EngineHost.RunSeconds(1.5f);
 		Assert.Null(Shown(place));
 		Assert.False(InDialog());
@@ -92,8 +100,8 @@ public class DialogTests : GameTest
 	{
 		ShowDialog dialog = null;
 		Transform place = null;
-		GameObject door = null;
-		EngineHost.Build(() => dialog = Scene(DialogEntry.DialogType.InputBased, out place, out door));
+		GameObject lamp = null, door = null;
+		EngineHost.Build(() => dialog = Scene(DialogEntry.DialogType.InputBased, out place, out lamp, out door));
 		EngineHost.Step();
 		dialog.gameObject.Trigger(null);
 		EngineHost.RunSeconds(3f);
