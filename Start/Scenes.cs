@@ -16,7 +16,7 @@ public static class Scenes
 
 	/// <summary>The project's layers, by the names the code asks for.</summary>
 	static readonly string[] Layers = { "Player", "PlayerTrigger", "PlayerTeleport", "PlayerFrozen", "Wall", "Enemies", "Collectable",
-		"AudioTrigger", "FallingStones", "Foreground", "GUI", "Touch" };
+		"AudioTrigger", "FallingStones", "Foreground", "GUI", "Touch", "Beatbuddy_Sprite" };
 
 	public static void Register()
 	{
