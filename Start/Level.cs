@@ -70,6 +70,8 @@ public static class Level
 		PlayerInteractions player = Player(prefabs.transform, snare);
 		MainCamera();
 		Hud(player, managers.GetComponent<PostEffectManagerHurt>());
+		Stroke(player);
+		BeatmobileGun(player, audio.GetComponent<AudioSequencer>(), track, snare);
 
 		Checkpoint chapter = Checkpoint("Checkpoint_Chapter_0", Vector3.zero, part, track);
 		Checkpoint second = Checkpoint("Checkpoint_1", new Vector3(CheckpointX, 0f, 0f), part, track);
@@ -98,6 +100,7 @@ public static class Level
 		end.GetComponent<BoxCollider>().isTrigger = true;
 		end.GetComponent<BoxCollider>().size = new Vector3(1f, 4f, 20f);
 		end.GetComponent<LevelComplete>().Set("_levelToLoad", Scenes.First).Set("_backToMenu", true).Set("_timeToChangeLevel", 1f);
+		BeatmobileSection(root.transform);
 	}
 
 	/// <summary>
@@ -199,7 +202,11 @@ public static class Level
 		{
 			GameObject pad = Make(pads[i].TrimStart('_'), go.transform, typeof(GUITexture), typeof(JoystickS));
 			pad.GetComponent<GUITexture>().pixelInset = new Rect(10f + 60f * i, 10f, 50f, 50f);
-			manager.Set(pads[i], pad.GetComponent<JoystickS>());
+			// Pads take only the touches that begin on them (a stick would take any on the left half).
+			JoystickS joystick = pad.GetComponent<JoystickS>();
+			joystick.touchPad = joystick.forceTouchZone = true;
+			joystick.touchZone = pad.GetComponent<GUITexture>().pixelInset;
+			manager.Set(pads[i], joystick);
 		}
 		return manager;
 	}
@@ -489,5 +496,79 @@ public static class Level
 			a.AddClip(Clip("Record"), "Record");
 			return a;
 		}).ToArray();
+	}
+
+	/// <summary>Beatbuddy's stroke: a push along the stroke that fades out in half a second, and a drag that slows him.</summary>
+	static void Stroke(PlayerInteractions player)
+	{
+		player.GetComponentInChildren<HSMBBStateStroke>()
+			.Set("_inputForceMultiplier", new AnimationCurve(new Keyframe(0f, 20f), new Keyframe(0.5f, 0f)))
+			.Set("_dragForce", new AnimationCurve(new Keyframe(0f, 3f), new Keyframe(0.5f, 0f)));
+	}
+
+	// ---- The Beatmobile section, left of the start ----
+
+	public const float TransferX = -4f;
+	public const float TransferBackX = -26f;
+	public const float TargetX = -20f;
+	public static readonly Vector3 BeatmobileStart = new Vector3(-30f, 0f, 0f);
+	public static readonly Vector3 BeatbuddyReturn = new Vector3(-10f, 0f, 0f);
+
+	/// <summary>The tracks the part's transfer stations play (the part's scene refers to the level's assets).</summary>
+	static AudioTrack ThemeTrack, SnareTrack, TransferTrack;
+
+	/// <summary>
+	/// The Beatmobile's gun (its heat follows the snare track's notes; each note shot fires a bullet
+	/// from the emitter beside it), the heat display on the Beatmobile's panel, and the transfer
+	/// track, known to the sequencer.
+	/// </summary>
+	static void BeatmobileGun(PlayerInteractions player, AudioSequencer sequencer, AudioTrack theme, AudioTrack snare)
+	{
+		ThemeTrack = theme;
+		SnareTrack = snare;
+		TransferTrack = Track("Mine_Transfer", 4);
+		sequencer.Set("_allTracks", ((AudioTrack[])sequencer.Get("_allTracks")).Append(TransferTrack).ToArray());
+		Make("InstantiateManager", null, typeof(InstantiateManager));
+		GameObject bullet = GameObject.Prefab("BeatmobileBullet");
+		bullet.AddComponent<Rigidbody>().useGravity = false;
+		bullet.AddComponent<SphereCollider>().isTrigger = true;
+		bullet.AddComponent<Projectile>().Set("_speed", 30f).Set("_timeToLive", 0.5f);
+		GameObject bm = player.GetComponentInChildren<HSMBeatmobileVehicle>().gameObject;
+		GameObject gun = Make("Gun", bm.transform, typeof(BeatmobileGunOverheatProtection), typeof(ProjectileEmitter));
+		gun.GetComponent<BeatmobileGunOverheatProtection>().Set("_sound", snare).Set("_noteOnDuration", 0.2f).Set("_maxShootTime", 2f)
+			.ObjectsToTrigger = new[] { gun };
+		gun.GetComponent<ProjectileEmitter>().Set("_projectile", bullet.GetComponent<Projectile>()).Set("_direction", new Vector2(1f, 0f))
+			.Set("_onlyHitLayers", (LayerMask)LayerMask.GetMask("Enemies", "Wall")).Set("_singleHit", true).Set("_impactDamage", 1f);
+		Transform panel = ((UIPanel)player.Get("_beatmobilePanel")).transform;
+		Make("GunHeat", panel, typeof(UISlider), typeof(BeatmobileGunOverheatDisplay));
+	}
+
+	/// <summary>
+	/// A transfer station that turns Beatbuddy into the Beatmobile (a bar of countdown, then the swap
+	/// under a fade), a station ahead of it that turns the Beatmobile back, and a rock beyond to shoot.
+	/// </summary>
+	static void BeatmobileSection(Transform part)
+	{
+		Transfer("ToBeatmobile", part, TransferX, PlayerState.Beatmobile, BeatmobileStart, SnareTrack);
+		Transfer("ToBeatbuddy", part, TransferBackX, PlayerState.Beatbuddy, BeatbuddyReturn, ThemeTrack);
+		GameObject rock = Make("Rock", part, typeof(BoxCollider), typeof(Shootable));
+		rock.layer = LayerMask.NameToLayer("Enemies");
+		rock.transform.position = new Vector3(TargetX, 0f, 0f);
+		GameObject crumble = Make("Crumble", rock.transform, typeof(GameObjectActivator));
+		crumble.GetComponent<GameObjectActivator>().Set("_objects", new[] { rock }).Set("_state", ToggleType.Toggle);
+		rock.GetComponent<Shootable>().Set("_health", 3f).Set("_onLostAllHealth", crumble);
+	}
+
+	static void Transfer(string name, Transform part, float x, PlayerState to, Vector3 arrival, AudioTrack music)
+	{
+		GameObject go = Make(name, part, typeof(BoxCollider), typeof(PlayerStateTransfer));
+		go.transform.position = new Vector3(x, 0f, 0f);
+		go.GetComponent<BoxCollider>().isTrigger = true;
+		go.GetComponent<BoxCollider>().size = new Vector3(1f, 4f, 20f);
+		Transform at = Make("Arrival", go.transform).transform;
+		at.position = arrival;
+		PlayerStateTransfer transfer = go.GetComponent<PlayerStateTransfer>().Set("_changeToPlayerState", to).Set("_position", at)
+			.Set("_audioTrackToPlayDuringTransfer", TransferTrack);
+		transfer.AudioTracksToStartAfterTransferWithVolume.Add(new PlayerStateTransfer.AudioTrackHolder { AudioTrack = music });
 	}
 }

@@ -8,7 +8,7 @@ using UnityEngine;
 /// controls are JoystickS children: the Movement stick and the A, B, X, RB and pause pads, whose
 /// fingers are latched (TouchRaycastManager ignores those). A free finger (not latched, not eaten
 /// by a touch marker) sets a tap target: the player is steered toward it (ScreenMovement, at full
-/// length from _maxDistance pixels) until arriving or CancelTapMovement; with rotational input the
+/// length from _maxDistance pixels, at least _minStrength) until arriving or CancelTapMovement; with rotational input the
 /// steering lasts only while that finger stays down. Lifting it within _tapTime is a tap: an
 /// attack (ButtonStateX for one frame), and two taps in a row raise DoubleTap. A second free finger
 /// is a two finger tap instead. Touches are read in LateUpdate, after the controls and
@@ -68,6 +68,9 @@ public class TouchInputManager : Singleton<TouchInputManager>
 	/// </summary>
 	[SerializeField]
 	private float _arriveDistance = 20f;
+
+	[SerializeField]
+	private float _minStrength = 0.4f;
 
 	[SerializeField]
 	private float _tapTime = 0.25f;
@@ -375,6 +378,8 @@ public class TouchInputManager : Singleton<TouchInputManager>
 			return;
 		}
 		TouchPlayerDistance = distance;
-		ScreenMovement = distance < _arriveDistance ? Vector2.zero : difference.normalized * Mathf.Min(distance / _maxDistance, 1f);
+		// Never shorter than _minStrength: the swim takes no direction shorter than about 0.32, and the
+		// player would stop short of the target without arriving.
+		ScreenMovement = distance < _arriveDistance ? Vector2.zero : difference.normalized * Mathf.Clamp(distance / _maxDistance, _minStrength, 1f);
 	}
 }
