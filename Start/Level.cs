@@ -11,8 +11,8 @@ using static SceneKit;
 /// The first level, "Level_1_Mine_loader", as its scene file would hold it: the level's managers,
 /// the player (Beatbuddy and the Beatmobile with their state machines and animation), the camera,
 /// the HUD and complete screen, two checkpoints (each a chapter start), and one level part (a scene
-/// loaded additively) holding a music zone, a punch tutorial zone, a beatpoint and the level end. The
-/// player starts at the origin; the level runs along +x.
+/// loaded additively) holding a music zone, a punch tutorial zone, a beatpoint and the level end, and
+/// left of the start a Beatmobile section. The player starts at the origin; the level runs along +x.
 /// </summary>
 public static class Level
 {

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using Ngui;
 using UnityEngine;
 using Xunit;
@@ -121,6 +122,34 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
+	public void AHitHurtsBeatbuddyAndALethalOneKillsHimUntilHeRespawns()
+	{
+		Level.Open();
+		PlayerInteractions player = PlayerInteractions.Instance;
+		var values = PlayerPollingStation.Instance.PlayerValues;
+		Hold(800f);
+		Assert.True(RunUntil(() => State is HSMBBStateIdle, 5f));
+
+		// A hit: Hurt, then Idle again, the damage taken off the health.
+		player.ReceiveDamage(5f, null);
+		Assert.True(RunUntil(() => State is HSMBBStateHurt, 0.1f));
+		Assert.True(RunUntil(() => State is HSMBBStateIdle, 1f));
+		Assert.Equal(player.StartHealthPoints - 5f, values.Get(PlayerValuesPollingTypeFloat.Health));
+		// While invulnerable, only a hit of 5000 or more counts; that one kills.
+		values.Set(PlayerValuesPollingTypeBool.Invulnerable, true, null);
+		player.ReceiveDamage(100f, null);
+		EngineHost.Run(5);
+		Assert.IsType<HSMBBStateIdle>(State);
+		player.ReceiveDamage(5000f, null);
+		Assert.True(RunUntil(() => State is HSMBBStateDie, 0.1f));
+		// He comes back at the chapter's checkpoint, alive and idle.
+		Assert.True(RunUntil(() => State is HSMBBStateIdle, 10f));
+		Assert.False(values.Get(PlayerValuesPollingTypeBool.IsDead));
+		Assert.Equal(Vector3.zero, player.Player.transform.position);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void PolledValuesAreReadOnceAFrameAndAPressIsKeptUntilAFixedStepReadsIt()
 	{
 		Level.Open(1);
@@ -155,11 +184,38 @@ public class PlayerTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	static void PressPadA()
+	/// <summary>Pad A touched for one frame, beside any fingers held.</summary>
+	static void PressPadA(params Touch[] held)
 	{
-		Finger(95f, 35f, TouchPhase.Began);
+		Input.SetTouches(held.Append(new Touch(1, new Vector2(95f, 35f), TouchPhase.Began)).ToArray());
 		EngineHost.Step();
-		Finger(95f, 35f, TouchPhase.Ended);
+		Input.SetTouches(held.Append(new Touch(1, new Vector2(95f, 35f), TouchPhase.Ended)).ToArray());
 		EngineHost.Step();
+	}
+
+	[Fact]
+	public void TheBeatmobileDashesOnlyInASnareNotesWindow()
+	{
+		Level.Open();
+		Hold(520f);
+		Assert.True(RunUntil(() => PlayerInteractions.Instance.State == PlayerState.Beatmobile, 5f));
+		Assert.True(RunUntil(() => !PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.Invulnerable), 3f));
+		// A finger held left of the Beatmobile drives it on the beat (the transfer started the snare track).
+		Touch drive = new Touch(0, new Vector2(200f, 360f), TouchPhase.Stationary);
+		Finger(200f, 360f, TouchPhase.Began);
+		EngineHost.RunSeconds(0.2f);
+		Assert.IsType<HSMBMStateBeat>(State);
+		HSMBMTBeatToSnare toSnare = HSMBMStateBeat.Instance.GetComponent<HSMBMTBeatToSnare>();
+
+		// Between the notes the action button does nothing; in a note's window it starts a snare dash, which ends back on the beat.
+		Assert.True(RunUntil(() => (float)toSnare.Get("_onBeat") < -0.2f, 2f));
+		PressPadA(drive);
+		EngineHost.Run(5);
+		Assert.IsType<HSMBMStateBeat>(State);
+		Assert.True(RunUntil(() => (float)toSnare.Get("_onBeat") > 0.3f, 2f));
+		PressPadA(drive);
+		Assert.True(RunUntil(() => State is HSMBMStateSnare, 0.1f));
+		Assert.True(RunUntil(() => State is HSMBMStateBeat, 1f));
+		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -8,11 +8,11 @@ using UnityEngine;
 /// controls are JoystickS children: the Movement stick and the A, B, X, RB and pause pads, whose
 /// fingers are latched (TouchRaycastManager ignores those). A free finger (not latched, not eaten
 /// by a touch marker) sets a tap target: the player is steered toward it (ScreenMovement, at full
-/// length from _maxDistance pixels, at least _minStrength) until arriving or CancelTapMovement; with rotational input the
-/// steering lasts only while that finger stays down. Lifting it within _tapTime is a tap: an
-/// attack (ButtonStateX for one frame), and two taps in a row raise DoubleTap. A second free finger
-/// is a two finger tap instead. Touches are read in LateUpdate, after the controls and
-/// TouchRaycastManager have seen them.
+/// length from _maxDistance pixels, never below _minStrength) until arriving or CancelTapMovement;
+/// with rotational input the steering lasts only while that finger stays down. Lifting it within
+/// _tapTime is a tap: an attack (ButtonStateX for one frame), and two taps in a row raise DoubleTap.
+/// A second free finger is a two finger tap instead. Touches are read in LateUpdate, after the
+/// controls and TouchRaycastManager have seen them.
 /// </summary>
 public class TouchInputManager : Singleton<TouchInputManager>
 {
