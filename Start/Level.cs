@@ -21,6 +21,8 @@ public static class Level
 	public const float CheckpointX = 10f;
 	public const float BeatpointX = 5f;
 	public const float EndX = 16f;
+	/// <summary>Distance of the spikes beside the path (at -z, from the start to the second checkpoint); a health drop lies 3 further.</summary>
+	public const float HazardZ = 4f;
 
 	/// <summary>The track of the part's music zone (the part's scene refers to the level's asset).</summary>
 	static AudioTrack MusicZoneTrack;
@@ -75,6 +77,7 @@ public static class Level
 		Checkpoint second = Checkpoint("Checkpoint_1", new Vector3(CheckpointX, 0f, 0f), part, track);
 		managers.GetComponent<CheckpointManager>().Set("_allCheckpoints", new List<Checkpoint> { chapter, second });
 		managers.GetComponent<ChapterManager>().Set("_chapters", new List<Checkpoint> { chapter, second });
+		Progress(managers);
 	}
 
 	/// <summary>The level part: tagged "LevelPart", named as its scene; found by DynLevelPart after the additive load.</summary>
@@ -98,6 +101,7 @@ public static class Level
 		end.GetComponent<BoxCollider>().isTrigger = true;
 		end.GetComponent<BoxCollider>().size = new Vector3(1f, 4f, 20f);
 		end.GetComponent<LevelComplete>().Set("_levelToLoad", Scenes.First).Set("_backToMenu", true).Set("_timeToChangeLevel", 1f);
+		ProgressPart(root.transform);
 	}
 
 	/// <summary>
@@ -489,5 +493,54 @@ public static class Level
 			a.AddClip(Clip("Record"), "Record");
 			return a;
 		}).ToArray();
+	}
+
+	// ---- Collectables, health, records ----
+
+	/// <summary>The health pickup that the part's health drop spawns (a prefab of the level).</summary>
+	static HealthCollectable HealthPickup;
+
+	/// <summary>The health drop's odds, the healthbar (five segments) on Beatbuddy's panel, the health pickup prefab.</summary>
+	static void Progress(GameObject managers)
+	{
+		managers.AddComponent<HealthProbabilityManager>();
+		Transform bar = Make("Healthbar", GameObject.Find("BeatbuddyPanel").transform, typeof(Healthbar)).transform;
+		bar.GetComponent<Healthbar>().Set("_sliders", Enumerable.Range(0, 5).Select(i =>
+		{
+			GameObject slider = Make("Segment" + i, bar, typeof(UISlider));
+			Make("Highlight", slider.transform, typeof(UISprite));
+			return slider.GetComponent<UISlider>();
+		}).ToArray());
+		GameObject pickup = GameObject.Prefab("HealthPickup");
+		pickup.AddComponent<SphereCollider>().radius = 0.5f;
+		pickup.AddComponent<Rigidbody>().useGravity = false;
+		pickup.GetComponent<Rigidbody>().drag = 4f;
+		pickup.layer = LayerMask.NameToLayer("Collectable");
+		HealthPickup = pickup.AddComponent<HealthCollectable>();
+	}
+
+	/// <summary>
+	/// The part's progress objects: the beatpoint destroys itself when collected (saved, so it stays gone) and counts
+	/// a stat; spikes and a health drop beside the path (at -z); the level end unlocks the level's achievement.
+	/// </summary>
+	static void ProgressPart(Transform root)
+	{
+		GameObject beatpoint = root.Find("Beatpoint").gameObject;
+		beatpoint.AddComponent<DestroyableSave>().SaveLoadID = 7;
+		beatpoint.AddComponent<Destroy>().Set("_object", beatpoint);
+		beatpoint.AddComponent<IncrementStat>().Set("_stat", Stats.BeatCount).Set("_amount", 1f);
+		beatpoint.GetComponent<BeatpointCollectable>().Set("_onCollect", beatpoint);
+		GameObject spikes = Zone("Spikes", root, new Vector3(CheckpointX / 2f, 0f, -HazardZ), typeof(BeatBuddyHurt));
+		spikes.GetComponent<BeatBuddyHurt>().Set("_damage", 10);
+		GameObject drop = Zone("HealthDrop", root, new Vector3(CheckpointX / 2f, 0f, -HazardZ - 3f), typeof(HealthDrop), typeof(Destroy));
+		drop.GetComponent<HealthDrop>().Set("_collectablePrefab", HealthPickup);
+		drop.GetComponent<Destroy>().Set("_object", drop);
+		foreach (GameObject zone in new[] { spikes, drop })
+		{
+			zone.GetComponent<BoxCollider>().size = new Vector3(CheckpointX, 4f, 1f);
+		}
+		GameObject achievement = Make("Achievement", root.Find("LevelEnd"), typeof(UnlockAchievement));
+		achievement.GetComponent<UnlockAchievement>().Set("_achievement", Achievement.Level_1);
+		root.Find("LevelEnd").GetComponent<LevelComplete>().Set("_onTransferFinished", achievement);
 	}
 }

@@ -1,9 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// Achievement facade. Goes to Game Center through IOSManager when it runs; otherwise (no
-/// platform service here) unlocks are kept in PlayerPrefs as "achievement" + name, beside the
-/// "stat" + name counts that IOSManager keeps there.
+/// Achievement and stat facade. Goes to Game Center through IOSManager when it runs; otherwise (no
+/// platform service here) unlocks are kept in PlayerPrefs as "achievement" + name, and stat counts
+/// as "stat" + name, where IOSManager keeps them too.
 /// </summary>
 public static class Achievements
 {
@@ -19,6 +19,16 @@ public static class Achievements
 			PlayerPrefs.SetInt("achievement" + achievement, 1);
 			Debug.Log("Achievement unlocked: " + achievement);
 		}
+	}
+
+	public static void IncrementStat(Stats stat, float amount)
+	{
+		if (IOSManager.HaveInstance)
+		{
+			IOSManager.Instance.IncrementStat(stat, amount);
+			return;
+		}
+		PlayerPrefs.SetInt("stat" + stat, PlayerPrefs.GetInt("stat" + stat, 0) + Mathf.RoundToInt(amount));
 	}
 
 	public static void ResetStatsAndAchievements()

@@ -17,7 +17,8 @@ namespace GameMaster
 		/// <summary>
 		/// Runs action after delay seconds of game time, or of the audio clock (which runs on while the
 		/// game is paused) when sceneMusicTimed; a delay of zero or less runs it on the next frame, never
-		/// inside this call. It runs on DelayExecInstance, so it outlives the caller. With
+		/// inside this call. It runs on DelayExecInstance, so it runs while the caller is inactive (not
+		/// once the caller is destroyed). With
 		/// ignoreIfAlreadyDelayed, the call is dropped while an equal one (same method and target) of this
 		/// caller is still waiting.
 		/// </summary>
@@ -39,7 +40,7 @@ namespace GameMaster
 		/// </summary>
 		public static void DelayExecSpecial(this MonoBehaviour caller, float delay, Action action, bool sceneMusicTimed = false)
 		{
-			caller.StartCoroutine(Delayed(delay, sceneMusicTimed, action, null));
+			caller.StartCoroutine(Delayed(caller, delay, sceneMusicTimed, action, null));
 		}
 
 		/// <summary>
@@ -79,10 +80,10 @@ namespace GameMaster
 				return;
 			}
 			pending.Add(call);
-			DelayExecInstance.Instance.StartCoroutine(Delayed(delay, sceneMusicTimed, call, pending));
+			DelayExecInstance.Instance.StartCoroutine(Delayed(caller, delay, sceneMusicTimed, call, pending));
 		}
 
-		private static IEnumerator Delayed(float delay, bool sceneMusicTimed, Delegate call, List<Delegate> pending)
+		private static IEnumerator Delayed(MonoBehaviour caller, float delay, bool sceneMusicTimed, Delegate call, List<Delegate> pending)
 		{
 			int frame = Time.frameCount;
 			double end = Now(sceneMusicTimed) + delay;
@@ -93,6 +94,11 @@ namespace GameMaster
 			if (pending != null)
 			{
 				pending.Remove(call);
+			}
+			// A caller destroyed meanwhile (its scene left) has its call dropped, as its own coroutine would be.
+			if (caller == null)
+			{
+				yield break;
 			}
 			if (call is Action action)
 			{

@@ -189,8 +189,9 @@ public static class SaveManager
 	}
 
 	/// <summary>
-	/// Reads the save and loads its level through the loading screen; the level's CheckpointManager
-	/// then asks GetLoadedFromDiskCheckpoint and restores.
+	/// Reads the save and loads its level through the loading screen (also from inside a level, where
+	/// the loading screen is gone: the level must not start before the restore); the level's
+	/// CheckpointManager then asks GetLoadedFromDiskCheckpoint and restores.
 	/// </summary>
 	public static void LoadFromDisk()
 	{
@@ -212,11 +213,6 @@ public static class SaveManager
 		_loadedFromDisk = saveFile;
 		IsBeatmobile = saveFile.IsBeatmobile;
 		Debug.Log(string.Format("Load savegame: level {0}, checkpoint {1}", saveFile.Level, saveFile.Checkpoint));
-		if (LoadingManager.Instance == null)
-		{
-			Application.LoadLevel(saveFile.Level.Split('@')[0]);
-			return;
-		}
 		GameObject gameObject = new GameObject();
 		gameObject.hideFlags = HideFlags.HideAndDontSave;
 		UnityEngine.Object.DontDestroyOnLoad(gameObject);

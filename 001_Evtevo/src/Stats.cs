@@ -37,11 +37,11 @@ public class UserStats
                                  };
 
     /// <summary>
-    /// The amount is discarded; incrementing has no effect.
+    /// Counted by the platform's stats (Achievements).
     /// </summary>
     public static void IncrementStat(Stat stat,float amount)
     {
-       
+       Achievements.IncrementStat(stat.Stats, amount);
     }
 
 }

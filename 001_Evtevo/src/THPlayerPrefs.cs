@@ -48,8 +48,16 @@ public static class THPlayerPrefs
 		return Prefs.Strings.TryGetValue(key, out value) ? value : defaultValue;
 	}
 
+	/// <summary>
+	/// Setting the value a key already holds changes nothing, so nothing is written.
+	/// </summary>
 	public static void SetInt(string key, int value)
 	{
+		int old;
+		if (Prefs.Ints.TryGetValue(key, out old) && old == value)
+		{
+			return;
+		}
 		Prefs.Strings.Remove(key);
 		Prefs.Ints[key] = value;
 		Changed();
@@ -57,6 +65,11 @@ public static class THPlayerPrefs
 
 	public static void SetString(string key, string value)
 	{
+		string old;
+		if (Prefs.Strings.TryGetValue(key, out old) && old == (value ?? string.Empty))
+		{
+			return;
+		}
 		Prefs.Ints.Remove(key);
 		Prefs.Strings[key] = value ?? string.Empty;
 		Changed();
