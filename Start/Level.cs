@@ -500,7 +500,7 @@ public static class Level
 	/// <summary>The health pickup that the part's health drop spawns (a prefab of the level).</summary>
 	static HealthCollectable HealthPickup;
 
-	/// <summary>The health drop's odds, the healthbar (five segments) on Beatbuddy's panel, the health pickup prefab.</summary>
+	/// <summary>The health drop's odds, the healthbar (five segments) on Beatbuddy's panel, the health pickup prefab (an asset, made once).</summary>
 	static void Progress(GameObject managers)
 	{
 		managers.AddComponent<HealthProbabilityManager>();
@@ -511,6 +511,10 @@ public static class Level
 			Make("Highlight", slider.transform, typeof(UISprite));
 			return slider.GetComponent<UISlider>();
 		}).ToArray());
+		if (HealthPickup != null)
+		{
+			return;
+		}
 		GameObject pickup = GameObject.Prefab("HealthPickup");
 		pickup.AddComponent<SphereCollider>().radius = 0.5f;
 		pickup.AddComponent<Rigidbody>().useGravity = false;
