@@ -86,7 +86,8 @@ public class ProgressTests : GameTest
 		RunUntil(() => CompleteScreenGUI.Instance.CurrentStep == CompleteScreenGUI.CompleteGuiStep.Finished);
 		int[] times = { LevelTimeManager.Instance.GetChapterTime(0), LevelTimeManager.Instance.GetChapterTime(1) };
 		Assert.All(times, t => Assert.True(t > 0));
-		Assert.Equal(string.Format("0 MIN {0:00} SEC", times.Sum()), ((UILabel)CompleteScreenGUI.Instance.Get("_timeNumberLabelTouch")).text);
+		Assert.Equal(string.Format("0 {0} {1:00} {2}", Localization.Localize("MIN"), times.Sum(), Localization.Localize("SEC")),
+			((UILabel)CompleteScreenGUI.Instance.Get("_timeNumberLabelTouch")).text);
 		Assert.Equal("1 / 1", ((UILabel)CompleteScreenGUI.Instance.Get("_beatpointsNumberLabelTouch")).text);
 
 		EngineHost.RunSeconds(1.5f);
