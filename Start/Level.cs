@@ -98,10 +98,7 @@ public static class Level
 		beatpoint.GetComponent<Rigidbody>().useGravity = false;
 		beatpoint.GetComponent<BeatpointCollectable>().Set("_enablePlayerFindBehaviour", false).Id = 1;
 		beatpoint.layer = LayerMask.NameToLayer("Collectable");
-		GameObject end = Make("LevelEnd", root.transform, typeof(BoxCollider), typeof(LevelComplete));
-		end.transform.position = new Vector3(EndX, 0f, 0f);
-		end.GetComponent<BoxCollider>().isTrigger = true;
-		end.GetComponent<BoxCollider>().size = new Vector3(1f, 4f, 20f);
+		GameObject end = Box("LevelEnd", root.transform, new Vector3(EndX, 0f, 0f), typeof(LevelComplete));
 		end.GetComponent<LevelComplete>().Set("_levelToLoad", Scenes.First).Set("_backToMenu", true).Set("_timeToChangeLevel", 1f);
 		BeatmobileSection(root.transform);
 		ProgressPart(root.transform);
@@ -145,11 +142,18 @@ public static class Level
 	/// <summary>A trigger box that runs the actions on its own object when the player touches it.</summary>
 	static GameObject Zone(string name, Transform parent, Vector3 at, params Type[] actions)
 	{
-		GameObject go = Make(name, parent, new[] { typeof(BoxCollider), typeof(OnPlayerTouch) }.Concat(actions).ToArray());
+		GameObject go = Box(name, parent, at, new[] { typeof(OnPlayerTouch) }.Concat(actions).ToArray());
+		go.GetComponent<OnPlayerTouch>().ObjectsToTrigger = new[] { go };
+		return go;
+	}
+
+	/// <summary>A trigger box across the path (1 wide, 20 deep) at the point, holding the components.</summary>
+	static GameObject Box(string name, Transform parent, Vector3 at, params Type[] components)
+	{
+		GameObject go = Make(name, parent, new[] { typeof(BoxCollider) }.Concat(components).ToArray());
 		go.transform.position = at;
 		go.GetComponent<BoxCollider>().isTrigger = true;
 		go.GetComponent<BoxCollider>().size = new Vector3(1f, 4f, 20f);
-		go.GetComponent<OnPlayerTouch>().ObjectsToTrigger = new[] { go };
 		return go;
 	}
 
@@ -565,10 +569,7 @@ public static class Level
 
 	static void Transfer(string name, Transform part, float x, PlayerState to, Vector3 arrival, AudioTrack music)
 	{
-		GameObject go = Make(name, part, typeof(BoxCollider), typeof(PlayerStateTransfer));
-		go.transform.position = new Vector3(x, 0f, 0f);
-		go.GetComponent<BoxCollider>().isTrigger = true;
-		go.GetComponent<BoxCollider>().size = new Vector3(1f, 4f, 20f);
+		GameObject go = Box(name, part, new Vector3(x, 0f, 0f), typeof(PlayerStateTransfer));
 		Transform at = Make("Arrival", go.transform).transform;
 		at.position = arrival;
 		PlayerStateTransfer transfer = go.GetComponent<PlayerStateTransfer>().Set("_changeToPlayerState", to).Set("_position", at)
