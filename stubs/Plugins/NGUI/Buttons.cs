@@ -41,15 +41,6 @@ namespace AnimationOrTween
 		DoNotDisable = 0,
 		DisableAfterForward = 1
 	}
-
-	internal static class Triggers
-	{
-		/// <summary>Whether an event of this kind (hover, press or activate) with this state fires the trigger.</summary>
-		internal static bool Fires(Trigger trigger, Trigger kind, bool state)
-		{
-			return trigger == kind || trigger == (Trigger)((int)kind + (state ? 1 : 2));
-		}
-	}
 }
 
 /// <summary>Tints its target (a widget, renderer or light) on hover and press.</summary>
@@ -341,58 +332,25 @@ public class UIButtonSound : MonoBehaviour
 	}
 }
 
-/// <summary>Plays the tweens of a target (of one tween group) when the button is clicked, hovered, pressed...</summary>
-public class UIButtonTween : MonoBehaviour
+/// <summary>What UIButtonTween and UIButtonPlayAnimation share: the event that plays them (click, hover, press...) and how they play.</summary>
+public abstract class UIButtonTrigger : MonoBehaviour
 {
-	public GameObject tweenTarget;
-	public int tweenGroup;
 	public Trigger trigger = Trigger.OnClick;
 	public Direction playDirection = Direction.Forward;
 	public bool resetOnPlay;
 	public EnableCondition ifDisabledOnPlay = EnableCondition.DoNothing;
 	public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
-	public bool includeChildren;
 	public GameObject eventReceiver;
 	public string callWhenFinished;
-	UITweener[] _tweens;
-	bool _started;
-	bool _highlighted;
-
-	void Start()
-	{
-		_started = true;
-		if (tweenTarget == null)
-		{
-			tweenTarget = gameObject;
-		}
-	}
-
-	void OnEnable()
-	{
-		if (_started && _highlighted)
-		{
-			OnHover(UICamera.IsHighlighted(gameObject));
-		}
-	}
 
 	void OnHover(bool isOver)
 	{
-		if (enabled)
-		{
-			if (Triggers.Fires(trigger, Trigger.OnHover, isOver))
-			{
-				Play(isOver);
-			}
-			_highlighted = isOver;
-		}
+		Fire(Trigger.OnHover, isOver);
 	}
 
 	void OnPress(bool isPressed)
 	{
-		if (enabled && Triggers.Fires(trigger, Trigger.OnPress, isPressed))
-		{
-			Play(isPressed);
-		}
+		Fire(Trigger.OnPress, isPressed);
 	}
 
 	void OnClick()
@@ -413,9 +371,48 @@ public class UIButtonTween : MonoBehaviour
 
 	void OnActivate(bool isActive)
 	{
-		if (enabled && Triggers.Fires(trigger, Trigger.OnActivate, isActive))
+		Fire(Trigger.OnActivate, isActive);
+	}
+
+	/// <summary>Plays when an event of this kind (hover, press or activate) with this state fires the trigger.</summary>
+	void Fire(Trigger kind, bool state)
+	{
+		if (enabled && (trigger == kind || trigger == (Trigger)((int)kind + (state ? 1 : 2))))
 		{
-			Play(isActive);
+			Play(state);
+		}
+	}
+
+	/// <summary>Whether the target is active, or was inactive and is activated to play (EnableThenPlay).</summary>
+	protected bool Ready(GameObject go)
+	{
+		if (!NGUITools.GetActive(go))
+		{
+			if (ifDisabledOnPlay != EnableCondition.EnableThenPlay)
+			{
+				return false;
+			}
+			NGUITools.SetActive(go, true);
+		}
+		return true;
+	}
+
+	public abstract void Play(bool forward);
+}
+
+/// <summary>Plays the tweens of a target (of one tween group) when the button is clicked, hovered, pressed...</summary>
+public class UIButtonTween : UIButtonTrigger
+{
+	public GameObject tweenTarget;
+	public int tweenGroup;
+	public bool includeChildren;
+	UITweener[] _tweens;
+
+	void Start()
+	{
+		if (tweenTarget == null)
+		{
+			tweenTarget = gameObject;
 		}
 	}
 
@@ -445,16 +442,12 @@ public class UIButtonTween : MonoBehaviour
 		_tweens = null;
 	}
 
-	public void Play(bool forward)
+	public override void Play(bool forward)
 	{
 		GameObject go = tweenTarget == null ? gameObject : tweenTarget;
-		if (!NGUITools.GetActive(go))
+		if (!Ready(go))
 		{
-			if (ifDisabledOnPlay != EnableCondition.EnableThenPlay)
-			{
-				return;
-			}
-			NGUITools.SetActive(go, true);
+			return;
 		}
 		_tweens = includeChildren ? go.GetComponentsInChildren<UITweener>() : go.GetComponents<UITweener>();
 		if (_tweens.Length == 0)
@@ -497,77 +490,22 @@ public class UIButtonTween : MonoBehaviour
 }
 
 /// <summary>Plays a legacy Animation clip (forward or back) when the button is clicked, hovered, pressed...</summary>
-public class UIButtonPlayAnimation : MonoBehaviour
+public class UIButtonPlayAnimation : UIButtonTrigger
 {
 	public Animation target;
 	public string clipName;
-	public Trigger trigger = Trigger.OnClick;
-	public Direction playDirection = Direction.Forward;
-	public bool resetOnPlay;
-	public EnableCondition ifDisabledOnPlay = EnableCondition.DoNothing;
-	public DisableCondition disableWhenFinished = DisableCondition.DoNotDisable;
-	public GameObject eventReceiver;
-	public string callWhenFinished;
 	AnimationState _playing;
 	bool _forward;
 
-	void OnHover(bool isOver)
-	{
-		if (enabled && Triggers.Fires(trigger, Trigger.OnHover, isOver))
-		{
-			Play(isOver);
-		}
-	}
-
-	void OnPress(bool isPressed)
-	{
-		if (enabled && Triggers.Fires(trigger, Trigger.OnPress, isPressed))
-		{
-			Play(isPressed);
-		}
-	}
-
-	void OnClick()
-	{
-		if (enabled && trigger == Trigger.OnClick)
-		{
-			Play(true);
-		}
-	}
-
-	void OnSelect(bool isSelected)
-	{
-		if (enabled && trigger == Trigger.OnSelect)
-		{
-			Play(true);
-		}
-	}
-
-	void OnActivate(bool isActive)
-	{
-		if (enabled && Triggers.Fires(trigger, Trigger.OnActivate, isActive))
-		{
-			Play(isActive);
-		}
-	}
-
-	void Play(bool forward)
+	public override void Play(bool forward)
 	{
 		if (target == null)
 		{
 			target = GetComponentInChildren<Animation>();
 		}
-		if (target == null)
+		if (target == null || !Ready(target.gameObject))
 		{
 			return;
-		}
-		if (!NGUITools.GetActive(target.gameObject))
-		{
-			if (ifDisabledOnPlay != EnableCondition.EnableThenPlay)
-			{
-				return;
-			}
-			NGUITools.SetActive(target.gameObject, true);
 		}
 		string clip = !string.IsNullOrEmpty(clipName) ? clipName : target.clip != null ? target.clip.name : null;
 		AnimationState state = clip != null ? target[clip] : null;
