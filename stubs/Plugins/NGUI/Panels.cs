@@ -251,57 +251,7 @@ public class UIDraggablePanel : MonoBehaviour
 	}
 }
 
-/// <summary>Springs the draggable panel above so that the child nearest its centre is centred.</summary>
+/// <summary>Centres the draggable panel on a child; the game only names the type (RecenterOnKeyboardSelectedChanged does its own centring).</summary>
 public class UICenterOnChild : MonoBehaviour
 {
-	public float springStrength = 8f;
-	UIDraggablePanel _drag;
-
-	void OnEnable()
-	{
-		Recenter();
-	}
-
-	void OnDragFinished()
-	{
-		if (enabled)
-		{
-			Recenter();
-		}
-	}
-
-	public void Recenter()
-	{
-		if (_drag == null)
-		{
-			_drag = NGUITools.FindInParents<UIDraggablePanel>(gameObject);
-			if (_drag == null)
-			{
-				Debug.LogWarning(GetType() + " requires " + typeof(UIDraggablePanel) + " on a parent object in order to work", this);
-				enabled = false;
-				return;
-			}
-		}
-		if (_drag.panel == null)
-		{
-			return;
-		}
-		Vector4 clip = _drag.panel.clipRange;
-		Transform dt = _drag.panel.cachedTransform;
-		Vector3 center = dt.localPosition;
-		center.x += clip.x;
-		center.y += clip.y;
-		center = dt.parent != null ? dt.parent.TransformPoint(center) : center;
-		_drag.currentMomentum = Vector3.zero;
-		Transform closest = transform.Cast<Transform>().OrderBy(t => (t.position - center).sqrMagnitude).FirstOrDefault();
-		if (closest == null)
-		{
-			return;
-		}
-		Vector3 offset = dt.InverseTransformPoint(closest.position) - dt.InverseTransformPoint(center);
-		offset.x = _drag.scale.x == 0f ? 0f : offset.x;
-		offset.y = _drag.scale.y == 0f ? 0f : offset.y;
-		offset.z = _drag.scale.z == 0f ? 0f : offset.z;
-		SpringPanel.Begin(_drag.gameObject, dt.localPosition - offset, springStrength);
-	}
 }
