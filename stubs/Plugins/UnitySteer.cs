@@ -213,8 +213,6 @@ public class Radar : MonoBehaviour
 		set { _layersChecked = value; }
 	}
 
-	public IList<Collider> Detected { get; private set; } = new List<Collider>();
-
 	public IList<Vehicle> Vehicles { get; private set; } = new List<Vehicle>();
 
 	protected virtual void Awake()
@@ -228,8 +226,7 @@ public class Radar : MonoBehaviour
 		{
 			return;
 		}
-		Detected = Detect() ?? new List<Collider>();
-		Vehicles = Detected.Where(c => c != null).Select(c => c.GetComponent<Vehicle>())
+		Vehicles = (Detect() ?? new List<Collider>()).Where(c => c != null).Select(c => c.GetComponent<Vehicle>())
 			.Where(v => v != null && v != Vehicle).Distinct().ToList();
 	}
 

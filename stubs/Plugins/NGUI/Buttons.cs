@@ -642,7 +642,7 @@ public class UICheckbox : MonoBehaviour
 	}
 }
 
-/// <summary>A slider 0..1 (in numberOfSteps steps if above 1); a change raises onValueChange and sends functionName(float) to eventReceiver.</summary>
+/// <summary>A slider 0..1 (in numberOfSteps steps if above 1); a change sends functionName(float) to eventReceiver.</summary>
 public class UISlider : MonoBehaviour
 {
 	public enum Direction
@@ -651,13 +651,10 @@ public class UISlider : MonoBehaviour
 		Vertical
 	}
 
-	public delegate void OnValueChange(float val);
-
 	public Transform foreground;
 	public Direction direction = Direction.Horizontal;
 	public GameObject eventReceiver;
 	public string functionName = "OnSliderChange";
-	public OnValueChange onValueChange;
 	public int numberOfSteps;
 	[SerializeField] float rawValue = 1f;
 	Vector3 _fullSize;
@@ -706,20 +703,16 @@ public class UISlider : MonoBehaviour
 		{
 			eventReceiver.SendMessage(functionName, after, SendMessageOptions.DontRequireReceiver);
 		}
-		onValueChange?.Invoke(after);
 	}
 }
 
-/// <summary>A list of choices; setting selection shows it on textLabel, raises onSelectionChange and sends functionName(string) to eventReceiver.</summary>
+/// <summary>A list of choices; setting selection shows it on textLabel and sends functionName(string) to eventReceiver.</summary>
 public class UIPopupList : MonoBehaviour
 {
-	public delegate void OnSelectionChange(string item);
-
 	public List<string> items = new List<string>();
 	public Ngui.UILabel textLabel;
 	public GameObject eventReceiver;
 	public string functionName = "OnSelectionChange";
-	public OnSelectionChange onSelectionChange;
 	[SerializeField] string _selectedItem;
 
 	public string selection
@@ -736,7 +729,6 @@ public class UIPopupList : MonoBehaviour
 			{
 				textLabel.text = value;
 			}
-			onSelectionChange?.Invoke(value);
 			if (eventReceiver != null && !string.IsNullOrEmpty(functionName))
 			{
 				eventReceiver.SendMessage(functionName, value, SendMessageOptions.DontRequireReceiver);
@@ -800,42 +792,16 @@ public class UIForwardEvents : MonoBehaviour
 	}
 }
 
-/// <summary>Turns the NGUI messages its object receives into delegate calls.</summary>
+/// <summary>Turns the clicks its object receives into delegate calls.</summary>
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);
-	public delegate void BoolDelegate(GameObject go, bool state);
-	public delegate void KeyCodeDelegate(GameObject go, KeyCode key);
 
 	public VoidDelegate onClick;
-	public BoolDelegate onHover;
-	public BoolDelegate onPress;
-	public BoolDelegate onSelect;
-	public KeyCodeDelegate onKey;
 
 	void OnClick()
 	{
 		onClick?.Invoke(gameObject);
-	}
-
-	void OnHover(bool isOver)
-	{
-		onHover?.Invoke(gameObject, isOver);
-	}
-
-	void OnPress(bool isPressed)
-	{
-		onPress?.Invoke(gameObject, isPressed);
-	}
-
-	void OnSelect(bool selected)
-	{
-		onSelect?.Invoke(gameObject, selected);
-	}
-
-	void OnKey(KeyCode key)
-	{
-		onKey?.Invoke(gameObject, key);
 	}
 
 	/// <summary>The object's listener, added if it has none.</summary>

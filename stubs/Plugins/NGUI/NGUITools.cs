@@ -157,11 +157,6 @@ public class ByteReader
 	{
 	}
 
-	public bool canRead
-	{
-		get { return _offset < _buffer.Length; }
-	}
-
 	/// <summary>The next line that is not empty (control characters before it are skipped), or null at the end.</summary>
 	public string ReadLine()
 	{
