@@ -47,7 +47,6 @@ public static class cInput
 	}
 
 	static readonly Dictionary<string, Binding> Bindings = new Dictionary<string, Binding>();
-	static readonly Dictionary<string, Binding> Defaults = new Dictionary<string, Binding>();
 	static readonly Dictionary<string, (string Negative, string Positive)> Axes = new Dictionary<string, (string, string)>();
 	static readonly HashSet<string> Reported = new HashSet<string>();
 	// Axis-half inputs held at the end of frame _endFrame, and at the end of the frame before it (Input keeps Down/Up only for keys).
@@ -73,7 +72,6 @@ public static class cInput
 
 	public static void SetKey(string description, string primary, string secondary = "")
 	{
-		Defaults[description] = new Binding { Primary = primary, Secondary = secondary };
 		Bindings[description] = new Binding { Primary = primary, Secondary = secondary };
 	}
 
@@ -82,16 +80,9 @@ public static class cInput
 		Axes[description] = (negativeInput, positiveInput);
 	}
 
-	/// <summary>Gives the named keys their default inputs back.</summary>
+	/// <summary>Gives the named keys their default inputs back: no key is remapped here, so each holds its default already.</summary>
 	public static void ResetSpecificInputs(IEnumerable<string> descriptions)
 	{
-		foreach (string description in descriptions)
-		{
-			if (Defaults.TryGetValue(description, out Binding d))
-			{
-				Bindings[description] = new Binding { Primary = d.Primary, Secondary = d.Secondary };
-			}
-		}
 	}
 
 	public static bool GetKey(string description) => Inputs(description).Any(Held);
