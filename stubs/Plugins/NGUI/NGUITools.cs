@@ -276,54 +276,8 @@ public class UILocalize : MonoBehaviour
 	}
 }
 
-/// <summary>Cycles its sprite through the atlas sprites whose names start with the prefix, framesPerSecond a second.</summary>
+/// <summary>Cycles its sprite through an atlas's sprites; only drawing shows it, so here it only keeps its enabled state.</summary>
 [RequireComponent(typeof(UISprite))]
 public class UISpriteAnimation : MonoBehaviour
 {
-	public int framesPerSecond = 30;
-	public string namePrefix = string.Empty;
-	public bool loop = true;
-	readonly List<string> _names = new List<string>();
-	UISprite _sprite;
-	float _delta;
-	int _index;
-	bool _active = true;
-
-	void Start()
-	{
-		Rebuild();
-	}
-
-	void Update()
-	{
-		if (!_active || _names.Count < 2 || framesPerSecond <= 0)
-		{
-			return;
-		}
-		_delta += Time.deltaTime;
-		float rate = 1f / framesPerSecond;
-		if (rate < _delta)
-		{
-			_delta -= rate;
-			if (++_index >= _names.Count)
-			{
-				_index = 0;
-				_active = loop;
-			}
-			if (_active)
-			{
-				_sprite.spriteName = _names[_index];
-			}
-		}
-	}
-
-	void Rebuild()
-	{
-		_sprite = _sprite != null ? _sprite : GetComponent<UISprite>();
-		_names.Clear();
-		if (_sprite != null && _sprite.atlas != null)
-		{
-			_names.AddRange(_sprite.atlas.spriteList.Select(s => s.name).Where(n => string.IsNullOrEmpty(namePrefix) || n.StartsWith(namePrefix)).OrderBy(n => n, StringComparer.Ordinal));
-		}
-	}
 }

@@ -206,33 +206,14 @@ public class UIFont : MonoBehaviour
 	}
 }
 
+/// <summary>A sprite atlas; the game only names the type (nothing is drawn).</summary>
 public class UIAtlas : MonoBehaviour
 {
-	[Serializable]
-	public class Sprite
-	{
-		public string name;
-	}
-
-	[SerializeField] List<Sprite> _sprites = new List<Sprite>();
-
-	public List<Sprite> spriteList
-	{
-		get { return _sprites; }
-		set { _sprites = value; }
-	}
 }
 
 public class UISprite : UIWidget
 {
-	[SerializeField] UIAtlas _atlas;
 	[SerializeField] string _spriteName;
-
-	public UIAtlas atlas
-	{
-		get { return _atlas; }
-		set { _atlas = value; }
-	}
 
 	public string spriteName
 	{
