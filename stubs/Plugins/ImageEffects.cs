@@ -4,11 +4,9 @@ using UnityEngine;
 /// <summary>Base of the post effects: checks that the device can run image effects, else switches the effect off.</summary>
 public class PostEffectsBase : MonoBehaviour
 {
-	protected bool isSupported = true;
-
 	public bool CheckSupport(bool needDepth)
 	{
-		isSupported = SystemInfo.supportsImageEffects && SystemInfo.supportsRenderTextures
+		bool isSupported = SystemInfo.supportsImageEffects && SystemInfo.supportsRenderTextures
 			&& (!needDepth || SystemInfo.SupportsRenderTextureFormat(RenderTextureFormat.Depth));
 		if (!isSupported)
 		{

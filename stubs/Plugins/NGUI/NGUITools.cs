@@ -76,14 +76,7 @@ public static class NGUITools
 	{
 		foreach (Transform child in go.transform.Cast<Transform>().ToList())
 		{
-			if (state)
-			{
-				Activate(child);
-			}
-			else
-			{
-				child.gameObject.SetActive(false);
-			}
+			SetActive(child.gameObject, state);
 		}
 	}
 
