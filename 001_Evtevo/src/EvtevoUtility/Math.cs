@@ -10,8 +10,7 @@ namespace EvtevoUtility
 		/// </summary>
 		public static Color ColorLerp(Color a, Color b, float t)
 		{
-			t = Mathf.Clamp01(t);
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
+			return Color.Lerp(a, b, t);
 		}
 	}
 }
