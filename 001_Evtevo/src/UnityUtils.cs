@@ -8,15 +8,7 @@ public static class UnityUtils
 	/// </summary>
 	public static T FindInParents<T>(this GameObject go) where T : Component
 	{
-		for (Transform t = go != null ? go.transform : null; t != null; t = t.parent)
-		{
-			T found = t.GetComponent<T>();
-			if (found != null)
-			{
-				return found;
-			}
-		}
-		return null;
+		return NGUITools.FindInParents<T>(go);
 	}
 
 	public static void Swap<T>(ref T a, ref T b)
