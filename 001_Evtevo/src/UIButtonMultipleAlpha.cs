@@ -17,18 +17,10 @@ public class UIButtonMultipleAlpha : MonoBehaviour
 	[SerializeField]
 	private float _disabledAlpha = 0.5f;
 
-	private bool _enabled = true;
-
 	public bool isEnabled
 	{
-		get
-		{
-			Collider col = collider;
-			return col != null ? col.enabled : _enabled;
-		}
 		set
 		{
-			_enabled = value;
 			Collider col = collider;
 			if (col != null)
 			{
