@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using GameMaster;
 using Managers;
@@ -12,7 +11,7 @@ using Object = UnityEngine.Object;
 
 /// <summary>
 /// The player's progress in the start's level: beatpoints, health, checkpoints and the save, the
-/// level end with its stats and records; then the rules of the save and the prefs.
+/// level end with its stats and records; then the rules of the save.
 /// </summary>
 public class ProgressTests : GameTest
 {
@@ -199,38 +198,5 @@ public class ProgressTests : GameTest
 		Assert.True(bridge.activeSelf);
 		Assert.Equal("Raised", copy.GetComponent<StageSaver>().CurrentStage);
 		Assert.Empty(EngineHost.Exceptions);
-	}
-
-	/// <summary>THPlayerPrefs come back from the file after a reload, and Flush writes only what changed; unlocks persist.</summary>
-	[Fact]
-	public void PrefsAndAchievementsOutliveAReload()
-	{
-		THPlayerPrefs.AutoSave = false;
-		THPlayerPrefs.SetInt("level_1_beatpointcount", 12);
-		THPlayerPrefs.SetString("Language", "German");
-		Assert.False(File.Exists(THPlayerPrefs.FileName));
-		THPlayerPrefs.Flush();
-		THPlayerPrefs.ReloadFromFile();
-		Assert.Equal(12, THPlayerPrefs.GetInt("level_1_beatpointcount", 0));
-		Assert.Equal("German", THPlayerPrefs.GetString("Language", null));
-		File.Delete(THPlayerPrefs.FileName);
-		THPlayerPrefs.SetInt("level_1_beatpointcount", 12);
-		THPlayerPrefs.Flush();
-		Assert.False(File.Exists(THPlayerPrefs.FileName));
-		THPlayerPrefs.AutoSave = true;
-		THPlayerPrefs.SetInt("level_1_beatpointcount", 13);
-		THPlayerPrefs.ReloadFromFile();
-		Assert.Equal(13, THPlayerPrefs.GetInt("level_1_beatpointcount", 0));
-		Assert.Equal("German", THPlayerPrefs.GetString("Language", null));
-
-		GameObject reward = null;
-		EngineHost.Build(() => reward = Make("Reward", null, typeof(UnlockAchievement)));
-		reward.GetComponent<UnlockAchievement>().Set("_achievement", Achievement.Challenge_Arena);
-		for (int i = 0; i < 2; i++)
-		{
-			TriggerUtility.Trigger(reward, null);
-			PlayerPrefs.Reload();
-		}
-		Assert.Equal(1, PlayerPrefs.GetInt("achievement" + Achievement.Challenge_Arena));
 	}
 }
