@@ -9,11 +9,8 @@ public class CombatTests : GameTest
 	/// <summary>An inactive object that the returned object's activator switches on when triggered.</summary>
 	internal static GameObject Shows(out GameObject marker, string name)
 	{
-		marker = SceneKit.Make(name);
-		marker.SetActive(false);
-		GameObject on = SceneKit.Make("Show" + name, null, typeof(GameObjectActivator));
-		on.GetComponent<GameObjectActivator>().Objects = new[] { marker };
-		return on;
+		marker = TriggerSystemTests.Off(name);
+		return TriggerSystemTests.Activator(ToggleType.OneEnable, marker);
 	}
 
 	static GameObject Enemy(string name, Vector3 position, System.Type kind, int layer = 0)

@@ -34,17 +34,8 @@ public class DialogTests : GameTest
 		};
 		place = SceneKit.Make("Above").transform;
 		return SceneKit.Make("ShowDialog", null, typeof(ShowDialog)).GetComponent<ShowDialog>().Set("_dialogEntry", entry)
-			.Set("_onDialogEnd", SwitchOn(door = SceneKit.Make("Door"))).Set("_triggerStrings", new[] { "lamp" })
-			.Set("_triggers", new[] { SwitchOn(lamp = SceneKit.Make("Lamp")) }).Set("_dialogDisplayPositions", new[] { place });
-	}
-
-	/// <summary>The object, switched off, and an action that switches it on.</summary>
-	static GameObject SwitchOn(GameObject target)
-	{
-		target.SetActive(false);
-		GameObject action = SceneKit.Make("SwitchOn", null, typeof(GameObjectActivator));
-		action.GetComponent<GameObjectActivator>().Objects = new[] { target };
-		return action;
+			.Set("_onDialogEnd", CombatTests.Shows(out door, "Door")).Set("_triggerStrings", new[] { "lamp" })
+			.Set("_triggers", new[] { CombatTests.Shows(out lamp, "Lamp") }).Set("_dialogDisplayPositions", new[] { place });
 	}
 
 	static string Shown(Transform place, string label = "Label")

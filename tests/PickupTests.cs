@@ -69,10 +69,7 @@ public class PickupTests : GameTest
 			Ground();
 			SoundSource source = Pickup<SoundSource>(BubbleTests.Prefab("SoundSource"), Vector3.zero);
 			SceneKit.Make("Speaker", source.transform, typeof(AudioTrigger3D));
-			door = SceneKit.Make("Door");
-			door.SetActive(false);
-			GameObject onInserted = SceneKit.Make("OnInserted", null, typeof(GameObjectActivator));
-			onInserted.GetComponent<GameObjectActivator>().Objects = new[] { door };
+			GameObject onInserted = CombatTests.Shows(out door, "Door");
 			terminal = Socket<SoundTerminal>("Terminal", null, new Vector3(10f, 1f, 0f));
 			terminal.Set("_audioTrigger", SceneKit.Make("Speaker", terminal.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>())
 				.Set("_onSoundSourceInserted", onInserted).Set("_saveLoadId", 1412);

@@ -162,14 +162,10 @@ public class ProgressTests : GameTest
 			progress.LoadPriority = 1;
 			beatpoints = managers.GetComponent<BeatpointManager>();
 			beatpoints.SaveLoadID = 2;
-			bridge = Make("Bridge");
-			bridge.SetActive(false);
-			GameObjectActivator raise = Make("RaiseBridge", null, typeof(GameObjectActivator)).GetComponent<GameObjectActivator>();
-			raise.Objects = new[] { bridge };
-			raise.State = ToggleType.OneEnable;
+			GameObject raise = CombatTests.Shows(out bridge, "Bridge");
 			StageSaver saver = stagesPrefab.AddComponent<StageSaver>();
 			saver.SaveLoadID = 3;
-			saver.Stages.Add(new StageSaver.StageHolder { StageName = "Raised", ObjectToTrigger = raise.gameObject });
+			saver.Stages.Add(new StageSaver.StageHolder { StageName = "Raised", ObjectToTrigger = raise });
 			stages = Object.Instantiate(stagesPrefab);
 			Make("Duplicate", null, typeof(StageSaver)).GetComponent<StageSaver>().SaveLoadID = 2;
 		});

@@ -138,10 +138,7 @@ public class SoundZoneTests : GameTest
 		GameObject shown = null;
 		FadeAudioTrackVolume fade = Scene<FadeAudioTrackVolume>(track, -30f, f =>
 		{
-			shown = SceneKit.Make("Shown");
-			shown.SetActive(false);
-			GameObject done = SceneKit.Make("Done", null, typeof(GameObjectActivator));
-			done.GetComponent<GameObjectActivator>().Objects = new[] { shown };
+			GameObject done = CombatTests.Shows(out shown, "Shown");
 			f.Set("_fadeDirection", FadeDirection.Out).Set("_audioTrackToFade", track).Set("_fadeDuration", 1f).Set("_onFadeFinished", done);
 		});
 		_sequencer.Play(track, null);

@@ -85,9 +85,7 @@ public class WorldTests : GameTest
 	static GameObject Signal(out GameObject lamp)
 	{
 		lamp = SceneKit.Make("Lamp");
-		GameObject signal = SceneKit.Make("Signal", null, typeof(GameObjectActivator));
-		signal.GetComponent<GameObjectActivator>().Set("_objects", new[] { lamp }).Set("_state", ToggleType.Toggle);
-		return signal;
+		return TriggerSystemTests.Activator(ToggleType.Toggle, lamp);
 	}
 
 	static AnimationCurve Curve(float value, float seconds)
