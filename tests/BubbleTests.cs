@@ -35,12 +35,12 @@ public class BubbleTests : GameTest
 		return beatbuddy;
 	}
 
-	/// <summary>An object that only Instantiate brings into the scene, as a prefab.</summary>
+	/// <summary>A prefab holding the components: only Instantiate brings it into the scene.</summary>
 	internal static GameObject Prefab(string name, params Type[] components)
 	{
-		GameObject shelf = SceneKit.Make("Prefabs");
-		shelf.SetActive(false);
-		return SceneKit.Make(name, shelf.transform, components);
+		GameObject prefab = GameObject.Prefab(name);
+		Array.ForEach(components, c => prefab.AddComponent(c));
+		return prefab;
 	}
 
 	/// <summary>A mechanic track (no music of its own) of an 8-beat loop, and the sequencer that knows it.</summary>

@@ -209,9 +209,7 @@ public class EffectTests : GameTest
 	/// <summary>The level's managers (input on this mobile build is the touch controls), made last so that the polling station clears its fixed-step input after its readers.</summary>
 	static void Managers()
 	{
-		GameObject prefabs = SceneKit.Make("Prefabs");
-		prefabs.SetActive(false);
-		GameObject touch = SceneKit.Make("TouchControls", prefabs.transform, typeof(TouchInputManager));
+		GameObject touch = BubbleTests.Prefab("TouchControls", typeof(TouchInputManager));
 		GameObject managers = SceneKit.Make("Managers", null, typeof(PlayerPollingStation), typeof(PauseManager), typeof(ForceManager));
 		managers.SetActive(false);
 		managers.AddComponent<InputDeviceManager>().Set("_mobile", new TouchInput { InputManagerPrefab = touch.GetComponent<TouchInputManager>() });

@@ -77,9 +77,7 @@ public class InputDeviceTests : GameTest
 	/// <summary>The level's input managers: the touch device (its manager from a prefab), the polling station and the pause state.</summary>
 	internal static void MakeInput()
 	{
-		GameObject prefabs = SceneKit.Make("Prefabs");
-		prefabs.SetActive(false);
-		TouchInputManager touch = SceneKit.Make("TouchInput", prefabs.transform, typeof(TouchInputManager)).GetComponent<TouchInputManager>();
+		TouchInputManager touch = BubbleTests.Prefab("TouchInput", typeof(TouchInputManager)).GetComponent<TouchInputManager>();
 		// Tap movement: the on-screen stick is off.
 		GameObject stick = SceneKit.Make("Movement", touch.transform, typeof(GUITexture), typeof(JoystickS));
 		stick.SetActive(false);

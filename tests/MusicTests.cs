@@ -106,9 +106,7 @@ public class MusicTests : GameTest, System.IDisposable
 	{
 		AudioTrack original = Track("Original").Set("_autoTrack", true);
 		AudioTrack replacement = Track("Replacement");
-		GameObject shelf = new GameObject("Prefabs");
-		shelf.SetActive(false);
-		AudioTrackReplacementSettings settings = SceneKit.Make("ATR_Level", shelf.transform, typeof(AudioTrackReplacementSettings)).GetComponent<AudioTrackReplacementSettings>();
+		AudioTrackReplacementSettings settings = BubbleTests.Prefab("ATR_Level", typeof(AudioTrackReplacementSettings)).GetComponent<AudioTrackReplacementSettings>();
 		settings.SetBpm(90);
 		settings.AddReplacement(original, replacement);
 		Resources.Register("AudioReplacementPrefabs/ATR_Level", settings.gameObject);

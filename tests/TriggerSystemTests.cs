@@ -318,9 +318,7 @@ public class TriggerSystemTests : GameTest
 	internal static GameObject MakePlayer(Vector3 position)
 	{
 		LayerMask.SetLayerName(9, "PlayerTrigger");
-		GameObject prefabs = SceneKit.Make("Prefabs");
-		prefabs.SetActive(false);
-		TouchInputManager touch = SceneKit.Make("TouchInput", prefabs.transform, typeof(TouchInputManager)).GetComponent<TouchInputManager>();
+		TouchInputManager touch = BubbleTests.Prefab("TouchInput", typeof(TouchInputManager)).GetComponent<TouchInputManager>();
 		SceneKit.Make("Managers", null, typeof(PlayerPollingStation), typeof(ForceManager), typeof(InputDeviceManager))
 			.GetComponent<InputDeviceManager>().Set("_mobile", new TouchInput { InputManagerPrefab = touch });
 		GameObject holder = new GameObject("Player") { tag = "Player" };

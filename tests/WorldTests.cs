@@ -25,7 +25,7 @@ public class WorldTests : GameTest
 		camera.tag = "MainCamera";
 		camera.transform.position = new Vector3(0f, 30f, 0f);
 		camera.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
-		TouchInputManager touch = SceneKit.Make("TouchInput", Prefabs(), typeof(TouchInputManager)).GetComponent<TouchInputManager>();
+		TouchInputManager touch = BubbleTests.Prefab("TouchInput", typeof(TouchInputManager)).GetComponent<TouchInputManager>();
 		touch.Set("_movement", SceneKit.Make("Stick", touch.transform, typeof(GUITexture), typeof(JoystickS)).GetComponent<JoystickS>());
 		SceneKit.Make("Managers", null, typeof(PlayerPollingStation), typeof(ForceManager), typeof(InputDeviceManager))
 			.GetComponent<InputDeviceManager>().Set("_mobile", new TouchInput { InputManagerPrefab = touch });
@@ -50,14 +50,6 @@ public class WorldTests : GameTest
 		v.rigidbody.useGravity = false;
 		v.rigidbody.drag = 4f;
 		return v;
-	}
-
-	/// <summary>A holder for prefabs: inactive, so what lies under it stays asleep until it is instantiated.</summary>
-	static Transform Prefabs()
-	{
-		GameObject prefabs = SceneKit.Make("Prefabs");
-		prefabs.SetActive(false);
-		return prefabs.transform;
 	}
 
 	/// <summary>A child state of the given kind with transitions (kind, target) on it.</summary>
@@ -305,7 +297,7 @@ public class WorldTests : GameTest
 		EngineHost.Build(() =>
 		{
 			SceneKit.Make("Instances", null, typeof(InstantiateManager));
-			GameObject bullet = SceneKit.Make("Bullet", Prefabs(), typeof(Rigidbody), typeof(SphereCollider), typeof(Projectile));
+			GameObject bullet = BubbleTests.Prefab("Bullet", typeof(Rigidbody), typeof(SphereCollider), typeof(Projectile));
 			bullet.rigidbody.useGravity = false;
 			bullet.collider.isTrigger = true;
 			bullet.GetComponent<Projectile>().Set("_speed", 20f).Set("_timeToLive", 2f);
