@@ -11,7 +11,7 @@ public class CameraSplineTests : GameTest
 		GameObject cam = null, child = null;
 		EngineHost.Build(() =>
 		{
-			TriggerSystemTests.MakePlayer(new Vector3(4f, 0f, 3f));
+			BubbleTests.Player(new Vector3(4f, 0f, 3f));
 			cam = MakeCamera();
 			child = SceneKit.Make("BeatBuddy", cam.transform, typeof(HSBCameraStateBeatBuddy));
 			child.GetComponent<HSBCameraStateBeatBuddy>().Set("_targetHeight", 20f).Set("_maxAccelerationPosition", 8f).Set("_maxAccelerationHeight", 5f);
@@ -73,7 +73,7 @@ public class CameraSplineTests : GameTest
 		GameObject cam = null;
 		EngineHost.Build(() =>
 		{
-			TriggerSystemTests.MakePlayer(new Vector3(0f, 0f, -10f));
+			BubbleTests.Player(new Vector3(0f, 0f, -10f));
 			cam = MakeCamera();
 			GameObject follow = SceneKit.Make("FollowSpline", cam.transform, typeof(HSMCameraStateFollowSpline));
 			GameObject splineMover = SceneKit.Make("SplineMover", follow.transform, typeof(Rigidbody), typeof(SplineMover));

@@ -1,4 +1,3 @@
-using System;
 using Evtevo.TriggerSystem;
 using UnityEngine;
 using Xunit;
@@ -260,7 +259,7 @@ public class TriggerSystemTests : GameTest
 		GameObject player = null, lamp = null, exitLamp = null;
 		EngineHost.Build(() =>
 		{
-			player = MakePlayer(new Vector3(0f, 0f, -10f));
+			player = BubbleTests.Player(new Vector3(0f, 0f, -10f));
 			lamp = Off("Lamp");
 			exitLamp = Off("ExitLamp");
 			GameObject volume = SceneKit.Make("Volume", null, typeof(BoxCollider), typeof(OnPlayerTouch), typeof(OnPlayerTouchExit));
@@ -312,23 +311,5 @@ public class TriggerSystemTests : GameTest
 	internal static GameObject Activator(ToggleType state, params GameObject[] objects)
 	{
 		return Make<GameObjectActivator>("Activator").Set("_objects", objects).Set("_state", state).gameObject;
-	}
-
-	/// <summary>The level's player as its scene holds it, with the input managers it needs.</summary>
-	internal static GameObject MakePlayer(Vector3 position)
-	{
-		LayerMask.SetLayerName(9, "PlayerTrigger");
-		TouchInputManager touch = BubbleTests.Prefab("TouchInput", typeof(TouchInputManager)).GetComponent<TouchInputManager>();
-		SceneKit.Make("Managers", null, typeof(PlayerPollingStation), typeof(ForceManager), typeof(InputDeviceManager))
-			.GetComponent<InputDeviceManager>().Set("_mobile", new TouchInput { InputManagerPrefab = touch });
-		GameObject holder = new GameObject("Player") { tag = "Player" };
-		foreach (Type vehicle in new[] { typeof(BB_Vehicle), typeof(HSMBeatmobileVehicle) })
-		{
-			SceneKit.Make(vehicle.Name, holder.transform, typeof(Rigidbody), typeof(SphereCollider), vehicle).rigidbody.useGravity = false;
-		}
-		holder.transform.GetChild(0).position = position;
-		SceneKit.Make("CameraDistanceObject").tag = "CameraDistanceObject";
-		holder.AddComponent<PlayerInteractions>();
-		return holder.transform.GetChild(0).gameObject;
 	}
 }
