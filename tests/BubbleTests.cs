@@ -56,11 +56,8 @@ public class BubbleTests : GameTest
 	/// <summary>A straight spline 4 long along x.</summary>
 	static BezierCurve Spline(Transform parent)
 	{
-		BezierCurve spline = SceneKit.Make("Spline", parent, typeof(BezierCurve)).GetComponent<BezierCurve>();
-		for (int i = 0; i < 3; i++)
-		{
-			SceneKit.Make("P" + i, spline.transform, typeof(BezierTriple)).transform.position = new Vector3(2f * i, 0f, 0f);
-		}
+		BezierCurve spline = CameraSplineTests.Curve(Vector3.zero, new Vector3(2f, 0f, 0f), new Vector3(4f, 0f, 0f));
+		spline.transform.parent = parent;
 		return spline;
 	}
 

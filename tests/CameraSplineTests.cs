@@ -98,7 +98,7 @@ public class CameraSplineTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	static BezierCurve Curve(params Vector3[] points)
+	internal static BezierCurve Curve(params Vector3[] points)
 	{
 		GameObject curve = SceneKit.Make("Curve", null, typeof(BezierCurve));
 		for (int i = 0; i < points.Length; i++)

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static SceneKit;
 
 public class PlayerAnimationTests : GameTest
 {
@@ -11,11 +12,6 @@ public class PlayerAnimationTests : GameTest
 		clip.SetCurve("", typeof(Transform), "localPosition.x", AnimationCurve.Linear(0f, 0f, 1f, 1f));
 		animation.AddClip(clip, name);
 		return new PlayableAnimation { AnimationClip = clip, Speed = speed };
-	}
-
-	static GameObject Make(string name, Transform parent = null, params System.Type[] types)
-	{
-		return SceneKit.Make(name, parent, types);
 	}
 
 	/// <summary>
