@@ -93,8 +93,7 @@ public class SpriteMeshTests : GameTest
 		Assert.Equal(0, area.RemoveObjects(new[] { renderer.gameObject }));
 		area.GetObjectsForBaking();
 		Assert.Equal(sprite.Materials[0], renderer.GetComponent<MeshRenderer>().sharedMaterial);
-		// No check of EngineHost.Exceptions: THLightmap.OnEnable meets its serialized list still null,
-		// as the engine stand-in's CreateInstance does not fill serialized fields the way Unity's does.
+		Assert.Empty(EngineHost.Exceptions);
 	}
 
 	static Texture2D Texture(int size, Func<int, int, float> alpha)
