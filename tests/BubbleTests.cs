@@ -35,12 +35,12 @@ public class BubbleTests : GameTest
 		return beatbuddy;
 	}
 
-	/// <summary>An object that only Instantiate brings into the scene, as a prefab.</summary>
+	/// <summary>A prefab holding the components: only Instantiate brings it into the scene.</summary>
 	internal static GameObject Prefab(string name, params Type[] components)
 	{
-		GameObject shelf = SceneKit.Make("Prefabs");
-		shelf.SetActive(false);
-		return SceneKit.Make(name, shelf.transform, components);
+		GameObject prefab = GameObject.Prefab(name);
+		Array.ForEach(components, c => prefab.AddComponent(c));
+		return prefab;
 	}
 
 	/// <summary>A mechanic track (no music of its own) of an 8-beat loop, and the sequencer that knows it.</summary>
@@ -56,11 +56,8 @@ public class BubbleTests : GameTest
 	/// <summary>A straight spline 4 long along x.</summary>
 	static BezierCurve Spline(Transform parent)
 	{
-		BezierCurve spline = SceneKit.Make("Spline", parent, typeof(BezierCurve)).GetComponent<BezierCurve>();
-		for (int i = 0; i < 3; i++)
-		{
-			SceneKit.Make("P" + i, spline.transform, typeof(BezierTriple)).transform.position = new Vector3(2f * i, 0f, 0f);
-		}
+		BezierCurve spline = CameraSplineTests.Curve(Vector3.zero, new Vector3(2f, 0f, 0f), new Vector3(4f, 0f, 0f));
+		spline.transform.parent = parent;
 		return spline;
 	}
 
