@@ -230,6 +230,7 @@ public class MenuTests : GameTest
 		LanguageTests.Click(thumbs[1]);
 		UITexture Image(int i) => slide.Buttons[i].GetComponent<UITexture>();
 		Assert.Equal((2, true, 1f, false), (slide.Buttons.Count, Image(1).enabled, Image(1).alpha, Image(0).enabled));
+		Assert.Equal((true, false), (Image(1).mainTexture != null, Image(0).mainTexture != null));
 		LanguageTests.Click(slide.LeftButton);
 		Assert.Equal((true, 1f, false), (Image(0).enabled, Image(0).alpha, Image(1).enabled));
 

@@ -42,6 +42,7 @@ public class ExtrasLargeImageLoader : MonoBehaviour
 		UITexture texture = GetComponentInChildren<UITexture>();
 		if (texture != null)
 		{
+			texture.mainTexture = visible ? _image : null;
 			texture.enabled = visible;
 		}
 	}

@@ -235,4 +235,5 @@ public class UIFilledSprite : UISprite
 
 public class UITexture : UIWidget
 {
+	public Texture mainTexture { get; set; }
 }
