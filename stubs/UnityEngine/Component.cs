@@ -192,12 +192,12 @@ namespace UnityEngine
 
 		public void Invoke(string methodName, float time)
 		{
-			Invocations.Add(new EngineHost.Invocation { Method = methodName, At = Time.time + time, Repeat = -1f });
+			EngineHost.AddInvocation(this, methodName, time, -1f);
 		}
 
 		public void InvokeRepeating(string methodName, float time, float repeatRate)
 		{
-			Invocations.Add(new EngineHost.Invocation { Method = methodName, At = Time.time + time, Repeat = repeatRate });
+			EngineHost.AddInvocation(this, methodName, time, repeatRate);
 		}
 
 		public void CancelInvoke()

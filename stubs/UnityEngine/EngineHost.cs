@@ -16,6 +16,7 @@ namespace UnityEngine
 		internal static readonly List<Object> PendingDestroy = new List<Object>();
 		static readonly List<Coroutine> Running = new List<Coroutine>();
 		static readonly List<Behaviour> PendingStart = new List<Behaviour>();
+		static readonly List<MonoBehaviour> Invoking = new List<MonoBehaviour>();
 		static List<Component> _deferred;
 		static float _fixedAccumulator;
 		static int _updatePass;
@@ -125,6 +126,8 @@ namespace UnityEngine
 				o.IsDestroyed = true;
 			}
 			Object.All.Clear();
+			GameObject.Existing.Clear();
+			Invoking.Clear();
 			PendingDestroy.Clear();
 			Running.Clear();
 			PendingStart.Clear();
@@ -184,9 +187,21 @@ namespace UnityEngine
 			}
 		}
 
+		internal static void AddInvocation(MonoBehaviour mb, string method, float delay, float repeat)
+		{
+			mb.Invocations.Add(new Invocation { Method = method, At = Time.time + delay, Repeat = repeat });
+			if (!Invoking.Contains(mb))
+			{
+				Invoking.Add(mb);
+			}
+		}
+
+		/// <summary>Due Invoke calls, the behaviours taken in creation order.</summary>
 		static void RunInvokes()
 		{
-			foreach (MonoBehaviour mb in Object.All.OfType<MonoBehaviour>().Where(m => m.Invocations.Count > 0).ToArray())
+			Invoking.RemoveAll(m => m.Invocations.Count == 0);
+			Invoking.Sort((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
+			foreach (MonoBehaviour mb in Invoking.ToArray())
 			{
 				foreach (Invocation inv in mb.Invocations.ToArray())
 				{
@@ -471,7 +486,7 @@ namespace UnityEngine
 		/// <summary>Sends a message to every live component (OnLevelWasLoaded, OnApplicationPause...).</summary>
 		internal static void Broadcast(string message, object value)
 		{
-			Messages.Send(GameObject.Live.ToList(), message, value);
+			Messages.Send(GameObject.Live, message, value);
 		}
 	}
 }

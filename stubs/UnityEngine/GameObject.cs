@@ -9,6 +9,8 @@ namespace UnityEngine
 {
 	public sealed partial class GameObject : Object
 	{
+		/// <summary>Every GameObject not destroyed (prefabs too), in creation order.</summary>
+		internal static readonly List<GameObject> Existing = new List<GameObject>();
 		internal readonly List<Component> Components = new List<Component>();
 		internal bool KeepOnLoad;
 		internal bool IsAsset;
@@ -21,6 +23,7 @@ namespace UnityEngine
 		public GameObject(string name, params Type[] components)
 		{
 			this.name = name;
+			Existing.Add(this);
 			Transform t = new Transform();
 			t.Attach(this);
 			foreach (Type type in components)
@@ -242,9 +245,9 @@ namespace UnityEngine
 			BroadcastMessage(methodName, null, options);
 		}
 
-		internal static IEnumerable<GameObject> Live
+		internal static List<GameObject> Live
 		{
-			get { return All.OfType<GameObject>().Where(go => !go.IsDestroyed).ToList(); }
+			get { return Existing.ToList(); }
 		}
 
 		/// <summary>
@@ -328,6 +331,7 @@ namespace UnityEngine
 
 		internal void MarkDestroyed()
 		{
+			Existing.Remove(this);
 			base.DestroyNow();
 		}
 	}
