@@ -119,14 +119,7 @@ namespace UnityEngine
 
 		internal virtual Bounds Compute(Matrix4x4 m)
 		{
-			Bounds local = LocalBox;
-			Vector3 min = local.min, max = local.max;
-			Bounds result = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
-			for (int i = 1; i < 8; i++)
-			{
-				result.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
-			}
-			return result;
+			return Geometry.TransformBounds(LocalBox, m);
 		}
 
 		/// <summary>Ray (swept by a sphere of the radius) against the shape; no hit when the ray starts inside.</summary>
