@@ -139,14 +139,7 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
-			Object[] found = Object.FindObjectsOfTypeAll(type);
-			if (!typeof(Object).IsAssignableFrom(type))
-			{
-				return found;
-			}
-			Object[] typed = (Object[])Array.CreateInstance(type, found.Length);
-			Array.Copy(found, typed, found.Length);
-			return typed;
+			return Object.FindObjectsOfTypeAll(type);
 		}
 	}
 }
