@@ -511,11 +511,6 @@ namespace UnityEngine
 			}
 			Sample();
 		}
-
-		void OnDestroy()
-		{
-			Live.Remove(this);
-		}
 	}
 
 	/// <summary>The clips an Animator's states play (a state is named after its clip).</summary>

@@ -231,10 +231,5 @@ namespace UnityEngine
 				transform.rotation = Quaternion.RotateTowards(transform.rotation, Quaternion.LookRotation(flat), angularSpeed * dt);
 			}
 		}
-
-		void OnDestroy()
-		{
-			Live.Remove(this);
-		}
 	}
 }
