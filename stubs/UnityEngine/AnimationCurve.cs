@@ -88,13 +88,6 @@ namespace UnityEngine
 			m_Keys.RemoveAt(index);
 		}
 
-		public int MoveKey(int index, Keyframe key)
-		{
-			if (index < 0 || index >= m_Keys.Count) throw new ArgumentException("Index out of bounds.");
-			m_Keys.RemoveAt(index);
-			return AddKey(key);
-		}
-
 		public float Evaluate(float time)
 		{
 			int count = m_Keys.Count;
@@ -119,12 +112,6 @@ namespace UnityEngine
 			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
 			float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 }

@@ -54,10 +54,6 @@ namespace UnityEngine
 		{
 			get { return isDone ? 1f : 0.9f / (1 + FramesLeft); }
 		}
-
-		public bool allowSceneActivation { get; set; } = true;
-
-		public int priority { get; set; }
 	}
 
 	public static partial class Application
@@ -74,7 +70,6 @@ namespace UnityEngine
 		public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.Normal;
 		public static int loadedLevel { get; private set; }
 		public static string loadedLevelName { get; private set; } = string.Empty;
-		public static int levelCount => Scenes.Count;
 
 		/// <summary>The folder beside the game's data; the host sets it.</summary>
 		public static string dataPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "Data");

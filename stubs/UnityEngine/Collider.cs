@@ -260,62 +260,12 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Unity's default capsule (radius 0.5, height 2, along y): nothing sets another.</summary>
 	public sealed class CapsuleCollider : Collider
 	{
-		Vector3 _center;
-		float _radius = 0.5f;
-		float _height = 2f;
-		int _direction = 1;
-
-		public Vector3 center
-		{
-			get { return _center; }
-			set { _center = value; Invalidate(); }
-		}
-
-		public float radius
-		{
-			get { return _radius; }
-			set { _radius = value; Invalidate(); }
-		}
-
-		public float height
-		{
-			get { return _height; }
-			set { _height = value; Invalidate(); }
-		}
-
-		/// <summary>Axis of the capsule: 0 x, 1 y, 2 z.</summary>
-		public int direction
-		{
-			get { return _direction; }
-			set { _direction = value; Invalidate(); }
-		}
-
 		internal override Bounds LocalBox
 		{
-			get
-			{
-				Vector3 size = Vector3.one * (2f * _radius);
-				size[_direction] = Mathf.Max(_height, 2f * _radius);
-				return new Bounds(_center, size);
-			}
-		}
-	}
-
-	public sealed class MeshCollider : Collider
-	{
-		Mesh _sharedMesh;
-
-		public Mesh sharedMesh
-		{
-			get { return _sharedMesh; }
-			set { _sharedMesh = value; Invalidate(); }
-		}
-
-		internal override Bounds LocalBox
-		{
-			get { return _sharedMesh != null ? _sharedMesh.bounds : base.LocalBox; }
+			get { return new Bounds(Vector3.zero, new Vector3(1f, 2f, 1f)); }
 		}
 	}
 
@@ -331,32 +281,12 @@ namespace UnityEngine
 	/// <summary>Moves by Move, pushed out of the solid colliders it runs into.</summary>
 	public sealed class CharacterController : Collider
 	{
-		Vector3 _center;
-		float _radius = 0.5f;
-		float _height = 2f;
-
-		public Vector3 center
-		{
-			get { return _center; }
-			set { _center = value; Invalidate(); }
-		}
-
-		public float radius
-		{
-			get { return _radius; }
-			set { _radius = value; Invalidate(); }
-		}
-
-		public float height
-		{
-			get { return _height; }
-			set { _height = value; Invalidate(); }
-		}
 		public Vector3 velocity { get; private set; }
 
+		/// <summary>Unity's default capsule (radius 0.5, height 2): nothing sets another.</summary>
 		internal override Bounds LocalBox
 		{
-			get { return new Bounds(_center, new Vector3(2f * _radius, Mathf.Max(_height, 2f * _radius), 2f * _radius)); }
+			get { return new Bounds(Vector3.zero, new Vector3(1f, 2f, 1f)); }
 		}
 
 		public CollisionFlags Move(Vector3 motion)

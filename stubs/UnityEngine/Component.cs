@@ -39,12 +39,6 @@ namespace UnityEngine
 			}
 		}
 
-		public string tag
-		{
-			get { return _gameObject.tag; }
-			set { _gameObject.tag = value; }
-		}
-
 		public bool CompareTag(string tag)
 		{
 			return _gameObject.tag == tag;
@@ -52,21 +46,13 @@ namespace UnityEngine
 
 		public T GetComponent<T>() => _gameObject.GetComponent<T>();
 		public Component GetComponent(Type type) => _gameObject.GetComponent(type);
-		public Component GetComponent(string type) => _gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
-		public Component[] GetComponents(Type type) => _gameObject.GetComponents(type);
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type) => _gameObject.GetComponentInChildren(type);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _gameObject.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _gameObject.GetComponentsInChildren(type, includeInactive);
-		public T GetComponentInParent<T>() => _gameObject.GetComponentInParent<T>();
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => _gameObject.GetComponentsInParent<T>(includeInactive);
 
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _gameObject.SendMessage(methodName, value, options);
 		public void SendMessage(string methodName, SendMessageOptions options) => _gameObject.SendMessage(methodName, options);
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _gameObject.SendMessageUpwards(methodName, value, options);
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) => _gameObject.BroadcastMessage(methodName, value, options);
-		public void BroadcastMessage(string methodName, SendMessageOptions options) => _gameObject.BroadcastMessage(methodName, options);
 
 		public Renderer renderer => GetComponent<Renderer>();
 		public Collider collider => GetComponent<Collider>();
@@ -75,8 +61,6 @@ namespace UnityEngine
 		public AudioSource audio => GetComponent<AudioSource>();
 		public Camera camera => GetComponent<Camera>();
 		public Light light => GetComponent<Light>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-		public GUITexture guiTexture => GetComponent<GUITexture>();
 
 		internal override void DestroyNow()
 		{
@@ -120,13 +104,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> Routines = new List<Coroutine>();
 		internal readonly List<EngineHost.Invocation> Invocations = new List<EngineHost.Invocation>();
 
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			return StartCoroutine(routine, null);
@@ -169,19 +146,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void StopCoroutine(IEnumerator routine)
-		{
-			foreach (Coroutine c in Routines.Where(r => r.Root == routine).ToArray())
-			{
-				c.Stop();
-			}
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			routine?.Stop();
-		}
-
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in Routines.ToArray())
@@ -203,21 +167,6 @@ namespace UnityEngine
 		public void CancelInvoke()
 		{
 			Invocations.Clear();
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Invocations.RemoveAll(i => i.Method == methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Invocations.Count > 0;
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Invocations.Any(i => i.Method == methodName);
 		}
 	}
 

@@ -12,7 +12,6 @@ namespace UnityEngine
 	{
 		internal readonly MonoBehaviour Owner;
 		internal readonly Stack<IEnumerator> Stack = new Stack<IEnumerator>();
-		internal readonly IEnumerator Root;
 		internal readonly string MethodName;
 		internal object Waiting;
 		internal float WaitUntil;
@@ -23,7 +22,6 @@ namespace UnityEngine
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
 		{
 			Owner = owner;
-			Root = routine;
 			MethodName = methodName;
 			Stack.Push(routine);
 		}

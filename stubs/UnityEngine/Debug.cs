@@ -14,8 +14,6 @@ namespace UnityEngine
 
 	public static class Debug
 	{
-		public static bool isDebugBuild => true;
-
 		/// <summary>Every line the game logs, for whoever listens (the tests).</summary>
 		public static event Action<string, LogType> Logged;
 
@@ -33,7 +31,6 @@ namespace UnityEngine
 		public static void LogError(object message) => Write(LogType.Error, message);
 		public static void LogError(object message, Object context) => Write(LogType.Error, message);
 		public static void LogException(Exception exception) => Write(LogType.Exception, exception);
-		public static void LogException(Exception exception, Object context) => Write(LogType.Exception, exception);
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color = default(Color), float duration = 0f, bool depthTest = true)
 		{

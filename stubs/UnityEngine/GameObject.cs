@@ -60,8 +60,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isStatic { get; set; }
-
 		public bool activeSelf
 		{
 			get { return _activeSelf; }
@@ -98,11 +96,6 @@ namespace UnityEngine
 			EngineHost.ActivationChanged(this, before);
 		}
 
-		public bool CompareTag(string tag)
-		{
-			return this.tag == tag;
-		}
-
 		public T AddComponent<T>() where T : Component
 		{
 			return (T)AddComponent(typeof(T));
@@ -112,12 +105,9 @@ namespace UnityEngine
 		{
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
 			{
-				foreach (Type needed in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+				if (GetComponent(req.m_Type0) == null)
 				{
-					if (needed != null && GetComponent(needed) == null)
-					{
-						AddComponent(needed);
-					}
+					AddComponent(req.m_Type0);
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
@@ -135,11 +125,6 @@ namespace UnityEngine
 		public Component GetComponent(Type type)
 		{
 			return Components.FirstOrDefault(c => !c.IsDestroyed && type.IsInstanceOfType(c));
-		}
-
-		public Component GetComponent(string type)
-		{
-			return Components.FirstOrDefault(c => !c.IsDestroyed && c.GetType().Name == type);
 		}
 
 		public T[] GetComponents<T>()
@@ -188,24 +173,6 @@ namespace UnityEngine
 			return SelfAndDescendants(includeInactive).SelectMany(go => go.GetComponents(type)).ToArray();
 		}
 
-		public T GetComponentInParent<T>()
-		{
-			return GetComponentsInParent<T>().FirstOrDefault();
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive = false)
-		{
-			List<T> found = new List<T>();
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				if (includeInactive || t.gameObject.activeInHierarchy)
-				{
-					found.AddRange(t.gameObject.GetComponents<T>());
-				}
-			}
-			return found.ToArray();
-		}
-
 		public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			if (!Messages.Send(new[] { this }, methodName, value) && options == SendMessageOptions.RequireReceiver)
@@ -219,30 +186,12 @@ namespace UnityEngine
 			SendMessage(methodName, null, options);
 		}
 
-		public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-		{
-			List<GameObject> chain = new List<GameObject>();
-			for (Transform t = transform; t != null; t = t.parent)
-			{
-				chain.Add(t.gameObject);
-			}
-			if (!Messages.Send(chain, methodName, value) && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + methodName + " has no receiver!");
-			}
-		}
-
 		public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
 		{
 			if (!Messages.Send(SelfAndDescendants(false).ToList(), methodName, value) && options == SendMessageOptions.RequireReceiver)
 			{
 				Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			BroadcastMessage(methodName, null, options);
 		}
 
 		internal static List<GameObject> Live
@@ -318,11 +267,8 @@ namespace UnityEngine
 		public Collider collider => GetComponent<Collider>();
 		public Rigidbody rigidbody => GetComponent<Rigidbody>();
 		public Animation animation => GetComponent<Animation>();
-		public AudioSource audio => GetComponent<AudioSource>();
 		public Camera camera => GetComponent<Camera>();
 		public Light light => GetComponent<Light>();
-		public ParticleSystem particleSystem => GetComponent<ParticleSystem>();
-		public GUITexture guiTexture => GetComponent<GUITexture>();
 
 		internal override void DestroyNow()
 		{

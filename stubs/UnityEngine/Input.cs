@@ -83,7 +83,6 @@ namespace UnityEngine
 		public static void SetKey(KeyCode key, bool down) => Change(Get(Keys, key), down);
 		public static void SetButton(string name, bool down) => Change(Get(Buttons, name), down);
 		public static void SetAxis(string name, float value) => Axes[name] = value;
-		public static void SetMouseButton(int button, bool down) => SetKey(KeyCode.Mouse0 + button, down);
 		public static void SetMousePosition(Vector3 position) => mousePosition = position;
 		public static void SetJoystickNames(params string[] names) => _joysticks = names ?? new string[0];
 
@@ -114,11 +113,6 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) => Down(Find(Keys, key));
 		public static bool GetKeyUp(KeyCode key) => Up(Find(Keys, key));
 		public static bool GetButton(string name) => Held(Find(Buttons, name));
-		public static bool GetButtonDown(string name) => Down(Find(Buttons, name));
-		public static bool GetButtonUp(string name) => Up(Find(Buttons, name));
-		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
-		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
 		public static float GetAxis(string name) => Axes.TryGetValue(name, out float v) ? v : 0f;
 		public static float GetAxisRaw(string name) => GetAxis(name);

@@ -31,12 +31,6 @@ namespace UnityEngine
 			s_Names[layer] = string.IsNullOrEmpty(name) ? null : name;
 		}
 
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer > 31) return "";
-			return s_Names[layer] ?? "";
-		}
-
 		public static int NameToLayer(string layerName)
 		{
 			if (string.IsNullOrEmpty(layerName)) return -1;

@@ -15,7 +15,6 @@ namespace UnityEngine
 			public float lifetime { get; set; }
 			public float startLifetime { get; set; }
 			public float size { get; set; }
-			public float rotation { get; set; }
 			public Color32 color { get; set; }
 		}
 
@@ -41,11 +40,6 @@ namespace UnityEngine
 		public float duration { get; set; } = 5f;
 		public bool playOnAwake { get; set; } = true;
 		public int maxParticles { get; set; } = 1000;
-
-		public int particleCount
-		{
-			get { return _particles.Length; }
-		}
 
 		public bool isPlaying
 		{

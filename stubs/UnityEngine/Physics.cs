@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: the physics step (rigid bodies, triggers, contacts) and the scene queries on collider shapes.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 

@@ -31,12 +31,9 @@ namespace UnityEngine
 
 		public static int GetInt(string key, int defaultValue = 0) => Data.TryGetValue(key, out object v) && v is int i ? i : defaultValue;
 		public static float GetFloat(string key, float defaultValue = 0f) => Data.TryGetValue(key, out object v) && v is float f ? f : defaultValue;
-		public static string GetString(string key, string defaultValue = "") => Data.TryGetValue(key, out object v) && v is string s ? s : defaultValue;
-		public static bool HasKey(string key) => Data.ContainsKey(key);
 
 		public static void SetInt(string key, int value) => Set(key, value);
 		public static void SetFloat(string key, float value) => Set(key, value);
-		public static void SetString(string key, string value) => Set(key, value ?? string.Empty);
 
 		static void Set(string key, object value)
 		{
@@ -63,7 +60,7 @@ namespace UnityEngine
 			StringBuilder sb = new StringBuilder();
 			foreach (KeyValuePair<string, object> pair in Data)
 			{
-				string type = pair.Value is int ? "i" : pair.Value is float ? "f" : "s";
+				string type = pair.Value is int ? "i" : "f";
 				string value = pair.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : Convert.ToString(pair.Value, CultureInfo.InvariantCulture);
 				sb.Append(type).Append('\t').Append(Escape(pair.Key)).Append('\t').Append(Escape(value)).Append('\n');
 			}
@@ -100,10 +97,6 @@ namespace UnityEngine
 				else if (parts[0] == "f" && float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out float f))
 				{
 					Values[key] = f;
-				}
-				else if (parts[0] == "s")
-				{
-					Values[key] = value;
 				}
 			}
 		}

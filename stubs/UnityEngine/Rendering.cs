@@ -216,11 +216,9 @@ namespace UnityEngine
 			return fallback;
 		}
 
-		public float GetFloat(string propertyName) => Get(propertyName, 0f);
 		public void SetFloat(string propertyName, float value) => _properties[propertyName] = value;
 		public Color GetColor(string propertyName) => Get(propertyName, new Color(0f, 0f, 0f, 0f));
 		public void SetColor(string propertyName, Color value) => _properties[propertyName] = value;
-		public Vector4 GetVector(string propertyName) => Get(propertyName, Vector4.zero);
 		public void SetVector(string propertyName, Vector4 value) => _properties[propertyName] = value;
 		public Texture GetTexture(string propertyName) => Get<Texture>(propertyName, null);
 		public void SetTexture(string propertyName, Texture value) => _properties[propertyName] = value;

@@ -22,8 +22,6 @@ namespace UnityEngine
 			get { return InFixedStep ? _fixedDeltaTime : _deltaTime; }
 		}
 
-		public static float smoothDeltaTime => deltaTime;
-
 		public static float fixedDeltaTime
 		{
 			get { return _fixedDeltaTime; }

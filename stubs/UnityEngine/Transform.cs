@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: Transform, the hierarchy and local/world placement.
-using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
@@ -106,14 +105,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in Children.ToArray())
-			{
-				child.parent = null;
-			}
-		}
-
 		public Vector3 position
 		{
 			get { return _parent == null ? localPosition : _parent.TransformPoint(localPosition); }
@@ -180,11 +171,6 @@ namespace UnityEngine
 			return localToWorldMatrix.MultiplyPoint3x4(point);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 point)
 		{
 			return worldToLocalMatrix.MultiplyPoint3x4(point);
@@ -200,21 +186,6 @@ namespace UnityEngine
 			return TransformDirection(new Vector3(x, y, z));
 		}
 
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			return localToWorldMatrix.MultiplyVector(vector);
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			return worldToLocalMatrix.MultiplyVector(vector);
-		}
-
 		public void Translate(Vector3 translation, Space relativeTo = Space.Self)
 		{
 			position += relativeTo == Space.World ? translation : TransformDirection(translation);
@@ -223,11 +194,6 @@ namespace UnityEngine
 		public void Translate(float x, float y, float z, Space relativeTo = Space.Self)
 		{
 			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			position += relativeTo == null ? translation : relativeTo.TransformDirection(translation);
 		}
 
 		public void Rotate(Vector3 eulerAngles, Space relativeTo = Space.Self)
@@ -248,33 +214,9 @@ namespace UnityEngine
 			Rotate(new Vector3(x, y, z), relativeTo);
 		}
 
-		public void Rotate(Vector3 axis, float angle, Space relativeTo = Space.Self)
-		{
-			if (relativeTo == Space.Self)
-			{
-				localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
-			}
-			else
-			{
-				rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-			}
-		}
-
-		public void RotateAround(Vector3 point, Vector3 axis, float angle)
-		{
-			Quaternion q = Quaternion.AngleAxis(angle, axis);
-			position = point + q * (position - point);
-			rotation = q * rotation;
-		}
-
 		public void LookAt(Transform target)
 		{
 			LookAt(target.position, Vector3.up);
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			LookAt(target.position, worldUp);
 		}
 
 		public void LookAt(Vector3 worldPosition)
