@@ -151,14 +151,19 @@ namespace UnityEngine
 		{
 		}
 
-		/// <summary>Whether a box on this layer is inside the view: not when all eight corners lie beyond one clip plane.</summary>
-		internal bool Sees(Bounds b, int layer)
+		/// <summary>World to clip space, what Sees tests boxes in.</summary>
+		internal Matrix4x4 WorldToClip
+		{
+			get { return Projection * WorldToCamera; }
+		}
+
+		/// <summary>Whether a box on this layer is inside the view (m: this camera's WorldToClip): not when all eight corners lie beyond one clip plane.</summary>
+		internal bool Sees(Matrix4x4 m, Bounds b, int layer)
 		{
 			if (!isActiveAndEnabled || (cullingMask & (1 << layer)) == 0)
 			{
 				return false;
 			}
-			Matrix4x4 m = Projection * WorldToCamera;
 			Vector3 min = b.min, max = b.max;
 			int[] outside = new int[6];
 			for (int i = 0; i < 8; i++)

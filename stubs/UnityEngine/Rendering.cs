@@ -24,10 +24,10 @@ namespace UnityEngine
 		static void SendVisibility()
 		{
 			Live.RemoveAll(r => r.IsDestroyed);
-			Camera[] cameras = Camera.Live.ToArray();
+			(Camera, Matrix4x4)[] views = Views().ToArray();
 			foreach (Renderer r in Live.ToList())
 			{
-				if ((r.enabled && r.gameObject.activeInHierarchy && cameras.Any(c => c.Sees(r.bounds, r.gameObject.layer))) != r._seen)
+				if (r.SeenBy(views) != r._seen)
 				{
 					r._seen = !r._seen;
 					r.gameObject.SendMessage(r._seen ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
@@ -113,7 +113,23 @@ namespace UnityEngine
 		/// <summary>True while enabled, active and inside the view of some enabled camera.</summary>
 		public bool isVisible
 		{
-			get { return enabled && gameObject.activeInHierarchy && Camera.Live.Any(c => c.Sees(bounds, gameObject.layer)); }
+			get { return SeenBy(Views()); }
+		}
+
+		/// <summary>The enabled cameras, each with its world-to-clip matrix.</summary>
+		static IEnumerable<(Camera, Matrix4x4)> Views()
+		{
+			return Camera.Live.Select(c => (c, c.WorldToClip));
+		}
+
+		bool SeenBy(IEnumerable<(Camera Camera, Matrix4x4 Clip)> views)
+		{
+			if (!enabled || !gameObject.activeInHierarchy)
+			{
+				return false;
+			}
+			Bounds b = bounds;
+			return views.Any(v => v.Camera.Sees(v.Clip, b, gameObject.layer));
 		}
 	}
 
