@@ -114,6 +114,21 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>A local box as a transform places it: the world box around its eight corners.</summary>
+	internal static class Geometry
+	{
+		internal static Bounds TransformBounds(Bounds local, Matrix4x4 m)
+		{
+			Vector3 min = local.min, max = local.max;
+			Bounds result = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
+			for (int i = 1; i < 8; i++)
+			{
+				result.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
+			}
+			return result;
+		}
+	}
+
 	public struct Ray
 	{
 		Vector3 m_Origin;

@@ -147,20 +147,6 @@ namespace UnityEngine
 		}
 	}
 
-	internal static class Geometry
-	{
-		internal static Bounds TransformBounds(Bounds local, Matrix4x4 m)
-		{
-			Vector3 min = local.min, max = local.max;
-			Bounds result = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
-			for (int i = 1; i < 8; i++)
-			{
-				result.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
-			}
-			return result;
-		}
-	}
-
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> Loaded = new Dictionary<string, Shader>();
