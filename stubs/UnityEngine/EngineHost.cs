@@ -162,7 +162,8 @@ namespace UnityEngine
 				}
 				foreach (Component c in go.Components.ToArray())
 				{
-					if (c is Behaviour b && b.enabled && !b.IsDestroyed && b.Awoken && !PendingStart.Contains(b) && go.activeInHierarchy)
+					if (c is Behaviour b && b.enabled && !b.IsDestroyed && b.Awoken && Messages.Find(b.GetType(), message) != null
+						&& !PendingStart.Contains(b) && go.activeInHierarchy)
 					{
 						Messages.Call(b, message);
 					}
