@@ -142,7 +142,7 @@ namespace UnityEngine
 			Screen.lockCursor = false;
 			AudioListener.pause = false;
 			AudioListener.volume = 1f;
-			Physics.gravity = new Vector3(0f, -9.81f, 0f);
+			Physics.Reset();
 			RenderSettings.ambientLight = new Color(0.2f, 0.2f, 0.2f, 1f);
 		}
 

@@ -71,6 +71,14 @@ namespace UnityEngine
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
+		/// <summary>A fresh start (EngineHost.Reset): Unity's gravity, every layer colliding with every layer, no contacts.</summary>
+		internal static void Reset()
+		{
+			gravity = new Vector3(0f, -9.81f, 0f);
+			System.Array.Clear(IgnoredLayers);
+			_touching.Clear();
+		}
+
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
 		{
 			if (ignore)
