@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine: the physics step (rigid bodies, triggers, contacts) and the scene queries on collider shapes.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -71,6 +70,14 @@ namespace UnityEngine
 		}
 
 		public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
+
+		/// <summary>A fresh start (EngineHost.Reset): Unity's gravity, every layer colliding with every layer, no contacts.</summary>
+		internal static void Reset()
+		{
+			gravity = new Vector3(0f, -9.81f, 0f);
+			System.Array.Clear(IgnoredLayers);
+			_touching.Clear();
+		}
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
 		{

@@ -24,10 +24,10 @@ namespace UnityEngine
 		static void SendVisibility()
 		{
 			Live.RemoveAll(r => r.IsDestroyed);
-			Camera[] cameras = Camera.Live.ToArray();
+			(Camera, Matrix4x4)[] views = Views().ToArray();
 			foreach (Renderer r in Live.ToList())
 			{
-				if ((r.enabled && r.gameObject.activeInHierarchy && cameras.Any(c => c.Sees(r.bounds, r.gameObject.layer))) != r._seen)
+				if (r.SeenBy(views) != r._seen)
 				{
 					r._seen = !r._seen;
 					r.gameObject.SendMessage(r._seen ? "OnBecameVisible" : "OnBecameInvisible", SendMessageOptions.DontRequireReceiver);
@@ -113,7 +113,23 @@ namespace UnityEngine
 		/// <summary>True while enabled, active and inside the view of some enabled camera.</summary>
 		public bool isVisible
 		{
-			get { return enabled && gameObject.activeInHierarchy && Camera.Live.Any(c => c.Sees(bounds, gameObject.layer)); }
+			get { return SeenBy(Views()); }
+		}
+
+		/// <summary>The enabled cameras, each with its world-to-clip matrix.</summary>
+		static IEnumerable<(Camera, Matrix4x4)> Views()
+		{
+			return Camera.Live.Select(c => (c, c.WorldToClip));
+		}
+
+		bool SeenBy(IEnumerable<(Camera Camera, Matrix4x4 Clip)> views)
+		{
+			if (!enabled || !gameObject.activeInHierarchy)
+			{
+				return false;
+			}
+			Bounds b = bounds;
+			return views.Any(v => v.Camera.Sees(v.Clip, b, gameObject.layer));
 		}
 	}
 
@@ -128,20 +144,6 @@ namespace UnityEngine
 		internal override Mesh BoundsMesh
 		{
 			get { return sharedMesh; }
-		}
-	}
-
-	internal static class Geometry
-	{
-		internal static Bounds TransformBounds(Bounds local, Matrix4x4 m)
-		{
-			Vector3 min = local.min, max = local.max;
-			Bounds result = new Bounds(m.MultiplyPoint3x4(min), Vector3.zero);
-			for (int i = 1; i < 8; i++)
-			{
-				result.Encapsulate(m.MultiplyPoint3x4(new Vector3((i & 1) == 0 ? min.x : max.x, (i & 2) == 0 ? min.y : max.y, (i & 4) == 0 ? min.z : max.z)));
-			}
-			return result;
 		}
 	}
 
@@ -216,11 +218,9 @@ namespace UnityEngine
 			return fallback;
 		}
 
-		public float GetFloat(string propertyName) => Get(propertyName, 0f);
 		public void SetFloat(string propertyName, float value) => _properties[propertyName] = value;
 		public Color GetColor(string propertyName) => Get(propertyName, new Color(0f, 0f, 0f, 0f));
 		public void SetColor(string propertyName, Color value) => _properties[propertyName] = value;
-		public Vector4 GetVector(string propertyName) => Get(propertyName, Vector4.zero);
 		public void SetVector(string propertyName, Vector4 value) => _properties[propertyName] = value;
 		public Texture GetTexture(string propertyName) => Get<Texture>(propertyName, null);
 		public void SetTexture(string propertyName, Texture value) => _properties[propertyName] = value;

@@ -69,8 +69,6 @@ namespace UnityEngine
 			Registered[Key(path)] = asset;
 		}
 
-		public static Object Load(string path) => Load(path, typeof(Object));
-
 		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
 
 		public static Object Load(string path, Type systemTypeInstance)
@@ -139,14 +137,7 @@ namespace UnityEngine
 
 		public static Object[] FindObjectsOfTypeAll(Type type)
 		{
-			Object[] found = Object.FindObjectsOfTypeAll(type);
-			if (!typeof(Object).IsAssignableFrom(type))
-			{
-				return found;
-			}
-			Object[] typed = (Object[])Array.CreateInstance(type, found.Length);
-			Array.Copy(found, typed, found.Length);
-			return typed;
+			return Object.FindObjectsOfTypeAll(type);
 		}
 	}
 }
