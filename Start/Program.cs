@@ -47,7 +47,7 @@ public static class Program
 		{
 			Scenes.Register();
 			Application.StartWith(Scenes.First);
-			while (Time.realtimeSinceStartup < seconds && !Application.Quitting)
+			while (Time.realtimeSinceStartup < seconds)
 			{
 				EngineHost.Step();
 			}

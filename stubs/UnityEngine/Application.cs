@@ -183,13 +183,5 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename, int superSize = 0)
 		{
 		}
-
-		public static void Quit()
-		{
-			Quitting = true;
-		}
-
-		/// <summary>Set once the game asks to quit; the host stops its loop.</summary>
-		public static bool Quitting { get; private set; }
 	}
 }
