@@ -11,8 +11,8 @@ using static SceneKit;
 /// The first level, "Level_1_Mine_loader", as its scene file would hold it: the level's managers,
 /// the player (Beatbuddy and the Beatmobile with their state machines and animation), the camera,
 /// the HUD and complete screen, two checkpoints (each a chapter start), and one level part (a scene
-/// loaded additively) holding a music zone, a punch tutorial zone, a beatpoint and the level end, and
-/// left of the start a Beatmobile section. The player starts at the origin; the level runs along +x.
+/// loaded additively) holding a music zone, a punch tutorial zone, a beatpoint, a rock to punch and the
+/// level end, and left of the start a Beatmobile section. The player starts at the origin; the level runs along +x.
 /// </summary>
 public static class Level
 {
@@ -21,11 +21,15 @@ public static class Level
 	public const float CheckpointX = 10f;
 	public const float BeatpointX = 5f;
 	public const float EndX = 16f;
+	/// <summary>Where the punchable rock lies on the path, before the level end (where the demo's tap punches).</summary>
+	public const float PunchableX = 15f;
 	/// <summary>Distance of the spikes beside the path (at -z, from the start to the second checkpoint); a health drop lies 3 further.</summary>
 	public const float HazardZ = 4f;
 
 	/// <summary>The track of the part's music zone (the part's scene refers to the level's asset).</summary>
 	static AudioTrack MusicZoneTrack;
+	/// <summary>The mechanic track whose notes (every beat) open the punchable rock's good-hit window.</summary>
+	static AudioTrack PunchTrack;
 
 	/// <summary>
 	/// Opens the level alone through the game's chapter load (as IntroVideo starts it, from the loading
@@ -53,6 +57,7 @@ public static class Level
 		AudioTrack track = Track("Mine_Theme", 16);
 		AudioTrack snare = Track("Mine_Snare", 4, 1, 3);
 		AudioTrack bass = MusicZoneTrack = Track("Mine_Bass", 16);
+		PunchTrack = Track("Mine_Punch", 4, 0, 1, 2, 3);
 		GameObject managers = Make("Managers", null, typeof(LevelProgressManager), typeof(LevelTimeManager), typeof(BeatpointManager),
 			typeof(ForceManager), typeof(AttackControllerManager), typeof(PauseManager), typeof(CheckpointManager), typeof(ChapterManager),
 			typeof(DynLevelPartManager), typeof(DynLevelPart), typeof(SoundInfoModeManager), typeof(PostEffectManagerHurt), typeof(DialogManager));
@@ -63,7 +68,7 @@ public static class Level
 		attacks.Set("_attackNormal", new AttackDataNormal { Damage = 1, HitCenterDistance = 1.5f, HitRadius = 1.5f, Delay = 0.1f });
 		DynLevelPart part = managers.GetComponent<DynLevelPart>().Set("_levelPartRootObjectName", PartName);
 		GameObject audio = Make("AudioSequencer", null, typeof(AudioTrackReplacementSettings), typeof(AudioSequencer));
-		audio.GetComponent<AudioSequencer>().Set("_allTracks", new[] { track, bass, snare }).LoadPriority = 0;
+		audio.GetComponent<AudioSequencer>().Set("_allTracks", new[] { track, bass, snare, PunchTrack }).LoadPriority = 0;
 		audio.GetComponent<AudioSequencer>().Set("_saveLoadId", 4);
 
 		managers.GetComponent<SoundInfoModeManager>().Set("_effectAnimationClip", Effects[0]).NoiseTrack = Track("Mine_Noise", 16);
@@ -100,8 +105,24 @@ public static class Level
 		beatpoint.layer = LayerMask.NameToLayer("Collectable");
 		GameObject end = Box("LevelEnd", root.transform, new Vector3(EndX, 0f, 0f), typeof(LevelComplete));
 		end.GetComponent<LevelComplete>().Set("_levelToLoad", Scenes.First).Set("_backToMenu", true).Set("_timeToChangeLevel", 1f);
+		Punchable(root.transform);
 		BeatmobileSection(root.transform);
 		ProgressPart(root.transform);
+	}
+
+	/// <summary>A rock on the path that a punch on the punch track's note breaks (destroys); a punch off the note only cracks it.</summary>
+	static void Punchable(Transform part)
+	{
+		GameObject rock = Make("PunchRock", part, typeof(SphereCollider), typeof(OnPunch));
+		rock.transform.position = new Vector3(PunchableX, 0f, 0f);
+		rock.GetComponent<SphereCollider>().isTrigger = true;
+		GameObject crumble = Make("Crumble", rock.transform, typeof(Destroy));
+		crumble.GetComponent<Destroy>().Set("_object", rock);
+		GameObject cracks = Make("Cracks", rock.transform);
+		cracks.SetActive(false);
+		GameObject crack = Make("Crack", rock.transform, typeof(GameObjectActivator));
+		crack.GetComponent<GameObjectActivator>().Set("_objects", new[] { cracks }).Set("_state", ToggleType.OneEnable);
+		rock.GetComponent<OnPunch>().Set("_track", PunchTrack).Set("_receiveDuration", 0.3f).Set("_onGoodHit", crumble).Set("_onBadHit", crack);
 	}
 
 	/// <summary>

@@ -9,6 +9,9 @@ public class StartTests : GameTest
 	/// <summary>On the main menu (Continue selected): Down selects New Game, Return clicks it.</summary>
 	static readonly string[] NewGame = { "1.0 key DownArrow down", "1.1 key DownArrow up", "1.5 key Return down", "1.6 key Return up" };
 
+	/// <summary>In the level, a finger held right of Beatbuddy steers him past the beatpoint and the second checkpoint, which saves.</summary>
+	static readonly string[] Steer = { "5.0 touch 1000,360 down", "6.5 touch 1000,360 up" };
+
 	[Fact]
 	public void NewGameFromTheMenuReachesTheFirstLevel()
 	{
@@ -29,8 +32,7 @@ public class StartTests : GameTest
 	[Fact]
 	public void ContinueFromTheMenuRestoresTheSavedCheckpoint()
 	{
-		// A finger held right of Beatbuddy steers him past the beatpoint and the second checkpoint, which saves.
-		Program.Play(new InputScript(NewGame.Concat(new[] { "5.0 touch 1000,360 down", "6.5 touch 1000,360 up" })), 8f);
+		Program.Play(new InputScript(NewGame.Concat(Steer)), 8f);
 		Assert.Equal(1, CheckpointManager.Instance.CurrentCheckpointIndex);
 		Assert.True(SaveManager.HasSaveGame);
 
@@ -43,6 +45,17 @@ public class StartTests : GameTest
 		Assert.Equal(1, CheckpointManager.Instance.CurrentCheckpointIndex);
 		Assert.Equal(new Vector3(Level.CheckpointX, 0f, 0f), PlayerInteractions.Instance.Player.transform.position);
 		Assert.Equal(1, BeatpointManager.Instance.CollectedBeatpoints);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void TheDemosTapPunchesTheRockAheadOnTheNoteAndBreaksIt()
+	{
+		Program.Play(new InputScript(NewGame.Concat(Steer).Concat(new[] { "8.0 touch 1000,360 down", "8.1 touch 1000,360 up" })), 8.5f);
+
+		Assert.NotNull(GameObject.Find(Level.PartName));
+		// A good hit destroys the rock; a bad one would only have cracked it.
+		Assert.Null(GameObject.Find("PunchRock"));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }
