@@ -126,8 +126,10 @@ public class BubbleTests : GameTest
 		return Object.FindObjectsOfType<SnareJumper>().Select(j => Mathf.Round(j.transform.position.x)).OrderBy(x => x).ToArray();
 	}
 
-	[Fact]
-	public void SnareJumpersHopAlongTheSplineOnEverySecondBeatAndGoAtItsEnd()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void SnareJumpersHopAlongTheSplineOnEverySecondBeatAndGoAtItsEnd(bool normalizedSpeed)
 	{
 		EngineHost.Build(() =>
 		{
@@ -135,7 +137,8 @@ public class BubbleTests : GameTest
 			Player(new Vector3(2f, 0f, 3f));
 			GameObject jumper = Prefab("SnareJumper", typeof(Rigidbody), typeof(SplineMover), typeof(SnareJumper));
 			jumper.GetComponent<SplineMover>().Set("_objectToMove", jumper.transform);
-			jumper.GetComponent<SnareJumper>().Set("_splineMover", jumper.GetComponent<SplineMover>()).Set("_jumpAnim", AnimationCurve.Linear(0f, 0f, 1f, 1f));
+			jumper.GetComponent<SnareJumper>().Set("_splineMover", jumper.GetComponent<SplineMover>()).Set("_jumpAnim", AnimationCurve.Linear(0f, 0f, 1f, 1f))
+				.Set("_normalizedSpeed", normalizedSpeed);
 			GameObject emitter = SceneKit.Make("Jumpers", null, typeof(SnareJumperEmitter));
 			SceneKit.Make("Audio", emitter.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>().Tracks = new[] { track };
 			emitter.GetComponent<SnareJumperEmitter>().Set("_track", track).Set("_spline", Spline(emitter.transform)).Set("_totalJumps", 4)

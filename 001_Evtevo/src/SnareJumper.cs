@@ -76,7 +76,8 @@ public class SnareJumper : MonoBehaviour, IPoolable
         // mover at 0.5. _totalJumps must not be 0.
         _splineMover.SetPosNormalizedTotal(1f / (float)_totalJumps * jumps);
 
-        _currentJump = jumps;
+        // Jump() adds one before it moves, so a jumper standing in slot jumps holds jumps - 1.
+        _currentJump = jumps - 1;
     }
 
     IEnumerator UpdateJump()
