@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Evtevo.TriggerSystem;
 using Managers;
+using MiveRix;
 using Ngui;
 using UnityEngine;
 using static SceneKit;
@@ -437,7 +438,8 @@ public static class Level
 
 	/// <summary>
 	/// The top-down main camera with its movement, polling station and state machine (Global, then following
-	/// Beatbuddy), its effect animations and reverb, and the kill triggers at the view's edges.
+	/// Beatbuddy; the Beatmobile, bullet, follow-spline, fixed-position and back-to-player states with their
+	/// transitions), its effect animations and reverb, and the kill triggers at the view's edges.
 	/// </summary>
 	static void MainCamera()
 	{
@@ -462,8 +464,22 @@ public static class Level
 		cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
 		cam.GetComponent<CameraSave>().SaveLoadID = 6;
 		HSMState global = State(typeof(HSMCameraStateGlobal), cam.transform);
-		HSMState follow = State(typeof(HSBCameraStateBeatBuddy), global.transform);
-		follow.Set("_targetHeight", 30f).Set("_maxAccelerationHeight", 10f).Set("_maxAccelerationPosition", 10f);
+		Type[] toModes = { typeof(HSMTCAnyToFollowSpline), typeof(HSMTCAnyToFixedPosition), typeof(HSMTCAnyToPlayerForm) };
+		HSMState follow = State(typeof(HSBCameraStateBeatBuddy), global.transform, toModes);
+		HSMState beatmobile = State(typeof(HSMCameraStateBeatmobile), global.transform, toModes);
+		HSMState bullet = State(typeof(HSMCameraStateBullet), global.transform, toModes);
+		HSMState back = State(typeof(HSMCameraStateGoBackToPlayer), global.transform, typeof(HSMTCAnyToFollowSpline), typeof(HSMTCAnyToFixedPosition),
+			typeof(HSMTCGoBackToPlayerFinished));
+		HSMState spline = State(typeof(HSMCameraStateFollowSpline), global.transform, typeof(HSMTCFollowSplineGoBackToPlayer));
+		GameObject splineMover = Make("SplineMover", spline.transform, typeof(Rigidbody), typeof(SplineMover));
+		splineMover.GetComponent<SplineMover>().Set("_objectToMove", splineMover.transform).Set("_speed", 1f).enabled = false;
+		spline.Set("_splineMover", splineMover.GetComponent<SplineMover>());
+		HSMState fixedPosition = State(typeof(HSMCameraStateFixedPosition), global.transform, typeof(HSMTCAnyToFollowSpline),
+			typeof(HSMTCFixedPositionGoBackToPlayer));
+		foreach (HSMState state in new[] { follow, beatmobile, bullet, back, spline, fixedPosition })
+		{
+			state.Set("_targetHeight", 30f).Set("_maxAccelerationHeight", 10f).Set("_maxAccelerationPosition", 10f);
+		}
 		Initial(cam.GetComponent<HSMState>(), global);
 		Initial(global, follow);
 	}

@@ -67,34 +67,47 @@ public class CameraSplineTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	static HSMState CameraState => CameraPollingStation.Instance.GetState();
+
 	[Fact]
-	public void ATriggerSendsTheCameraAlongASplineToItsEnd()
+	public void CameraActionsTakeTheLevelsCameraAlongASplineOrToAFixedPositionAndBackToThePlayer()
 	{
-		GameObject cam = null;
+		Level.Open();
+		Transform cam = Camera.main.transform;
+		// The spline and the action are part of a level part, built as its scene is.
+		GameObject action = null;
 		EngineHost.Build(() =>
 		{
-			BubbleTests.Player(new Vector3(0f, 0f, -10f));
-			cam = MakeCamera();
-			GameObject follow = SceneKit.Make("FollowSpline", cam.transform, typeof(HSMCameraStateFollowSpline));
-			GameObject splineMover = SceneKit.Make("SplineMover", follow.transform, typeof(Rigidbody), typeof(SplineMover));
-			splineMover.GetComponent<SplineMover>().Set("_objectToMove", splineMover.transform).Set("_speed", 1f).enabled = false;
-			follow.GetComponent<HSMCameraStateFollowSpline>().Set("_splineMover", splineMover.GetComponent<SplineMover>()).Set("_maxAccelerationPosition", 20f).Set("_maxAccelerationHeight", 20f);
-			cam.GetComponent<HSMState>().Set("_initialState", follow.GetComponent<HSMState>());
-			GameObject action = SceneKit.Make("MoveOnSpline", null, typeof(HSMCameraMoveOnSpline));
+			action = SceneKit.Make("MoveOnSpline", null, typeof(HSMCameraMoveOnSpline));
 			action.GetComponent<HSMCameraMoveOnSpline>().Set("_spline", Curve(new Vector3(0f, 0f, 0f), new Vector3(10f, 0f, 0f), new Vector3(20f, 0f, 0f))).Set("_speedCurve", AnimationCurve.Linear(0f, 5f, 1f, 5f));
-			TriggerSystemTests.Fires<OnStart>("OnStart", action);
 		});
+		action.Trigger(null);
 		EngineHost.RunSeconds(2f);
-		CameraPollingStation station = CameraPollingStation.Instance;
-		Assert.True(station.Values.Get(CameraValuesBool.IsFollowingSpline, null));
-		Assert.True(cam.transform.position.x > 3f);
+		Assert.Same(HSMCameraStateFollowSpline.Instance, CameraState);
+		Assert.True(cam.position.x > 3f);
 		// The height shows the action's 20 by 20 rect at the camera's 60 degree field of view.
-		Assert.Equal(17.32f, cam.transform.position.y, 2);
+		Assert.Equal(17.32f, cam.position.y, 2);
 
-		// 20 units at 5 per second: the spline's end hands the camera back.
-		EngineHost.RunSeconds(2.2f);
-		Assert.False(station.Values.Get(CameraValuesBool.IsFollowingSpline, null));
-		Assert.Null(station.SplineToFollow);
+		// 20 units at 5 per second: the spline's end hands the camera back to the player (at the origin).
+		EngineHost.RunSeconds(2.5f);
+		Assert.Null(CameraPollingStation.Instance.SplineToFollow);
+		Assert.Same(HSMCameraStateGoBackToPlayer.Instance, CameraState);
+		Assert.True(PlayerTests.RunUntil(() => CameraState == HSBCameraStateBeatBuddy.Instance, 5f));
+		Assert.True(new Vector2(cam.position.x, cam.position.z).magnitude < 3f);
+
+		// A fixed position holds the camera over its rect until an action sends it back.
+		GameObject fixedPosition = SceneKit.Make("FixedPosition", null, typeof(CameraMoveToFixedPosition), typeof(CameraGoBackToPlayer));
+		fixedPosition.transform.position = new Vector3(-10f, 0f, 5f);
+		fixedPosition.GetComponent<CameraMoveToFixedPosition>().Trigger();
+		EngineHost.RunSeconds(3f);
+		Assert.Same(HSMCameraStateFixedPosition.Instance, CameraState);
+		// Over the 20 by 20 rect, pulled halfway towards Beatbuddy (at the origin) by the default attraction.
+		Assert.Equal(-5f, cam.position.x, 1);
+		Assert.Equal(17.32f, cam.position.y, 2);
+		fixedPosition.GetComponent<CameraGoBackToPlayer>().Trigger();
+		EngineHost.Step();
+		Assert.Same(HSMCameraStateGoBackToPlayer.Instance, CameraState);
+		Assert.True(PlayerTests.RunUntil(() => CameraState == HSBCameraStateBeatBuddy.Instance, 5f));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -22,7 +22,7 @@ public class PlayerTests : GameTest
 		Finger(x, 360f, TouchPhase.Ended);
 	}
 
-	static bool RunUntil(Func<bool> condition, float seconds)
+	internal static bool RunUntil(Func<bool> condition, float seconds)
 	{
 		for (float end = Time.time + seconds; !condition(); EngineHost.Step())
 		{
@@ -67,6 +67,8 @@ public class PlayerTests : GameTest
 		Assert.Equal(Level.BeatmobileStart, player.Player.transform.position);
 		Assert.Equal(player.MaxHealthPoints, values.Get(PlayerValuesPollingTypeFloat.Health));
 		Assert.IsType<HSMBMStateIdle>(State);
+		// The camera follows the form.
+		Assert.Same(HSMCameraStateBeatmobile.Instance, CameraPollingStation.Instance.GetState());
 
 		// The gun fires on the snare notes at the rock ahead; the continuous fire heats it up fully (the panel's display shows it).
 		GameObject rock = GameObject.Find("Rock");
@@ -88,6 +90,7 @@ public class PlayerTests : GameTest
 		Assert.False(player.Beatmobile.activeSelf);
 		Assert.Equal(Level.BeatbuddyReturn, player.Player.transform.position);
 		Assert.IsType<HSMBBStateIdle>(State);
+		Assert.Same(HSBCameraStateBeatBuddy.Instance, CameraPollingStation.Instance.GetState());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
