@@ -61,7 +61,8 @@ public static class Level
 		PunchTrack = Track("Mine_Punch", 4, 0, 1, 2, 3);
 		GameObject managers = Make("Managers", null, typeof(LevelProgressManager), typeof(LevelTimeManager), typeof(BeatpointManager),
 			typeof(ForceManager), typeof(AttackControllerManager), typeof(PauseManager), typeof(CheckpointManager), typeof(ChapterManager),
-			typeof(DynLevelPartManager), typeof(DynLevelPart), typeof(SoundInfoModeManager), typeof(PostEffectManagerHurt), typeof(DialogManager));
+			typeof(DynLevelPartManager), typeof(DynLevelPart), typeof(SoundInfoModeManager), typeof(PostEffectManagerHurt), typeof(DialogManager),
+			typeof(TouchRaycastManager));
 		managers.GetComponent<LevelProgressManager>().Set("_leveldataToLoad", LevelProgressManager.LevelEnum.Level1).SaveLoadID = 1;
 		managers.GetComponent<LevelTimeManager>().SaveLoadID = 2;
 		managers.GetComponent<BeatpointManager>().Set("_beatPointSpwanerIds", new[] { 1 }).Set("_staticBeatpointCount", 1).SaveLoadID = 3;
@@ -130,7 +131,7 @@ public static class Level
 	/// A looping track of the given beats (120 bpm) as the sequencer's AudioTrack asset holds it: with notes,
 	/// a mechanic track whose MIDI notes (on those beats) drive events; without, one silent section.
 	/// </summary>
-	static AudioTrack Track(string name, int beats, params int[] notes)
+	public static AudioTrack Track(string name, int beats, params int[] notes)
 	{
 		AudioTrack track = ScriptableObject.CreateInstance<AudioTrack>();
 		track.name = name;
@@ -191,6 +192,7 @@ public static class Level
 
 	static PlayerInteractions Player(Transform prefabs, AudioTrack snare)
 	{
+		Make("PlayerPollingStation", null, typeof(PlayerPollingStation));
 		GameObject holder = Make("Player", null, typeof(PlayerInteractions), typeof(InputDeviceManager), typeof(BBSave));
 		holder.tag = "Player";
 		holder.GetComponent<BBSave>().SaveLoadID = 5;
@@ -198,16 +200,16 @@ public static class Level
 		touch.InputManagerPrefab = TouchControls(prefabs);
 
 		GameObject bb = Vehicle("Beatbuddy", holder.transform, typeof(BB_Vehicle), typeof(CollisionDetectionBB), typeof(BatmanDashManager),
-			typeof(ComboDashManager), typeof(NavMeshAgent), typeof(BeatbuddyPossessed), typeof(HSMBBStateZero));
+			typeof(ComboDashManager), typeof(NavMeshAgent), typeof(BeatbuddyPossessed), typeof(CanDestroyBubbles), typeof(HSMBBStateZero));
 		bb.tag = "Beatbuddy";
+		bb.GetComponent<BatmanDashManager>().Set("_layerEnemies", (LayerMask)LayerMask.GetMask("Enemies"));
+		bb.GetComponent<ComboDashManager>().Set("_layerEnemies", (LayerMask)LayerMask.GetMask("Enemies"));
 		BeatbuddyStates(bb.GetComponent<HSMBBStateZero>());
 		BeatbuddyAnimation(bb.transform);
 
 		GameObject bm = Vehicle("Beatmobile", holder.transform, typeof(HSMBeatmobileVehicle), typeof(NavMeshAgent), typeof(BeatmobilePossessed),
 			typeof(HSMBMStateZero));
 		BeatmobileStates(bm.GetComponent<HSMBMStateZero>(), snare);
-		// Made after the state machines: its FixedUpdate clears the "down in this fixed step" inputs after they read them.
-		Make("PlayerPollingStation", null, typeof(PlayerPollingStation));
 		return holder.GetComponent<PlayerInteractions>();
 	}
 
@@ -318,6 +320,9 @@ public static class Level
 		Transform shoulderLeft = Make("ShoulderLeft", model.transform).transform;
 		Make("ArmLeft", shoulderLeft);
 		Transform shoulderRight = Make("ShoulderRight", model.transform).transform;
+		// The hands are beside the body, so a carried pickup does not sit inside Beatbuddy's collider.
+		shoulderLeft.localPosition = new Vector3(-1f, 0f, 0f);
+		shoulderRight.localPosition = new Vector3(1f, 0f, 0f);
 		GameObject plane = Make("AnimationPlane", anim.transform);
 		plane.tag = "BeatbuddyPlane";
 		GameObject spriteCam = Make("SpriteCamera", anim.transform, typeof(Camera));
@@ -462,6 +467,8 @@ public static class Level
 		}
 		cam.transform.position = new Vector3(0f, 30f, 0f);
 		cam.transform.rotation = Quaternion.Euler(90f, 0f, 0f);
+		// What ReactOnPlayerDistance measures from: the centre of the camera's view.
+		Make("CameraDistanceObject", cam.transform).tag = "CameraDistanceObject";
 		cam.GetComponent<CameraSave>().SaveLoadID = 6;
 		HSMState global = State(typeof(HSMCameraStateGlobal), cam.transform);
 		Type[] toModes = { typeof(HSMTCAnyToFollowSpline), typeof(HSMTCAnyToFixedPosition), typeof(HSMTCAnyToPlayerForm) };

@@ -5,8 +5,8 @@ using static SceneKit;
 
 /// <summary>
 /// The scenes the game loads by name, built in code as the engine's scene files would hold them,
-/// and the project settings they rest on (layer names). Art and sound are blank placeholders.
-/// Build order: the menu first (index 0), then the intro, the loading screen, the level and its part.
+/// and the project settings they rest on (layer names, script execution order). Art and sound are blank
+/// placeholders. Build order: the menu first (index 0), then the intro, the loading screen, the level and its part.
 /// </summary>
 public static class Scenes
 {
@@ -25,6 +25,9 @@ public static class Scenes
 			LayerMask.SetLayerName(8 + i, Layers[i]);
 		}
 		NavMesh.SetNavMeshLayerName(0, "Default");
+		// The polling station runs after the scripts that read its inputs: its FixedUpdate clears the
+		// "down in this fixed step" inputs that they read in theirs.
+		EngineHost.SetExecutionOrder(typeof(PlayerPollingStation), 100);
 		Application.RegisterScene(First, Menus);
 		Application.RegisterScene(Intro, IntroVideoScene);
 		Application.RegisterScene(Loading, LoadingScreen);

@@ -10,7 +10,7 @@ public class PickupTests : GameTest
 		go.transform.position = at;
 		T pickup = go.AddComponent<Rigidbody>().gameObject.AddComponent<SphereCollider>().gameObject.AddComponent<T>();
 		pickup.Set("_collider", pickup.GetComponent<SphereCollider>()).Set("_magnetSpeed", 2f);
-		SceneKit.Make("Tap", pickup.transform, typeof(SphereCollider), typeof(ToggleUseOnTap));
+		SceneKit.Make("Tap", pickup.transform, typeof(SphereCollider), typeof(ToggleUseOnTap)).GetComponent<SphereCollider>().isTrigger = true;
 		return pickup;
 	}
 
@@ -56,39 +56,62 @@ public class PickupTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
-	[Fact]
-	public void ASoundSourceFromItsStationSetDownByATerminalIsPulledInAndTheTerminalPlaysTheStationsTrack()
+	/// <summary>A finger down and up again at the world point's place on the screen.</summary>
+	static void Tap(Vector3 at)
 	{
-		AudioTrack track = null;
+		Vector3 screen = Camera.main.WorldToScreenPoint(at);
+		Input.SetTouches(new Touch(0, new Vector2(screen.x, screen.y), TouchPhase.Began));
+		EngineHost.Step();
+		Input.SetTouches(new Touch(0, new Vector2(screen.x, screen.y), TouchPhase.Ended));
+		EngineHost.RunSeconds(0.3f);
+	}
+
+	[Fact]
+	public void ASoundSourceSpawnedInALevelPartIsTappedCarriedToATerminalAndTheTerminalPlaysTheStationsTrack()
+	{
+		Level.Open();
+		Transform part = GameObject.Find(Level.PartName).transform;
+		AudioTrack track = Level.Track("Station", 8);
 		SoundTerminal terminal = null;
 		GameObject station = null, door = null;
 		EngineHost.Build(() =>
 		{
-			track = BubbleTests.Sequencer();
-			BubbleTests.Player(new Vector3(0f, 1f, 30f));
-			Ground();
 			SoundSource source = Pickup<SoundSource>(BubbleTests.Prefab("SoundSource"), Vector3.zero);
+			SphereCollider near = SceneKit.Make("PlayerNear", source.transform, typeof(SphereCollider)).GetComponent<SphereCollider>();
+			near.isTrigger = true;
+			near.radius = 3f;
+			source.Set("_playerNearCollider", near).rigidbody.useGravity = false;
+			source.transform.Find("Tap").gameObject.layer = LayerMask.NameToLayer("Touch");
 			SceneKit.Make("Speaker", source.transform, typeof(AudioTrigger3D));
 			GameObject onInserted = CombatTests.Shows(out door, "Door");
-			terminal = Socket<SoundTerminal>("Terminal", null, new Vector3(10f, 1f, 0f));
+			terminal = Socket<SoundTerminal>("Terminal", part, new Vector3(0f, 0f, 8f));
 			terminal.Set("_audioTrigger", SceneKit.Make("Speaker", terminal.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>())
 				.Set("_onSoundSourceInserted", onInserted).Set("_saveLoadId", 1412);
-			station = SceneKit.Make("Station", null, typeof(SoundStation));
-			station.transform.position = new Vector3(0f, 1f, 0f);
+			station = SceneKit.Make("Station", part, typeof(SoundStation));
+			station.transform.position = new Vector3(0f, 0f, 2f);
 			station.GetComponent<SoundStation>().Set("_soundSource", source).Set("_connectedTerminals", new[] { terminal })
 				.Set("_audioTrack", track).Set("_delayBeforeSourceSpawn", 1f).Set("_saveLoadId", 1411);
 		});
-		EngineHost.Step();
 		station.Trigger(null);
 		EngineHost.RunSeconds(1.5f);
 		SoundSource spawned = Assert.Single(Object.FindObjectsOfType<SoundSource>());
-		spawned.transform.position = new Vector3(9f, 1f, 0f);
+
+		// A tap on the source takes it up; a finger held above Beatbuddy swims him up to the terminal with it.
+		Tap(spawned.transform.position);
+		Assert.True(spawned.PickedUp);
+		Input.SetTouches(new Touch(0, new Vector2(640f, 600f), TouchPhase.Began));
+		EngineHost.RunSeconds(0.5f);
+		Input.SetTouches(new Touch(0, new Vector2(640f, 600f), TouchPhase.Ended));
+		EngineHost.RunSeconds(1f);
+		// A second tap sets it down by the terminal, which pulls it in and plays the station's track (that the source's speaker started).
+		Tap(spawned.transform.position);
+		Assert.False(spawned.PickedUp);
 		EngineHost.RunSeconds(2f);
 		Assert.True(terminal.PlugInserted);
 		Assert.Equal(new[] { track }, terminal.GetComponentInChildren<AudioTrigger3D>().Tracks);
+		Assert.True(AudioSequencer.Instance.IsPlaying(track));
 		Assert.True(door.activeSelf);
 		Assert.Null(station.GetComponent<SoundStation>());
-		Assert.Single(Object.FindObjectsOfType<SoundSource>());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

@@ -118,7 +118,7 @@ namespace UnityEngine
 			return target;
 		}
 
-		/// <summary>Empties the world: every object, running routine and timer goes, the clock starts again.</summary>
+		/// <summary>Empties the world: every object, running routine and timer goes, the clock starts again; the execution order is unset.</summary>
 		public static void Reset()
 		{
 			foreach (Object o in Object.All.ToArray())
@@ -132,6 +132,7 @@ namespace UnityEngine
 			Running.Clear();
 			PendingStart.Clear();
 			Exceptions.Clear();
+			ExecutionOrder.Clear();
 			_fixedAccumulator = 0f;
 			Time.Reset();
 			Input.Reset();
@@ -152,21 +153,30 @@ namespace UnityEngine
 			Debug.LogException(e);
 		}
 
+		/// <summary>The project's script execution order: lower runs first, 0 by default, creation order within one value.</summary>
+		static readonly Dictionary<Type, int> ExecutionOrder = new Dictionary<Type, int>();
+
+		/// <summary>Sets a behaviour type's place in the script execution order, as the project settings do.</summary>
+		public static void SetExecutionOrder(Type type, int order)
+		{
+			ExecutionOrder[type] = order;
+		}
+
 		static void CallAll(string message)
 		{
+			List<Behaviour> receivers = new List<Behaviour>();
 			foreach (GameObject go in GameObject.Live)
 			{
-				if (!go.activeInHierarchy)
+				if (go.activeInHierarchy)
 				{
-					continue;
+					receivers.AddRange(go.Components.OfType<Behaviour>().Where(b => Messages.Find(b.GetType(), message) != null));
 				}
-				foreach (Component c in go.Components.ToArray())
+			}
+			foreach (Behaviour b in receivers.OrderBy(b => ExecutionOrder.TryGetValue(b.GetType(), out int order) ? order : 0))
+			{
+				if (b.enabled && !b.IsDestroyed && b.Awoken && !PendingStart.Contains(b) && b.gameObject.activeInHierarchy)
 				{
-					if (c is Behaviour b && b.enabled && !b.IsDestroyed && b.Awoken && Messages.Find(b.GetType(), message) != null
-						&& !PendingStart.Contains(b) && go.activeInHierarchy)
-					{
-						Messages.Call(b, message);
-					}
+					Messages.Call(b, message);
 				}
 			}
 		}
