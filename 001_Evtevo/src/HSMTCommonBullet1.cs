@@ -1,4 +1,3 @@
-// The game's own camera transition (missing from the first commit), written from HSMTCBase, the camera states and the player's HSMT transitions.
 using UnityEngine;
 
 /// <summary>
