@@ -60,9 +60,9 @@ public class PickupTests : GameTest
 	static void Tap(Vector3 at)
 	{
 		Vector3 screen = Camera.main.WorldToScreenPoint(at);
-		Input.SetTouches(new Touch(0, new Vector2(screen.x, screen.y), TouchPhase.Began));
+		PlayerTests.Finger(screen.x, screen.y, TouchPhase.Began);
 		EngineHost.Step();
-		Input.SetTouches(new Touch(0, new Vector2(screen.x, screen.y), TouchPhase.Ended));
+		PlayerTests.Finger(screen.x, screen.y, TouchPhase.Ended);
 		EngineHost.RunSeconds(0.3f);
 	}
 
@@ -99,9 +99,7 @@ public class PickupTests : GameTest
 		// A tap on the source takes it up; a finger held above Beatbuddy swims him up to the terminal with it.
 		Tap(spawned.transform.position);
 		Assert.True(spawned.PickedUp);
-		Input.SetTouches(new Touch(0, new Vector2(640f, 600f), TouchPhase.Began));
-		EngineHost.RunSeconds(0.5f);
-		Input.SetTouches(new Touch(0, new Vector2(640f, 600f), TouchPhase.Ended));
+		PlayerTests.Hold(640f, 0.5f, 600f);
 		EngineHost.RunSeconds(1f);
 		// A second tap sets it down by the terminal, which pulls it in and plays the station's track (that the source's speaker started).
 		Tap(spawned.transform.position);
@@ -112,6 +110,7 @@ public class PickupTests : GameTest
 		Assert.True(AudioSequencer.Instance.IsPlaying(track));
 		Assert.True(door.activeSelf);
 		Assert.Null(station.GetComponent<SoundStation>());
+		Assert.Single(Object.FindObjectsOfType<SoundSource>());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 }

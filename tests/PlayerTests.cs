@@ -9,17 +9,17 @@ public class PlayerTests : GameTest
 {
 	static HSMState State => PlayerPollingStation.Instance.CurrentState;
 
-	static void Finger(float x, float y, TouchPhase phase)
+	internal static void Finger(float x, float y, TouchPhase phase)
 	{
 		Input.SetTouches(new Touch(0, new Vector2(x, y), phase));
 	}
 
-	/// <summary>A finger held for a while (no tap) at x on the screen's middle line.</summary>
-	static void Hold(float x, float seconds = 0.4f)
+	/// <summary>A finger held for a while (no tap) at x, by default on the screen's middle line.</summary>
+	internal static void Hold(float x, float seconds = 0.4f, float y = 360f)
 	{
-		Finger(x, 360f, TouchPhase.Began);
+		Finger(x, y, TouchPhase.Began);
 		EngineHost.RunSeconds(seconds);
-		Finger(x, 360f, TouchPhase.Ended);
+		Finger(x, y, TouchPhase.Ended);
 	}
 
 	internal static bool RunUntil(Func<bool> condition, float seconds)
