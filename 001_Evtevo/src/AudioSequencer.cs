@@ -199,7 +199,10 @@ public class AudioSequencer : MonoBehaviour, ISaveLoad {
         } else {
             enumerator = EndPause();
         }
-        StartCoroutine(enumerator);
+        if (_pauseCoroutine != null) {
+            StopCoroutine(_pauseCoroutine);
+        }
+        _pauseCoroutine = StartCoroutine(enumerator);
     }
 
 	/// <summary>
@@ -267,7 +270,7 @@ public class AudioSequencer : MonoBehaviour, ISaveLoad {
 		float endTime = 0f;
 		// endTime - startTime is negative here, so curTime starts at duration minus the part
 		// already faded. With MusicVolume 1, volume 0.5 and duration 2, curTime starts at 1.
-		float curTime = startTime - (1f - (AudioListener.volume / maxListenerVolume)) * (endTime - startTime);
+		float curTime = startTime + (1f - (AudioListener.volume / maxListenerVolume)) * (endTime - startTime);
 		_isListenerFadingOut = true;
 		_isListenerFadingIn = false;
 		while (curTime > endTime) {
@@ -407,7 +410,7 @@ public class AudioSequencer : MonoBehaviour, ISaveLoad {
 	/// Update this instance.
 	/// </summary>
 	protected void Update() {
-        if (!_hasLevelLoaded) {
+        if (!_hasLevelLoaded || _beatTime <= 0) {
             return;
         }
 
@@ -810,9 +813,8 @@ public class AudioSequencer : MonoBehaviour, ISaveLoad {
             tracksToIgnore.Add(audioTrack.ReplacementRealTrack);
         }
 
-        // Stop removes items from the list being walked, so the track right after each stopped
-        // track is skipped in that pass.
-        for (int i = 0; i < _activeTracks.Count; ++i) {
+        // Stop removes items from the list being walked, so the list is walked from the end.
+        for (int i = _activeTracks.Count - 1; i >= 0; --i) {
             var activeTrack = _activeTracks[i];
             if (tracksToIgnore.Contains(activeTrack)) {
                 continue;
@@ -1528,6 +1530,7 @@ public class AudioSequencer : MonoBehaviour, ISaveLoad {
 	private bool _soundFilterModeActive;
 
 	private Coroutine _asyncAudioPlaybackUpdate;
+	private Coroutine _pauseCoroutine;
 	private List<AudioSource> _activeEffects = new List<AudioSource>();
 	private List<AudioTrack> _activeTracks = new List<AudioTrack>();
 	private Dictionary<AudioTrack, AudioPriorityVolume> _volumePriorities = new Dictionary<AudioTrack, AudioPriorityVolume>();

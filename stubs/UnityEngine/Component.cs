@@ -146,6 +146,11 @@ namespace UnityEngine
 			}
 		}
 
+		public void StopCoroutine(Coroutine routine)
+		{
+			routine.Stop();
+		}
+
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine c in Routines.ToArray())
