@@ -57,6 +57,7 @@ public class AudioTrigger3D : AudioTrigger {
 			return;
 		
 		trigger._tracks = new AudioTrack[] { track };
+		trigger._fadeType = easeType;
 		trigger.SetDistance(maxDistance, minDistance);
 
 	}
