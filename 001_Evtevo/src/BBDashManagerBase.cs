@@ -25,6 +25,8 @@ public class BBDashManagerBase<T> : MonoBehaviour where T:OnDashBase {
     /// </summary>
     private int _findVisibleEnemiesInAngleHalf = 0;
     private List<GameObject> _visibleDashableObjects = new List<GameObject>();
+    private Coroutine _checkRoutine;
+    private bool _started;
 
     public GameObject DashTarget {
         get { return _dashTarget; }
@@ -53,7 +55,21 @@ public class BBDashManagerBase<T> : MonoBehaviour where T:OnDashBase {
     }
 
     protected virtual void Start() {
-        StartCoroutine(CheckForNearestTarget());
+        _started = true;
+        if (_checkRoutine == null)
+            _checkRoutine = StartCoroutine(CheckForNearestTarget());
+    }
+
+    protected virtual void OnEnable() {
+        if (_started && _checkRoutine == null)
+            _checkRoutine = StartCoroutine(CheckForNearestTarget());
+    }
+
+    protected virtual void OnDisable() {
+        if (_checkRoutine != null) {
+            StopCoroutine(_checkRoutine);
+            _checkRoutine = null;
+        }
     }
 
     /// <summary>
