@@ -118,6 +118,7 @@ public class BeatmobileGunOverheatProtection : Evtevo.TriggerSystem.Trigger, IAu
     private void DieHelperOnRespawn()
     {
         _shootTime = 0;
+        _hasOverheated = false;
         _forceShoot = false;
     }
 
