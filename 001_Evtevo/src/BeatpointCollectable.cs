@@ -45,6 +45,6 @@ public class BeatpointCollectable : CollectableBase, IBeatpointId
 
     protected override void OnCollected()
     {
-        Singleton<Managers.BeatpointManager>.Instance.SetCollected(Id, _beatpointCount);
+        Singleton<Managers.BeatpointManager>.Instance.SetCollected(Id, BeatpointCount);
     }
 }
