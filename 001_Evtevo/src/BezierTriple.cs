@@ -44,9 +44,9 @@ public class BezierTriple : MonoBehaviour
 			if(_transform == null)
 				_transform = transform;
 			
-			// A set does not clear _cached, so the getter can return the old value until the
-			// transform moves.
+			// A set clears _cached so the getter recomputes the world handles.
 			_backwardPoint = _transform.worldToLocalMatrix.MultiplyPoint(value);
+			_cached = false;
 			
 			// Keeps the handles collinear; the opposite handle keeps its own length. A zero-length
 			// handle gives a zero vector.
@@ -78,6 +78,7 @@ public class BezierTriple : MonoBehaviour
 				_transform = transform;
 			
 			_forwardPoint = _transform.worldToLocalMatrix.MultiplyPoint(value);
+			_cached = false;
 			
 			if(Smooth)
 				_backwardPoint = -_forwardPoint.normalized * _backwardPoint.magnitude;
