@@ -26,6 +26,7 @@ public class BronkoCameraAdjuster : MonoBehaviour
 	private bool _active;
 	private float _originalWidth;
 	private float _originalHeight;
+	private bool _hasOriginalSize;
 	private Rect _newRect;
 
 	private Vector3 _lastAdjust;
@@ -45,6 +46,7 @@ public class BronkoCameraAdjuster : MonoBehaviour
 				_currentWidth = _originalWidth;
 				_currentHeight = _originalHeight;
 
+				_hasOriginalSize = true;
 				_active = true;
 			}
 
@@ -208,8 +210,11 @@ public class BronkoCameraAdjuster : MonoBehaviour
 			return;
 
 		// Restores the base size and zero offset so no widening stays behind after disabling.
-		_newRect.Set(0, 0, _originalWidth, _originalHeight);
-		Singleton<CameraPollingStation>.Instance.MoveOnSplineSizeRect = _newRect;
+		if (_hasOriginalSize)
+		{
+			_newRect.Set(0, 0, _originalWidth, _originalHeight);
+			Singleton<CameraPollingStation>.Instance.MoveOnSplineSizeRect = _newRect;
+		}
 		Singleton<CameraPollingStation>.Instance.Values.Set(CameraValuesVector3.AdjustFollowSplineCenter, Vector3.zero, this);
 	}
 }
