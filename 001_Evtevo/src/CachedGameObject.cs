@@ -85,7 +85,7 @@ public class CachedGameObject
 
         foreach (var cachedGameObjectHolder in _children)
         {
-            if (cachedGameObjectHolder == null) continue;
+            if (cachedGameObjectHolder == null || cachedGameObjectHolder.SceneObject == null) continue;
             cachedGameObjectHolder.SceneObject.layer = hide ? hiddenLayer : cachedGameObjectHolder.Layer;
         }
     }
