@@ -27,6 +27,7 @@ public class CameraFakeAudioTrigger : Singleton<CameraFakeAudioTrigger>
 	{
 		if (active)
 		{
+			_backWhenNear = false;
 			collider.enabled = true;
 			// While active, the Player and AudioTrigger layers ignore each other's collisions.
 			Physics.IgnoreLayerCollision(_playerLayer, _audiotriggerLayer, true);
