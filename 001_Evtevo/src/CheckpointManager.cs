@@ -10,7 +10,7 @@ using UnityEngine;
 /// </summary>
 public class CheckpointManager : Singleton<CheckpointManager>
 {
-    private DynLevelPart[] _currentCheckpointLevelParts;
+    private DynLevelPart[] _currentCheckpointLevelParts = new DynLevelPart[0];
 
     [InspectorReadOnly]
     [SerializeField]
@@ -304,7 +304,7 @@ public class CheckpointManager : Singleton<CheckpointManager>
         }
         PreloadingCheckpoint = false;
         SaveManager.OnLoadFinished();
-        PlayerInteractions.Instance.TeleportPlayerInstantly(checkpoint.RespawnPoint.position);
+        PlayerInteractions.Instance.TeleportPlayerInstantly((checkpoint.RespawnPoint != null) ? checkpoint.RespawnPoint.position : checkpoint.transform.position);
         Camera.main.GetComponent<CameraSave>().DoLoad();
         this.DelayExec(1f, delegate
         {
