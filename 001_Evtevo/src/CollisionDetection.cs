@@ -34,12 +34,16 @@ public class CollisionDetection : MonoBehaviour
     }
 
 	/// <summary>
-	/// Calling the coroutine method directly only creates the iterator, so nothing here runs and no
-	/// flags are reset.
+	/// The coroutine iterator is stepped through directly, since a coroutine cannot be started on a
+	/// disabled object, so all flags are reset at once. At unload the polling station that holds the
+	/// flags may be gone already.
 	/// </summary>
 	void OnDisable()
     {
-		SetBack();
+		if (Singleton<PlayerPollingStation>.Instance == null)
+			return;
+		IEnumerator setBack = SetBack();
+		while (setBack.MoveNext()) { }
     }
 	
 	protected virtual void OnCollisionEnter(Collision collision)
