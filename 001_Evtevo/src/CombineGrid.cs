@@ -83,8 +83,9 @@ public class CombineGrid : MonoBehaviour
             Vector3 dir = meshRenderer.bounds.center - _gridOffset;
             // Index is row-major with z varying fastest: with 2x3x4 sections, cell (1,2,3) gives
             // 1*12 + 2*4 + 3 = 23.
-            int index = Mathf.FloorToInt(dir.x/_gridSize.x)*_ySections*_zSections +
-                        Mathf.FloorToInt(dir.y/_gridSize.y)*_zSections + Mathf.FloorToInt(dir.z/_gridSize.z);
+            int index = Mathf.Clamp(Mathf.FloorToInt(dir.x/_gridSize.x), 0, _xSections - 1)*_ySections*_zSections +
+                        Mathf.Clamp(Mathf.FloorToInt(dir.y/_gridSize.y), 0, _ySections - 1)*_zSections +
+                        Mathf.Clamp(Mathf.FloorToInt(dir.z/_gridSize.z), 0, _zSections - 1);
             if (_grid[index] == null) _grid[index] = new List<MeshRenderer>();
             _grid[index].Add(meshRenderer);
         }
