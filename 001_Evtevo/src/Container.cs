@@ -21,7 +21,7 @@ public class Container : MonoBehaviour
     /// </summary>
     public void ReceiveDamage(float damage)
     {
-        if ((_containerHealth_PunchesNeeded -= damage) <= 0f)
+        if (_containerHealth_PunchesNeeded > 0f && (_containerHealth_PunchesNeeded -= damage) <= 0f)
         {
             collider.enabled = false;
             TriggerUtility.Trigger(_onDestroy, this);
