@@ -225,10 +225,10 @@ public class Crab : CrabCountdownBase, IAudioBeatObserver, IAudioNoteOffsetObser
                 // Hidden fires before the sound effect because Group.Manager is dereferenced there
                 // and the group listener must run first.
                 if (Hidden != null) Hidden(this);
-                if (playSoundEffect)
+                if (playSoundEffect && Group != null)
                 {
-                    // This needs Group, so a crab outside a CrabGroup must be hidden with
-                    // playSoundEffect false.
+                    // The effect plays through Group, so a crab outside a CrabGroup hides
+                    // silently.
                     Group.Manager.PlayEffect(_hideEffectSoundTrack);
                 }
 
@@ -255,9 +255,12 @@ public class Crab : CrabCountdownBase, IAudioBeatObserver, IAudioNoteOffsetObser
                 {
                     TriggerUtility.Trigger(_onRehide, this);
                 }
-                // Group is dereferenced here too, and rehiding can only happen from DoHide on a
-                // grouped crab.
-                Group.Manager.PlayEffect(_hideEffectSoundTrack);
+                // The effect plays through Group too, so a crab outside a CrabGroup rehides
+                // silently.
+                if (Group != null)
+                {
+                    Group.Manager.PlayEffect(_hideEffectSoundTrack);
+                }
                 break;
         }
     }
