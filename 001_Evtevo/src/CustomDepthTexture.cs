@@ -71,8 +71,8 @@ public class CustomDepthTexture : MonoBehaviour
 		if (!this._supported)
 			return;
 
-		// Both textures match the main camera's pixel size, and OnResolutionChanged resizes the
-		// depth target when that size changes.
+		// Both textures match the main camera's pixel size, and OnResolutionChanged resizes
+		// both targets when that size changes.
 		this._width = (int) _mainCam.pixelWidth;
 		this._height = (int) _mainCam.pixelHeight;
 
@@ -96,7 +96,7 @@ public class CustomDepthTexture : MonoBehaviour
 
 	private void OnRenderImage(RenderTexture src, RenderTexture dst)
 	{
-		if (_mainCam == null)
+		if (_mainCam == null || this._colorTexture == null || this._depthTexture == null)
 			return;
 
 		//First pass
@@ -144,5 +144,10 @@ public class CustomDepthTexture : MonoBehaviour
 		_depthTexture.width = _width;
 		_depthTexture.height = _height;
 		_depthTexture.Create();
+
+		_colorTexture.Release();
+		_colorTexture.width = _width;
+		_colorTexture.height = _height;
+		_colorTexture.Create();
 	}
 }
