@@ -598,6 +598,7 @@ public class DialogManager : Singleton<DialogManager>
 
             // Destruction is delayed by FadeOutTime so the close particles and fade can play out.
             Destroy(runningDialog.CurrentDialogObject.gameObject, runningDialog.DialogEntry.FadeOutTime);
+            runningDialog.LastDisplayPosition = null;
         }
     }
 }
