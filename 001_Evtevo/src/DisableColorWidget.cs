@@ -40,7 +40,7 @@ public class DisableColorWidget : MonoBehaviour
 
 	public void UpdateColor(bool shouldBeEnabled, bool immediate)
 	{
-		if ((bool)_tweenTarget)
+		if ((bool)_tweenTarget || !_mStarted)
 		{
 			if (!_mStarted)
 			{
