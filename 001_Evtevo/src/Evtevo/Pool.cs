@@ -16,6 +16,7 @@ namespace Evtevo
         private Queue<T> _objects = new Queue<T>();
         private Transform _parent;
         private Dictionary<T, PoolComponentHolder> _cache = new Dictionary<T, PoolComponentHolder>();
+        private HashSet<T> _despawning = new HashSet<T>();
 
         public Pool(T prefabToUse, int prespawnCount = 0, Transform parent = null)
         {
@@ -167,7 +168,7 @@ namespace Evtevo
             }
             // A second despawn would enqueue the same instance twice, and two later Spawn calls
             // would then hand it out together.
-            if (_objects.Contains(@object))
+            if (_objects.Contains(@object) || _despawning.Contains(@object))
             {
                 Debug.LogError("Despawn: object already despawned!");
                 return;
@@ -192,9 +193,11 @@ namespace Evtevo
                 if (ps != null)
                 {
                     ps.Stop(true);
+                    _despawning.Add(@object);
                     PoolManager.Instance.StartCoroutine(WaitForParticlesToFinish(ps, () =>
                     {
                         monoBehaviour.gameObject.SetActive(false);
+                        _despawning.Remove(@object);
                         _objects.Enqueue(@object);
                     }));
                 }
@@ -210,9 +213,11 @@ namespace Evtevo
                 if (ps != null)
                 {
                     ps.Stop(true);
+                    _despawning.Add(@object);
                     PoolManager.Instance.StartCoroutine(WaitForParticlesToFinish(ps, () =>
                     {
                         go.gameObject.SetActive(false);
+                        _despawning.Remove(@object);
                         _objects.Enqueue(@object);
                     }));
                 }
