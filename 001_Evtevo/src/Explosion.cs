@@ -21,10 +21,10 @@ public class Explosion : MonoBehaviour
         {
             Instantiate(_effect, transform.position, _effect.transform.rotation);
         }
-        // Colliders on one object are listed once each, so an object with several colliders can be
-        // hit more than once.
+        // Colliders on one object are listed once each, so objects are made distinct so that an
+        // object with several colliders is hit only once.
         GameObject[] hit =
-            Physics.OverlapSphere(transform.position, _radius).Select(c => c.gameObject).ToArray();
+            Physics.OverlapSphere(transform.position, _radius).Select(c => c.gameObject).Distinct().ToArray();
 
         TriggerUtility.Trigger<Shootable>(hit, this, new ShotPerformedData(_damage));
 
