@@ -60,6 +60,7 @@ public abstract class FadeBase : Action
         }
 
         // Started by name so Abort can stop it by name.
+        StopCoroutine("PerformFade");
         StartCoroutine("PerformFade", new PerformFadeParams(_fromAlpha, _toAlpha, GetFadeTime()));
     }
 
