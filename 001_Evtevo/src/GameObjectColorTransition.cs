@@ -69,10 +69,10 @@ public class GameObjectColorTransition : Action {
 
                            if( _scanParentObject != null ) {
                                List<Renderer> renderes = new List<Renderer>( _originalRenderes );
-                               // Scanned children are added to the inspector list, so a renderer
-                               // in both places appears twice.
+                               // Scanned children are added to the inspector list; a renderer
+                               // in both places is kept once.
                                renderes.AddRange( _scanParentObject.GetComponentsInChildren<Renderer>() );
-                               _renderers = renderes.ToArray();
+                               _renderers = renderes.Distinct().ToArray();
                            }
 
                            if( _renderers == null || _renderers.Length == 0 ) {
@@ -88,10 +88,14 @@ public class GameObjectColorTransition : Action {
                                    // Reading renderer.materials gives this renderer its own
                                    // material instances, so the colour change does not reach other
                                    // objects that share the material.
+                                   // A renderer that appears twice, for example when it is both
+                                   // listed and found by the scan, is set up only once.
+                                   if( _materialsDict.ContainsKey( renderer ) ) {
+                                       continue;
+                                   }
+
                                    var materials = renderer.materials;
 
-                                   // Add throws if the same renderer appears twice, for example
-                                   // when it is both listed and found by the scan.
                                    _materialsDict.Add( renderer, materials );
 
                                    // Adds one MaterialDestroy per instanced material, but only
@@ -167,8 +171,8 @@ public class GameObjectColorTransition : Action {
     }
 
     /// <summary>
-    /// When the player switches, the Beatbuddy renderer is taken again on top of the original list,
-    /// which drops any renderers added by the parent scan.
+    /// When the player switches, the Beatbuddy renderer is taken again on top of the original list
+    /// and any renderers found by the parent scan.
     /// </summary>
     private void InstanceOnPlayerSwitched() {
         GetBBRenderer();
@@ -186,12 +190,27 @@ public class GameObjectColorTransition : Action {
 
         if( renderer != null ) {
             renderes.Add( renderer );
+
+            if( !_setGeneralMaterialColor && !_materialsDict.ContainsKey( renderer ) ) {
+                var materials = renderer.materials;
+                _materialsDict.Add( renderer, materials );
+
+                if( renderer.GetComponents<MaterialDestroy>().Length < materials.Length ) {
+                    foreach( Material material in materials ) {
+                        renderer.gameObject.AddComponent<MaterialDestroy>().MaterialToDestroy = material;
+                    }
+                }
+            }
         }
         else {
             Debug.LogError( "Could not find BeatBuddy Renderer!", gameObject );
         }
 
-        _renderers = renderes.ToArray();
+        if( _scanParentObject != null ) {
+            renderes.AddRange( _scanParentObject.GetComponentsInChildren<Renderer>() );
+        }
+
+        _renderers = renderes.Distinct().ToArray();
     }
 
     private void OnApplicationQuit() {
