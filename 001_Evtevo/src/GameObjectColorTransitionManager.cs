@@ -92,6 +92,7 @@ public class GameObjectColorTransitionManager : Singleton<GameObjectColorTransit
 				material.color = colorTransitionHolder.To;
 				_activeTransitions.Remove(material);
 				_keys.Remove(material);
+				ReleaseOnFinish(colorTransitionHolder);
 			}
 			else
 			{
@@ -125,6 +126,7 @@ public class GameObjectColorTransitionManager : Singleton<GameObjectColorTransit
 					m.color = colorTransitionHolder.To;
 					_activeTransitions.Remove(m);
 					_keys.Remove(m);
+					ReleaseOnFinish(colorTransitionHolder);
 				}
 				else
 				{
@@ -148,6 +150,19 @@ public class GameObjectColorTransitionManager : Singleton<GameObjectColorTransit
 		}
 	}
 	
+	private void ReleaseOnFinish(ColorTransitionHolder t)
+	{
+		for (int j = 0; j < _onFinishes.Count; j++)
+		{
+			OnFinishHolder onFinishHolder = _onFinishes[j];
+			if (onFinishHolder.Holders.Remove(t) && onFinishHolder.Holders.Count == 0)
+			{
+				TriggerUtility.Trigger(onFinishHolder.OnFinish, this, null, null, false);
+				_onFinishes.RemoveAt(j--);
+			}
+		}
+	}
+
 	private class ColorTransitionHolder
 	{
 		public float BlockTime;
