@@ -132,7 +132,7 @@ public class GateOpenCloser : Action
                 switch (State)
                 {
                     case OpenCloseState.ForceOpen:
-                        v = new Vector3(_openX[i], 0, _openZ[i]);
+                        v = new Vector3(_openX[i], t.localPosition.y, _openZ[i]);
                         // With a rigidbody, MovePosition applies on the physics step, so
                         // localPosition may lag one frame and the distance check below sees the
                         // old position.
@@ -144,7 +144,7 @@ public class GateOpenCloser : Action
                             t.localPosition = v1;
                         break;
                     case OpenCloseState.ForceClose:
-                        v = new Vector3(_closeX[i], 0, _closeZ[i]);
+                        v = new Vector3(_closeX[i], t.localPosition.y, _closeZ[i]);
                         Vector3 v2 = Vector3.MoveTowards(t.localPosition, v,
                                                                 _forceCloseSpeed * Time.deltaTime);
                         if (r != null)
@@ -207,10 +207,10 @@ public class GateOpenCloser : Action
                     switch (State)
                     {
                         case OpenCloseState.Open:
-                            v = new Vector3(_openX[i], 0, _openZ[i]);
+                            v = new Vector3(_openX[i], t.localPosition.y, _openZ[i]);
                             break;
                         case OpenCloseState.Close:
-                            v = new Vector3(_closeX[i], 0, _closeZ[i]);
+                            v = new Vector3(_closeX[i], t.localPosition.y, _closeZ[i]);
                             break;
                     }
 
