@@ -65,7 +65,6 @@ public class GraphicsSettings : MonoBehaviour {
 	public static void UpdateSettings(EffectQualityLevel qualityLevel){
 		// Does nothing until some instance has been enabled.
 		if(instance == null) return;
-		qualityLevel = EffectQualityLevel.Low;
 		switch(qualityLevel) {
 	   	  case EffectQualityLevel.High:
 				instance.EnableHighQualitySettings();
