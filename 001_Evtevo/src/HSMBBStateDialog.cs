@@ -18,9 +18,7 @@ public class HSMBBStateDialog : HSMBBStateBase<HSMBBStateDialog> {
 
 		_overridePlayerPosition = PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.DialogPlayerPosition, this);
 		// Vector3.zero means no override position was given, so the player stays where it is.
-		if (_overridePlayerPosition != Vector3.zero) {
-			_moveToOverriddenPosition = true;
-		}
+		_moveToOverriddenPosition = _overridePlayerPosition != Vector3.zero;
 
 		float currentOrientation = PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeFloat.PhysicsOrientationAngle, this);
 		// Facing within 7.5 degrees of 90 is nudged 0.1 sideways toward the animation alignment,
