@@ -11,6 +11,7 @@ public class HSMBMStateDialog : HSMBMStateBase<HSMBMStateDialog>
 	protected override void Enter()
 	{
 		base.Enter();
+		_moveToOverriddenPosition = false;
 		_overridePlayerPosition = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.DialogPlayerPosition, this);
 		// Vector3.zero means no position was set, so the player stays where it is.
 		if (_overridePlayerPosition != Vector3.zero)
