@@ -61,11 +61,12 @@ public class HSMBMStateSnare : HSMBMStateBase<HSMBMStateSnare>
 		HSMBeatmobileVehicle.Instance.SetOrientation(InputDeviceManager.GetViewDependentDirection(Vector3.right));
 		// On a collision the vehicle is pushed back along the bounce normal and slowed by the
 		// bounce drag curve.
-		if (Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.IsCollisionDetected, this))
+		if (!_collision && Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.IsCollisionDetected, this))
 		{
 			Vector3 vector = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.BounceBackNormal, this);
 			HSMBeatmobileVehicle.Instance.SetInputJumpVelocity(vector.normalized, _bounceBackVelocity);
 			Singleton<ForceManager>.Instance.AddDragForce(base.gameObject, _bounceBackDrag);
+			_collision = true;
 		}
 	}
 }
