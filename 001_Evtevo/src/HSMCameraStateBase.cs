@@ -68,6 +68,7 @@ public class HSMCameraStateBase<T> : HSMState where T : HSMCameraStateBase<T>
 
 	protected override void Enter()
 	{
+		base.Enter();
 		// Only leaf states report themselves as the current camera state.
 		if (IsLeafState())
 		{
@@ -127,6 +128,7 @@ public class HSMCameraStateBase<T> : HSMState where T : HSMCameraStateBase<T>
 
 	protected override void Exit()
 	{
+		base.Exit();
 	}
 
 	/// <summary>
