@@ -214,11 +214,10 @@ public class HSMState : MonoBehaviour
                 {
                     ExitLowerStates();
                     remoteState.Enter();
+                    _currentState = remoteState;
                 }
 
                 remoteState.EnterLowerStates();
-
-                _currentState = remoteState;
                 // Cleared so that ancestors treat the transition as already handled.
                 hsmResult.transition = null;
             }
