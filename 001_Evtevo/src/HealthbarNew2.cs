@@ -28,8 +28,8 @@ public class HealthbarNew2 : MonoBehaviour
             health = 0;
         }
 
-        // This is true when health rises, not falls.
-        bool tookDamage = health > _lastHealth;
+        // This is true when health falls, not rises.
+        bool tookDamage = health < _lastHealth;
 
         _lastHealth = health;
 
