@@ -494,12 +494,13 @@ public class InputDeviceManager : Singleton<InputDeviceManager>
 
     public static Vector3 GetForewardDirection()
     {
-        return Instance._inputToViewMatrix.GetRow(0);
+        return Instance._inputToViewMatrix.GetColumn(2);
     }
 
     public static Vector2 GetViewDependentDirection(Vector3 direction)
     {
-        return Instance._inputToViewMatrix.MultiplyVector(direction);
+        Vector3 viewDirection = Instance._inputToViewMatrix.MultiplyVector(direction);
+        return new Vector2(viewDirection.x, viewDirection.z);
     }
 
     /// <summary>
