@@ -137,9 +137,8 @@ public class LevelComplete : Evtevo.TriggerSystem.Action {
     }
 
     public void LoadNextLevel() {
-        // A level name is required only on the chapter path, but this check blocks the outro and
-        // menu paths as well.
-        if( _levelToLoad == string.Empty ) {
+        // A level name is required only on the chapter path.
+        if( _levelToLoad == string.Empty && !ShowOutroVideo && !_backToMenu ) {
             Debug.LogError( "Level could not be loaded - String empty" );
             return;
         }
