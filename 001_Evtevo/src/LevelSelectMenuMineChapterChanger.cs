@@ -23,7 +23,7 @@ public class LevelSelectMenuMineChapterChanger : MonoBehaviour
 			_inLevelOne = true;
 			_chapterSelection.Buttons.Insert(0, _tutorialChapterSubButton);
 		}
-		else if (_inLevelOne)
+		else if (newIndex != 0 && _inLevelOne)
 		{
 			_inLevelOne = false;
 			_tutorialChapterSubButton.GetComponent<UIWidget>().alpha = 0f;
