@@ -130,10 +130,10 @@ public class LevelTimeManager : Singleton<LevelTimeManager>, ISaveLoad
 				_times[_currentChapter] = num;
 				if (CompleteLevelTime)
 				{
-					// The post-increment stores the finished chapter, then moves on; without a
-					// complete time _currentChapter does not advance.
-					PlayerLevelRecords.SetBestTime((int)Singleton<LevelProgressManager>.Instance.ActiveLevel, _currentChapter++, num);
+					// Stores the finished chapter; _currentChapter then moves on in every case.
+					PlayerLevelRecords.SetBestTime((int)Singleton<LevelProgressManager>.Instance.ActiveLevel, _currentChapter, num);
 				}
+				_currentChapter++;
 				_timeElapsed = 0f;
 			}
 		}
