@@ -254,7 +254,7 @@ public class MarineManager : MonoBehaviour
     {
         // Starts from the current factor, e.g. 3 of 6 gives 0.5, so a new fade continues from
         // where the last one left off.
-        float fromPercent = _localAttackDistance / UnitSettings.AttackDistance;
+        float fromPercent = _localAttackDistance / (_overrideAttackDistance ? _attackDistance : UnitSettings.AttackDistance);
         float i = 0.0f;
         // A zero _fadeTime gives an infinite rate, so the loop ends after one step and the target
         // is applied at once.
