@@ -117,6 +117,7 @@ public class MarinePerception : MonoBehaviour
         {
             _updateMemoryTimeTemp = sensoryDeprivationTime;
         }
+        _memory.TimeLastSensed = Time.time;
         _memory.Active = true;
     }
 
