@@ -147,7 +147,7 @@ namespace MiveRix
 		{
 			// Zero speed stops all movement, even with a speed curve, because the curve is only
 			// evaluated once moving.
-			if(Mathf.Abs(Speed) > float.Epsilon && _splineToMoveAlong != null)
+			if(Mathf.Abs(Speed) > float.Epsilon && _splineToMoveAlong != null && _currentSegment >= 0 && _currentSegment < _splineToMoveAlong.CurveSegments.Length)
 			{
 				if(_objectToMoveRigidbody != null)
 					_objectToMoveRigidbody.WakeUp();
@@ -359,6 +359,7 @@ namespace MiveRix
 
 			_currentPoint = 0;
 			_currentSegment = 0;
+			_nextUpdateSpeed = 0;
 
 			float totalLength = 0;
 			foreach(var bc in SplineToMoveAlong.CurveSegments)
@@ -473,9 +474,9 @@ namespace MiveRix
 				targetDist = distance;
 			}
 
-			// This overwrites the fractions summed in the loop, so the step is only the remainder
-			// over the last segment length.
-			_nextUpdateSpeed = distance / curPointSegLength;
+			// This adds the remainder over the last segment length to the fractions summed in
+			// the loop.
+			_nextUpdateSpeed += distance / curPointSegLength;
 
 			UpdatePos();
 		}
