@@ -168,7 +168,7 @@ public class MultiSplineMover : Action, IAudioBeatObserver, ISaveLoad
     public void Load(SaveDataHolder savedData, bool fromCheckpoint)
     {
         Debug.Log("MultiSplineMover Load: " + savedData.GetInt("index") + " - " + savedData.GetBool("endreached"));
-        this._currentIndex = savedData.GetInt("index");
+        this._currentIndex = Mathf.Max(savedData.GetInt("index"), -1);
         // -1 means no curve was started, and the mover is left untouched.
         if(this._currentIndex == -1)
             return;
@@ -183,6 +183,7 @@ public class MultiSplineMover : Action, IAudioBeatObserver, ISaveLoad
         else
         {
             // Otherwise the saved curve restarts from the beginning and moves again.
+            this._currentJump = -1;
             this._splineMover.ResetToStart();
             this._splineMover.enabled = true;
         }
