@@ -157,13 +157,15 @@ public class MultiSplineMoverSafe : Action, IAudioBeatObserver, ISaveLoad
             return;
         MultiSplineHolder multiSpline = this._multiSplines[this._currentIndex];
         this._splineMover.SplineToMoveAlong = multiSpline.Curve;
-        if(savedData.GetBool("endreached"))
+        this._splineEndReached = savedData.GetBool("endreached");
+        if(this._splineEndReached)
         {
             // Parks the mover just short of the end without enabling it.
             this._splineMover.SetPosNormalizedTotal(0.999f);
         }
         else
         {
+            this._currentJump = -1;
             this._splineMover.ResetToStart();
             this._splineMover.enabled = true;
         }
