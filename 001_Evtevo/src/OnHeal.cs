@@ -26,12 +26,12 @@ public class OnHeal : MonoBehaviour
     }
 
     /// <summary>
-    /// A handler that disables an OnHeal during this loop changes the list while it is being
-    /// enumerated, which throws.
+    /// A handler that disables an OnHeal during this loop changes the list, so the loop
+    /// enumerates a copy taken before it starts.
     /// </summary>
     public static void DoHeal(bool full)
     {
-        foreach (OnHeal instance in _instances)
+        foreach (OnHeal instance in _instances.ToArray())
         {
             instance.DoHealInternal(full);
         }
