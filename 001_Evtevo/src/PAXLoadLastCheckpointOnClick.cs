@@ -47,6 +47,7 @@ public class PAXLoadLastCheckpointOnClick : MonoBehaviour
 		Singleton<DialogManager>.Instance.ForceCleanUp();
 		// Subscribe before RestoreLastCheckpoint so a load that finishes inside that call still
 		// sets the flag.
+		_respawnLoadFinished = false;
 		Singleton<CheckpointManager>.Instance.CheckpointLoaded += InstanceOnCheckpointLoaded;
 		Singleton<CheckpointManager>.Instance.RestoreLastCheckpoint( true, false );
 
