@@ -473,7 +473,7 @@ public abstract class Pickup : MonoBehaviour, IPickupable
                 float distance = (transform.position - handPos).magnitude;
 
                 transform.rotation = Quaternion.Lerp(_startRotation,
-                    Quaternion.Euler(0f, beatBuddyAngle + _addonAngle, 0f), _startDistance / (_startDistance - distance));
+                    Quaternion.Euler(0f, beatBuddyAngle + _addonAngle, 0f), 1f - distance / _startDistance);
 
                 if (distance <= 0.1f)
                 {
