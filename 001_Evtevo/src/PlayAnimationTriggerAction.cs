@@ -17,9 +17,10 @@ public class PlayAnimationTriggerAction : ActionTrigger {
     }
 
     private void Update() {
-        // _animationEndTime is never reset here, so Run is called again every frame after the clip
+        // _animationEndTime is reset here, so Run is called once after the clip
         // ends.
         if( ( _animationEndTime > 0f ) && ( _animationEndTime < Time.time ) ) {
+            _animationEndTime = 0f;
             Run();
         }
     }
