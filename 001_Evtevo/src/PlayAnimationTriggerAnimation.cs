@@ -25,8 +25,9 @@ public class PlayAnimationTriggerAnimation : Action {
     }
 
     private void Update() {
-        // The end time stays set, so after the first clip ends, Play is called again every frame.
+        // Once the first clip ends, the second is played and the end time is cleared.
         if( ( _animationEndTime > 0f ) && ( _animationEndTime < Time.time ) ) {
+            _animationEndTime = 0f;
             _secondAnimationObject.Play( _secondAnimation.AnimationClip.name, _secondAnimation.Mode );
         }
     }
