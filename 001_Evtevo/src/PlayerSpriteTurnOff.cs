@@ -20,9 +20,9 @@ public class PlayerSpriteTurnOff : MonoBehaviour
             int spriteLayer = 1 << LayerMask.NameToLayer("Beatbuddy_Sprite");
             int oldCullingMask = Camera.main.cullingMask;
 
-            // Adds the sprite layer to the main camera's culling mask, so it is shown rather than
-            // hidden.
-            Camera.main.cullingMask = oldCullingMask | spriteLayer;
+            // Removes the sprite layer from the main camera's culling mask, so it is hidden rather than
+            // shown.
+            Camera.main.cullingMask = oldCullingMask & ~spriteLayer;
         }
     }
 }
