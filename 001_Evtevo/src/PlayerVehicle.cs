@@ -183,11 +183,12 @@ public class PlayerVehicle : MonoBehaviour {
         float extend = distance + 0.5f;
         if (Physics.Raycast(PreviousPosition, direction, out _hitInfo, extend, _collisionLayers.value))
         {
-            // The collision callback is deferred to the next fixed update and reads _hitInfo then,
-            // so a later raycast may have replaced it.
+            // The collision callback is deferred to the next fixed update and uses a copy of this
+            // step's hit, so a later raycast cannot replace it.
+            RaycastHit hit = _hitInfo;
             this.DelayExecNextFixedUpdate(() =>
             {
-                OnCollision(_hitInfo);
+                OnCollision(hit);
             });
 
             // Only hits at least a quarter unit inside the reach reposition the player, e.g.
