@@ -215,7 +215,8 @@ public class ProjectileEmitter : Action
             temp.transform.position = transform.position;
             temp.transform.rotation = Projectile.transform.rotation;
             Projectile projectile = temp.GetComponent<Projectile>();
-            projectile.Spawn(direction, this);
+            projectile.Init(this, Projectile);
+            projectile.Spawn(direction);
             return;
         }
 #endif
