@@ -13,14 +13,15 @@ public class RepeatTrigger : global::Evtevo.TriggerSystem.Trigger
 	}
 
     /// <summary>
-    /// Fires immediately, then again every _repeatTime seconds; each cycle nests a new coroutine,
-    /// so the chain grows for as long as the object lives.
+    /// Fires immediately, then again every _repeatTime seconds
+    /// for as long as the object lives.
     /// </summary>
     IEnumerator Repeat()
     {
-        Run();
-        yield return new WaitForSeconds(_repeatTime);
-
-        yield return StartCoroutine(Repeat());
+        while (true)
+        {
+            Run();
+            yield return new WaitForSeconds(_repeatTime);
+        }
     }
 }
