@@ -31,8 +31,10 @@ public class SaveIndicatorDisplay : MonoBehaviour
 
     private void OnDisable()
     {
-        Singleton<CheckpointManager>.Instance.CheckpointReached -= this.InstanceOnCheckpointReached;
-        Singleton<PauseManager>.Instance.PauseChanged -= this.InstanceOnPauseChanged;
+        if(Singleton<CheckpointManager>.Instance != null)
+            Singleton<CheckpointManager>.Instance.CheckpointReached -= this.InstanceOnCheckpointReached;
+        if(Singleton<PauseManager>.Instance != null)
+            Singleton<PauseManager>.Instance.PauseChanged -= this.InstanceOnPauseChanged;
     }
 
     private void InstanceOnPauseChanged(bool b)
