@@ -206,7 +206,8 @@ public class SnareJumperEmitter : MonoBehaviour, IAudioBeatObserver, IAudioNoteO
 
         _poolNormal.Destroy();
         // The shielded pool is only created when a shielded prefab is set.
-        _poolShielded.Destroy();
+        if(_poolShielded != null)
+            _poolShielded.Destroy();
     }
 
     /// <summary>
@@ -219,7 +220,7 @@ public class SnareJumperEmitter : MonoBehaviour, IAudioBeatObserver, IAudioNoteO
         SnareJumper snareJumper = null;
         // Range(1, 101) yields 1 to 100, so a percentage of 100 or more always picks the shielded
         // pool.
-        if(Random.Range(1, 101) <= _shieldedSpwanPercentage)
+        if(_poolShielded != null && Random.Range(1, 101) <= _shieldedSpwanPercentage)
         {
             snareJumper = _poolShielded.Spawn(_spline.Points[0].Pos, _shieldedSnareJumper.gameObject.transform.rotation  );
             _shieldedSpwanPercentage = _schieldedSnareJumperPercentageIncreasePerNormalJumper;
