@@ -12,6 +12,8 @@ public abstract class THAsset : ScriptableObject
 	[SerializeField, HideInInspector]
 	private string _idAsString;
 
+	private static long _lastIssuedId = long.MinValue;
+
 	public long Id
 	{
 	    get
@@ -19,7 +21,13 @@ public abstract class THAsset : ScriptableObject
 	        // The id is made on first read from the current time; 0 means not yet set.
 	        if (_id == 0)
 	        {
-	            _id = DateTime.Now.ToBinary();
+	            long newId = DateTime.Now.ToBinary();
+	            if (newId <= _lastIssuedId)
+	            {
+	                newId = _lastIssuedId + 1;
+	            }
+	            _lastIssuedId = newId;
+	            _id = newId;
 	        }
 	        return _id;
 	    }
