@@ -106,11 +106,10 @@ public class THLightmapArea : ScriptableObject
             return 1;
         }
 
-        // If the behaviour is queued to be removed from lightmap, dequeue it from removal queue and add it back to add queue
+        // If the behaviour is queued to be removed from lightmap, dequeue it from removal queue so it stays on the lightmap
         if (_objectsToRemoveFromLightmap.Contains(behaviour))
         {
             ObjectsToRemoveFromLightmap.Remove(behaviour);
-            ObjectsToAddToLightmap.Add(behaviour);
             RecalculateBounds();
             if (!_isVisible)
             {
@@ -241,9 +240,8 @@ public class THLightmapArea : ScriptableObject
             return retVal.ToArray();
         }
 
-        // Assumes every lightmapped entry still has a live object. Use GetAllHandledObjects-style
-        // filtering if that may not hold.
-        retVal.AddRange(_lightmap.LightmappedObjects.Select(lo => (UnityEngine.Object)lo.ObjectReference.gameObject).ToList());
+        // Lightmapped entries whose object no longer exists are skipped, as in GetAllHandledObjects.
+        retVal.AddRange(_lightmap.LightmappedObjects.Where(lo => lo.ObjectReference != null).Select(lo => (UnityEngine.Object)lo.ObjectReference.gameObject).ToList());
         return retVal.ToArray();
     }
 
