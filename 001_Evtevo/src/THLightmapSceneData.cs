@@ -177,6 +177,12 @@ public class THLightmapSceneData : MonoBehaviour
             {
                 lightmapArea.EditorTag = 0;
             }
+
+            // Shift areas using later tags down to follow their tag's new index
+            foreach (var lightmapArea in LightmapAreas.Where(lightmapArea => lightmapArea.EditorTag > editorTag))
+            {
+                lightmapArea.EditorTag = lightmapArea.EditorTag - 1;
+            }
         }
 
     }
