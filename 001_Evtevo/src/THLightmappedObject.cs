@@ -62,7 +62,7 @@ public class THLightmappedObject : MonoBehaviour, ILightmappable
     {
         // Apply lightmapping
         if (_lightmap != null && _lightmap.LightmapTexture != null){
-            if (_meshFilter.sharedMesh == null)
+            if (_meshFilter.sharedMesh == null || _meshFilter.sharedMesh == _mesh)
                 _meshFilter.sharedMesh = CreateMeshInstance();
             SetLightmapUVs(_meshFilter, _lightmap.ScreenRect);
             renderer.material = _lightmap.GetMainMaterialForShaderAndTexture(this, _lightmapShader, (Texture2D)_material.mainTexture);
