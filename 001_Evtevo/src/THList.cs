@@ -57,7 +57,8 @@ public class THList<T> where T : ITHList<T>
 
     public T MoveNext()
     {
-        return list[ToIndex(++current)];
+        current         = ToIndex(current + 1);
+        return list[current];
     }
 
     public T MoveNext( T item)
@@ -193,7 +194,7 @@ public class THList<T> where T : ITHList<T>
     /// Use after adding items
     public void Validate()
     {
-        foreach (var item in list)
+        foreach (var item in list.ToArray())
         {
             Validate(item);
         }
