@@ -84,8 +84,8 @@ public class THMesh {
 		for (int i = 0; i < polyPoints.Length; i++)  {
 			// positions are offseted with bounding rect center position in order to position the mesh pivot in the center
 			if (spriteInstance.MeshSettings.Orientation == THSpriteOrientation.XY)  {
-				// The offset subtracts both x1 and the box centre. For a box from 10 to 30, the
-				// centre is 20, so x = 10 maps to -20 rather than to -10.
+				// The offset subtracts x1 and the half size held in center, so the box's middle maps
+				// to 0; for a box from 10 to 30, x = 10 maps to -10.
 				meshPoints[i] = new Vector3
 				(
 					(polyPoints[i].x - polygon.AABB.x1 - polygon.AABB.center.x) * spriteInstance.MeshSettings.Scale.x,
@@ -366,11 +366,11 @@ public class THMesh {
 	}
 
 	/// <summary>
-	/// The loop stops at Length - 3, so the last triangle is left unflipped.
+	/// Flips the winding of every triangle.
 	/// </summary>
 	public static void FlipFaceNormals(ref int[] triangles)  {
 		int a = 0;
-		while (a < triangles.Length - 3)  {
+		while (a <= triangles.Length - 3)  {
 			int b = triangles[a + 2];
 			triangles[a + 2] = triangles[a + 1];
 			triangles[a + 1] = b;
@@ -408,9 +408,8 @@ public class THMesh {
 	public static Vector3[] RecalculateNormals(Vector3[] vertices, int[] triangles, bool flip = false) {
 		var normals = new Vector3[vertices.Length];
 		
-		// The last triangle is skipped by the Length - 3 bound. Vertices that no triangle touches
-		// normalise to zero.
-		for (int i = 0; i < (triangles.Length - 3); i += 3)
+		// Vertices that no triangle touches normalise to zero.
+		for (int i = 0; i <= (triangles.Length - 3); i += 3)
 		{
 			var v0 = vertices[triangles[i + 1]] - vertices[triangles[i + 0]];
 			var v1 = vertices[triangles[i + 2]] - vertices[triangles[i + 0]];
