@@ -75,10 +75,10 @@ public class THRect
 	public bool IsRectCompletelyOutside(THRect rect)
 	{
 		return
-		!IsPointWithinOrOnRect(new Vector2(rect.x1, rect.y1))
-		&& !IsPointWithinOrOnRect(new Vector2(rect.x1, rect.y2))
-		&& !IsPointWithinOrOnRect(new Vector2(rect.x2, rect.y1))
-		&& !IsPointWithinOrOnRect(new Vector2(rect.x2, rect.y2));
+		rect.x2 < x1
+		|| rect.x1 > x2
+		|| rect.y2 < y1
+		|| rect.y1 > y2;
 	}
 	
 	public void Translate(Vector2 deltaPosition, THRect restrictArea = null)
