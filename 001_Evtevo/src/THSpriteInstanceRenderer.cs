@@ -158,7 +158,7 @@ public class THSpriteInstanceRenderer : MonoBehaviour, ILightmappable
             return;
         }
 
-        if(_id == spriteInstance.Id){
+        if(_id == spriteInstance.Id && _lodId == spriteInstance.LodId){
             return;
         }
 
@@ -193,7 +193,9 @@ public class THSpriteInstanceRenderer : MonoBehaviour, ILightmappable
         // this update.
         _locked = true;
         
-        SpriteBase.GetSpriteById(_id,_lodId,false).SpriteInstanceUpdated -= UpdateSpriteInstanceRenderer;
+        THSpriteInstance oldSce = SpriteBase.GetSpriteById(_id,_lodId,false);
+        if(oldSce != null)
+            oldSce.SpriteInstanceUpdated -= UpdateSpriteInstanceRenderer;
 
 
         THSpriteInstance sce    = SpriteBase.GetSpriteById(_id,_lodId,true);
