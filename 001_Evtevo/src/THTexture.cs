@@ -27,7 +27,7 @@ public class THTexture {
 				// drawn back into a texture and traced again with WIDEST to get a single clean
 				// outer contour.
 				_edgePoints = CreateEdgePoints(Edges, THPolygonPath.CLOSEST, THWinding.CW);
-				_edgePoints = CreateEdgePoints(CreateTexture(_edgePoints), THPolygonPath.WIDEST, THWinding.CW);
+				_edgePoints = _edgePoints == null ? null : CreateEdgePoints(CreateTexture(_edgePoints), THPolygonPath.WIDEST, THWinding.CW);
 				if (_edgePoints != null) {
 					// _trimmedEdgePoints keeps the points in padded, trimmed-texture coordinates,
 					// which FilterHoles needs later; _edgePoints is moved into source-texture
@@ -40,6 +40,9 @@ public class THTexture {
 						_edgePoints[i] = new Vector2(_edgePoints[i].x - _padding + textureRect.x1, _edgePoints[i].y - _padding + textureRect.y1);
 					}
 				}
+                if (_edgePoints == null) {
+                    return null;
+                }
                 SaveTextureAsPng(CreateTexture(_edgePoints), "_fin", "");
 
                 // Point mode walks pixel corners so the outline hugs square pixels; Bilinear
@@ -834,7 +837,7 @@ public class THTexture {
 				break;
 			}
 			Vector2[] points = CreateEdgePoints(in_tex, THPolygonPath.CLOSEST, THWinding.CCW);
-			points = CreateEdgePoints(CreateTexture(points), THPolygonPath.WIDEST, THWinding.CCW);
+			points = points == null ? null : CreateEdgePoints(CreateTexture(points), THPolygonPath.WIDEST, THWinding.CCW);
 
 			// Contours under minHoleLength points are treated as noise.
 			if (points != null && points.Length >= minHoleLength) {
