@@ -58,7 +58,10 @@ public class TargetHighlight : Action
 
             if (target != null)
             {
-                target.Highlight(true);
+                if (_lastHighlightTarget != target)
+                {
+                    target.Highlight(true);
+                }
 
                 // The previous target is turned off only when it changed, so a target that is
                 // still hit does not flicker.
