@@ -76,11 +76,12 @@ public class TouchRaycastManager : Singleton<TouchRaycastManager> {
 	/// </summary>
 	private void Update() {
 		// Nothing ages or registers while paused, so a pending double tap window freezes with the
-		// game.
-		if(!InputDeviceManager.IsTouch || Singleton<PauseManager>.Instance.Pause) return;
+		// game; a finger lifted meanwhile still lets go of its marker.
+		if(!InputDeviceManager.IsTouch) return;
+		bool paused = Singleton<PauseManager>.Instance.Pause;
 
 		//Update the last taps
-		int max = _lastTouchesKeys.Count;
+		int max = paused ? 0 : _lastTouchesKeys.Count;
 		// Entries whose marker was destroyed compare equal to null and are dropped; removing while
 		// iterating needs max and i stepped back together.
 		for(int i = 0;i < max;i++) {
@@ -124,6 +125,8 @@ public class TouchRaycastManager : Singleton<TouchRaycastManager> {
 					});
 				}
 			}
+
+			if(paused) continue;
 
 			bool latched = Singleton<TouchInputManager>.Instance.LatchedFingers.Contains(touch.fingerId);
 			if(latched && touch.phase == TouchPhase.Began) Debug.Log("Ignoring latched finger " + touch.fingerId);
