@@ -3,7 +3,7 @@ using UnityEngine;
 
 /// <summary>
 /// Moves each transform along its local X and Z, following two curves over time; rigidbodies are
-/// moved in FixedUpdate and plain transforms in Update.
+/// moved in FixedUpdate and plain transforms in Update, or in FixedUpdate too when any target has a rigidbody.
 /// </summary>
 public class TranslateAnimation : Evtevo.TriggerSystem.Action
 {
@@ -81,9 +81,9 @@ public class TranslateAnimation : Evtevo.TriggerSystem.Action
 
 	public void Update()
 	{
-		// Both Update and FixedUpdate add to _animTime, so with both kinds of target the clock
-		// moves at a mixed rate.
-		if (_transformsWithoutRigidbody.Count > 0 && _animating)
+		// When any target has a rigidbody, FixedUpdate runs the clock and moves the plain
+		// transforms too, so only one of the two adds to _animTime.
+		if (_transformsWithoutRigidbody.Count > 0 && _rigidbodys.Count == 0 && _animating)
 		{
 			_animTime += Time.deltaTime;
 
@@ -91,12 +91,13 @@ public class TranslateAnimation : Evtevo.TriggerSystem.Action
 			{
 			    for (int i = 0; i < _transformsWithoutRigidbody.Count; i++)
 			    {
-			        if (_endX != null && _endX.Length > i && _endZ != null && _endZ.Length > i)
+			        int index = System.Array.IndexOf(_transforms, _transformsWithoutRigidbody[i]);
+			        if (_endX != null && _endX.Length > index && _endZ != null && _endZ.Length > index)
 			        {
 			            var transform = _transformsWithoutRigidbody[i];
 			            // On finishing, plain transforms are snapped to the end positions worked
 			            // out in StartOver, removing drift from per-frame sums.
-			            transform.localPosition = new Vector3(_endX[i], transform.localPosition.y, _endZ[i]);
+			            transform.localPosition = new Vector3(_endX[index], transform.localPosition.y, _endZ[index]);
 			        }
 			    }
                 
@@ -133,13 +134,24 @@ public class TranslateAnimation : Evtevo.TriggerSystem.Action
 			{
 			    for (int i = 0; i < _rigidbodys.Count; i++)
 			    {
-			        if (_endX != null && _endX.Length > i && _endZ != null && _endZ.Length > i)
+			        var body = _rigidbodys[i];
+			        int index = System.Array.IndexOf(_transforms, body.transform);
+			        if (_endX != null && _endX.Length > index && _endZ != null && _endZ.Length > index)
 			        {
-			            var body = _rigidbodys[i];
-			            // Index i counts into the rigidbody list but is used on _transforms and
-			            // _startX too, so these only line up when every transform has a rigidbody.
-			            body.position = _transforms[i].TransformPoint(new Vector3(_startX[i] + _endX[i], body.position.y, _startZ[i] + _endZ[i]));
+			            // The end arrays follow _transforms, so the body's own index is looked up;
+			            // the local end point is turned into world space through the parent.
+			            var bodyTransform = body.transform;
+			            Vector3 localEnd = new Vector3(_endX[index], bodyTransform.localPosition.y, _endZ[index]);
+			            body.position = bodyTransform.parent != null ? bodyTransform.parent.TransformPoint(localEnd) : localEnd;
 			        }
+			    }
+
+			    for (int i = 0; i < _transformsWithoutRigidbody.Count; i++)
+			    {
+			        var plain = _transformsWithoutRigidbody[i];
+			        int index = System.Array.IndexOf(_transforms, plain);
+			        if (_endX != null && _endX.Length > index && _endZ != null && _endZ.Length > index)
+			            plain.localPosition = new Vector3(_endX[index], plain.localPosition.y, _endZ[index]);
 			    }
 
 			    if (!_loop)
@@ -158,9 +170,12 @@ public class TranslateAnimation : Evtevo.TriggerSystem.Action
             
 			for (int i = 0; i < _rigidbodys.Count; i++)
 			{
-				Vector3 newPosition = _rigidbodys[i].position + _transforms[i].TransformDirection(_move);
+				Vector3 newPosition = _rigidbodys[i].position + _rigidbodys[i].transform.TransformDirection(_move);
 				_rigidbodys[i].MovePosition(newPosition);
 			}
+
+			for (int i = 0; i < _transformsWithoutRigidbody.Count; i++)
+			    _transformsWithoutRigidbody[i].Translate(_move);
         }
 	}
 	
