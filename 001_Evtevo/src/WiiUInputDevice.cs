@@ -56,7 +56,7 @@ public class WiiUInputDevice : IInputDevice
 
 	public bool IsPrimaryActionButtonUp ()
 	{
-		return GetButton( ActionButton.Attack, EventKind.up );
+		return GetButton( ActionButton.Primary, EventKind.up );
 	}
 
 	public bool IsUseButtonPressed ()
