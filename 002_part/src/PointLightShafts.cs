@@ -51,7 +51,7 @@ public class PointLightShafts : PostEffectsBase
 
 	public virtual void OnEnable()
 	{
-		this.camera.depthTextureMode = DepthTextureMode.None;
+		this.camera.depthTextureMode |= DepthTextureMode.Depth;
 	}
 
 	private void CheckMap()
