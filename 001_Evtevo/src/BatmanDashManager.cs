@@ -74,7 +74,7 @@ public class BatmanDashManager : BBDashManagerBase< OnBatmanDash >
 	}
 	
 	protected override void Start() {
-        StartCoroutine(CheckForNearestTarget());
+        base.Start();
     }
 
 	override public bool DashTargetFound()
