@@ -107,7 +107,7 @@ public class AttackControllerManager : Singleton<AttackControllerManager>
 		HitCenter = PlayerPollingStation.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.Position, this) + direction * _attackNormal.HitCenterDistance;
         
 		float hitRadius = _attackNormal.HitRadius;
-		GameObject[] hitObjects = Physics.OverlapSphere(HitCenter, hitRadius).Select(c => c.gameObject).ToArray();
+		GameObject[] hitObjects = Physics.OverlapSphere(HitCenter, hitRadius).Select(c => c.gameObject).Distinct().ToArray();
 		// Inactive objects and colliders without an Attackable are dropped, so an empty result
 		// means None and the target list is left untouched.
 		Attackable[] attackables = hitObjects.Where(hit => hit.activeSelf && hit.activeInHierarchy).Select(hit => hit.GetComponent<Attackable>()).Where(attackable => attackable != null).ToArray();

@@ -254,6 +254,7 @@ public class ProjectileEmitter : Action
 	    // Get all GameObjects in range
 	    GameObject[] hits = Physics.OverlapSphere(position, _impactRadius, _onlyHitLayers)
 			.Select(c => c.gameObject)
+			.Distinct()
 			.ToArray();
 
 	    ShotPerformedData triggerData = new ShotPerformedData(_impactDamage);
