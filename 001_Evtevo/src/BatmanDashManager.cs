@@ -501,8 +501,11 @@ public class BatmanDashManager : BBDashManagerBase< OnBatmanDash >
 	
 	public virtual void OnDestroy()
 	{
-		// Clears the static even when this was not the registered instance.
-		_instance = null;
+		// Only the registered instance clears the static, so a destroyed duplicate leaves it set.
+		if (_instance == this)
+		{
+			_instance = null;
+		}
 	}
 
 	/// <summary>

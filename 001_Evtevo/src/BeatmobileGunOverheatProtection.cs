@@ -364,7 +364,10 @@ public class BeatmobileGunOverheatProtection : Evtevo.TriggerSystem.Trigger, IAu
 
     public virtual void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this)
+        {
+            _instance = null;
+        }
     }
 
     public void OnAudioNoteOffset(MidiNote note)

@@ -24,8 +24,11 @@ public class BeatmobilePossessed : PlayerPossessed {
 	//OnDestroy: Set the static variable null
 	public virtual void OnDestroy()
 	{
-		// Nulls the shared static even if a duplicate is the one destroyed.
-		_instance = null;
+		// Only the registered instance clears the shared static.
+		if (_instance == this)
+		{
+			_instance = null;
+		}
 	}
 
 	public static BeatmobilePossessed Instance

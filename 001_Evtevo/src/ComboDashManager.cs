@@ -38,7 +38,10 @@ public class ComboDashManager : BBDashManagerBase< OnComboDash >
 
     public virtual void OnDestroy()
 	{
-		_instance = null;
+		if (_instance == this)
+		{
+			_instance = null;
+		}
 	}
 
 	/// <summary>
