@@ -95,7 +95,8 @@ public class PostEffectManagerHurt : Singleton<PostEffectManagerHurt>
 
     private void OnDisable()
     {
-        Singleton<PauseManager>.Instance.PauseChanged -= InstanceOnPauseChanged;
+        if (Singleton<PauseManager>.Instance != null)
+            Singleton<PauseManager>.Instance.PauseChanged -= InstanceOnPauseChanged;
     }
 
     // Update is called once per frame
