@@ -29,7 +29,7 @@ public class TranslateAnimationTest : Action {
 	    if (_animTime > _animEnd) {
             for (int i = 0; i < _transforms.Length; i++) {
                 Transform t = _transforms[i];
-                t.localPosition = new Vector3(_endX[i], 0, _endZ[i]);
+                t.localPosition = new Vector3(_endX[i], t.localPosition.y, _endZ[i]);
             }
             if (_loop == false) {
                 _animating = false;
