@@ -99,6 +99,13 @@ public class MenuTests : GameTest
 		Assert.Equal((1f, false, GameSettings.MusicVolume), (Time.timeScale, AudioListener.pause, AudioListener.volume));
 		Assert.True(music.time > musicTime + 0.5f && Time.time > gameTime + 0.5f);
 		Assert.Equal(2, opened);
+
+		// Resumed again within the pause's fade, the game runs on.
+		LanguageTests.Click(pause);
+		EngineHost.RunSeconds(0.1f);
+		LanguageTests.Click(resume);
+		EngineHost.RunSeconds(1f);
+		Assert.Equal((1f, false, GameSettings.MusicVolume), (Time.timeScale, AudioListener.pause, AudioListener.volume));
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
