@@ -120,6 +120,11 @@ public class CombatTests : GameTest
 		Assert.True(_attacks.TriggerBatmanDash());
 		Assert.IsType<AttackCallbackDataBatman>(Assert.Single(_attacks.PerformAttack(_attacks.AttackBatman, _attacks)));
 		Assert.True(hit.activeSelf);
+		// Switched off and on again, as with the Beatmobile form, the manager goes on targeting.
+		GameObject dash = GameObject.Find("Dash");
+		dash.SetActive(false);
+		EngineHost.Step();
+		dash.SetActive(true);
 		GameObject.Find("Target").GetComponent<OnBatmanDash>().SetDashable(false);
 		EngineHost.RunSeconds(0.2f);
 		Assert.Equal("Far", BatmanDashManager.Instance.DashTarget.name);
