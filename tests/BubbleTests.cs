@@ -127,9 +127,10 @@ public class BubbleTests : GameTest
 	}
 
 	[Theory]
-	[InlineData(false)]
-	[InlineData(true)]
-	public void SnareJumpersHopAlongTheSplineOnEverySecondBeatAndGoAtItsEnd(bool normalizedSpeed)
+	[InlineData(false, true)]
+	[InlineData(true, true)]
+	[InlineData(false, false)]
+	public void SnareJumpersHopAlongTheSplineOnEverySecondBeatAndGoAtItsEnd(bool normalizedSpeed, bool shielded)
 	{
 		EngineHost.Build(() =>
 		{
@@ -142,7 +143,7 @@ public class BubbleTests : GameTest
 			GameObject emitter = SceneKit.Make("Jumpers", null, typeof(SnareJumperEmitter));
 			SceneKit.Make("Audio", emitter.transform, typeof(AudioTrigger3D)).GetComponent<AudioTrigger3D>().Tracks = new[] { track };
 			emitter.GetComponent<SnareJumperEmitter>().Set("_track", track).Set("_spline", Spline(emitter.transform)).Set("_totalJumps", 4)
-				.Set("_snareJumper", jumper.GetComponent<SnareJumper>()).Set("_shieldedSnareJumper", jumper.GetComponent<SnareJumper>());
+				.Set("_snareJumper", jumper.GetComponent<SnareJumper>()).Set("_shieldedSnareJumper", shielded ? jumper.GetComponent<SnareJumper>() : null);
 		});
 		EngineHost.RunSeconds(2.9f);
 		SnareJumper[] jumpers = Object.FindObjectsOfType<SnareJumper>();
