@@ -8,7 +8,7 @@ public class InputDeviceTests : GameTest
 	[Fact]
 	public void TapsOnAMarkerToggleUseAndATapOnTheGroundSteersAndAttacks()
 	{
-		GameObject marker = null;
+		GameObject marker = null, valve = null;
 		EngineHost.Build(() =>
 		{
 			MakeInput();
@@ -17,6 +17,9 @@ public class InputDeviceTests : GameTest
 			marker = SceneKit.Make("Lever", null, typeof(BoxCollider), typeof(ToggleUseOnTap));
 			marker.layer = TouchLayer;
 			marker.transform.position = new Vector3(-4f, 0f, 3f);
+			valve = SceneKit.Make("Valve", null, typeof(BoxCollider), typeof(PressUseWhileTouch));
+			valve.layer = TouchLayer;
+			valve.transform.position = new Vector3(4f, 0f, 3f);
 		});
 		EngineHost.Step();
 		Assert.True(InputDeviceManager.IsTouch);
@@ -37,6 +40,17 @@ public class InputDeviceTests : GameTest
 		Assert.True(direction.x > 0.9f && Mathf.Abs(direction.z) < 0.01f, direction.ToString());
 		Touch(3, new Vector3(6f, 0f, 0f), TouchPhase.Ended);
 		Assert.True(InputDeviceManager.IsAttackButtonDown());
+
+		// A held marker is let go when its finger lifts during a pause, and the finger can hold it again.
+		Touch(5, valve.transform.position, TouchPhase.Began);
+		Assert.True(InputDeviceManager.IsUseButtonPressed());
+		PauseManager.Instance.PauseOn();
+		Touch(5, valve.transform.position, TouchPhase.Ended);
+		PauseManager.Instance.PauseOff();
+		EngineHost.Step();
+		Assert.False(InputDeviceManager.IsUseButtonPressed());
+		Touch(5, valve.transform.position, TouchPhase.Began);
+		Assert.True(InputDeviceManager.IsUseButtonPressed());
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
