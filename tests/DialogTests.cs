@@ -75,6 +75,22 @@ public class DialogTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void ALoopingDialogStartsOverInANewBubble()
+	{
+		ShowDialog dialog = null;
+		Transform place = null;
+		GameObject lamp = null, door = null;
+		EngineHost.Build(() => dialog = Scene(DialogEntry.DialogType.TimeBased, out place, out lamp, out door).Set("_loop", true));
+		EngineHost.Step();
+		dialog.gameObject.Trigger(null);
+		// Past the wrap at 2 s and the fade of the last bubble.
+		EngineHost.RunSeconds(2.7f);
+		Assert.Equal("Hello there", Shown(place));
+		Assert.True(InDialog());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	/// <summary>A finger tapping the screen (its right half: no stick there), the touch build's attack.</summary>
 	static void Tap()
 	{
