@@ -409,6 +409,24 @@ public class WorldTests : GameTest
 	}
 
 	[Fact]
+	public void TheBeatmobileNearACrabOutsideAGroupHidesItAndMutesItsTrack()
+	{
+		Crab crab = null;
+		AudioTrack track = null;
+		EngineHost.Build(() =>
+		{
+			track = Music();
+			MakePlayer(new Vector3(0f, 0f, 10f), PlayerState.Beatmobile);
+			CrabGroup group = MakeCrabs(track, new Vector3(0f, 0f, 8f)).CrabGroups[0];
+			crab = group.GetComponentInChildren<Crab>();
+			group.Set("_crabs", new Crab[0]);
+		});
+		EngineHost.RunSeconds(1f);
+		Assert.True(crab.IsHidden && AudioSequencer.Instance.IsMuted(track));
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheQueenIsHurtByEachHitAndDiesBelowZero()
 	{
 		GameObject hurtLamp = null, deathLamp = null;
