@@ -67,6 +67,27 @@ public class CameraSplineTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	[Fact]
+	public void ASplineMoverMovesAcrossItsSegmentsAndThatDoingNothingAtTheEndStaysThere()
+	{
+		GameObject mover = null;
+		EngineHost.Build(() =>
+		{
+			mover = SceneKit.Make("Mover", null, typeof(Rigidbody), typeof(SplineMover));
+			mover.rigidbody.isKinematic = true;
+			SplineMover spline = mover.GetComponent<SplineMover>().Set("_objectToMove", mover.transform);
+			spline.SplineToMoveAlong = Curve(new Vector3(0f, 0f, 0f), new Vector3(5f, 0f, 0f), new Vector3(10f, 0f, 0f));
+			spline.Speed = 4f;
+			spline.OnEndReachedBehaviour = SplineMover.OnEndReachedBehaviourType.DoNothing;
+		});
+		// 4 units a second: past the middle point after 1.5 s.
+		EngineHost.RunSeconds(1.5f);
+		Assert.Equal(6f, mover.transform.position.x, 2);
+		EngineHost.RunSeconds(2f);
+		Assert.True(mover.transform.position.x > 9.5f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
 	static HSMState CameraState => CameraPollingStation.Instance.GetState();
 
 	[Fact]
