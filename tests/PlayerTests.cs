@@ -197,6 +197,30 @@ public class PlayerTests : GameTest
 	}
 
 	[Fact]
+	public void ADialogLeadsBeatbuddyTowardsItsPlaceAndALaterOneWithoutAPlaceLeavesHimWhereHeIs()
+	{
+		Level.Open();
+		var values = PlayerPollingStation.Instance.PlayerValues;
+		Transform body = PlayerInteractions.Instance.Player.transform;
+		Vector3 place = body.position + new Vector3(20f, 0f, 0f);
+		values.Set(PlayerValuesPollingTypeVector3.DialogPlayerPosition, place, PlayerPollingStation.Instance);
+		values.Set(PlayerValuesPollingTypeBool.IsInDialog, true, PlayerPollingStation.Instance);
+		EngineHost.RunSeconds(1f);
+		Assert.IsType<HSMBBStateDialog>(State);
+		// The dialog ends before he gets there.
+		values.Set(PlayerValuesPollingTypeBool.IsInDialog, false, PlayerPollingStation.Instance);
+		Assert.True(RunUntil(() => State is HSMBBStateIdle, 1f));
+		Vector3 at = body.position;
+		Assert.InRange(Vector3.Distance(at, place), 10f, 19f);
+
+		values.Set(PlayerValuesPollingTypeBool.IsInDialog, true, PlayerPollingStation.Instance);
+		EngineHost.RunSeconds(1f);
+		Assert.IsType<HSMBBStateDialog>(State);
+		Assert.True(Vector3.Distance(at, body.position) < 0.1f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
 	public void TheBeatmobileDashesOnlyInASnareNotesWindow()
 	{
 		Level.Open();
