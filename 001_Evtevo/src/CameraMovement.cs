@@ -323,15 +323,15 @@ public class CameraMovement : Singleton<CameraMovement>
                 _requestRandomMovement = true;
             }
 
-            float distanceToMovement = _transform.position.x - targetVector3.x;
-            float distanceToMovement2 = _transform.position.z - targetVector3.z;
+            float distanceToMovementX = _transform.position.x - targetVector3.x;
+            float distanceToMovementZ = _transform.position.z - targetVector3.z;
 
             float speed = _randomMovementSpeed;
 
             // Each axis random-walks, but a step away from the target is disabled once past
             // _maxRandomMovementDistance, which keeps the drift bounded.
-            _randomTarget.x += UnityEngine.Random.Range(distanceToMovement < -_maxRandomMovementDistance ? 0 : -speed * Time.deltaTime, distanceToMovement > _maxRandomMovementDistance ? 0 : speed * Time.deltaTime);
-            _randomTarget.z += UnityEngine.Random.Range(distanceToMovement2 < -_maxRandomMovementDistance ? 0 : -speed * Time.deltaTime, distanceToMovement2 > _maxRandomMovementDistance ? 0 : speed * Time.deltaTime);
+            _randomTarget.x += UnityEngine.Random.Range(distanceToMovementX < -_maxRandomMovementDistance ? 0 : -speed * Time.deltaTime, distanceToMovementX > _maxRandomMovementDistance ? 0 : speed * Time.deltaTime);
+            _randomTarget.z += UnityEngine.Random.Range(distanceToMovementZ < -_maxRandomMovementDistance ? 0 : -speed * Time.deltaTime, distanceToMovementZ > _maxRandomMovementDistance ? 0 : speed * Time.deltaTime);
 
             targetVector3 = _transform.position + _randomTarget;
 

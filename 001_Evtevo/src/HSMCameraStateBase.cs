@@ -74,11 +74,11 @@ public class HSMCameraStateBase<T> : HSMState where T : HSMCameraStateBase<T>
 		{
 			Singleton<CameraPollingStation>.Instance.SetState(this);
 		}
-		float num = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedPosition, this);
-		float num2 = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedHeight, this);
+		float overrideMaxSpeedPosition = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedPosition, this);
+		float overrideMaxSpeedHeight = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedHeight, this);
 		// The blend timer restarts only when no override is active, so a running override blend
 		// goes on across states.
-		if (num2 < 0f && num < 0f)
+		if (overrideMaxSpeedHeight < 0f && overrideMaxSpeedPosition < 0f)
 		{
 			_stateExecutionTime = 0f;
 		}
@@ -91,36 +91,36 @@ public class HSMCameraStateBase<T> : HSMState where T : HSMCameraStateBase<T>
 	protected override void Execute()
 	{
 		_stateExecutionTime += Time.deltaTime;
-		float num = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedPosition, this);
-		float num2 = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedHeight, this);
-		bool flag = num >= 0f;
-		float num3 = (flag ? num : _maxAccelerationPosition);
-		if (Math.Abs(num3 - Singleton<CameraMovement>.Instance.MaxSpeed) > float.Epsilon)
+		float overrideMaxSpeedPosition = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedPosition, this);
+		float overrideMaxSpeedHeight = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideMaxSpeedHeight, this);
+		bool hasPositionOverride = overrideMaxSpeedPosition >= 0f;
+		float targetMaxSpeed = (hasPositionOverride ? overrideMaxSpeedPosition : _maxAccelerationPosition);
+		if (Math.Abs(targetMaxSpeed - Singleton<CameraMovement>.Instance.MaxSpeed) > float.Epsilon)
 		{
 			// Mathf.Lerp clamps its t, so the blend from the start speed finishes after one second
 			// in the state.
-			Singleton<CameraMovement>.Instance.MaxSpeed = Mathf.Lerp(_startMaxSpeedPosition, num3, _stateExecutionTime);
+			Singleton<CameraMovement>.Instance.MaxSpeed = Mathf.Lerp(_startMaxSpeedPosition, targetMaxSpeed, _stateExecutionTime);
 		}
-		else if (flag)
+		else if (hasPositionOverride)
 		{
-			Vector3 position = PlayerInteractions.Instance.Player.transform.position;
-			Vector3 position2 = base.transform.position;
-			float num4 = position.x - position2.x;
-			float num5 = position.z - position2.z;
+			Vector3 playerPosition = PlayerInteractions.Instance.Player.transform.position;
+			Vector3 ownPosition = base.transform.position;
+			float deltaX = playerPosition.x - ownPosition.x;
+			float deltaZ = playerPosition.z - ownPosition.z;
 			// Once the override speed is reached and the player is within 5 units of this object
 			// on the XZ plane, the position override is cleared.
-			if (Math.Sqrt(num4 * num4 + num5 * num5) < 5.0)
+			if (Math.Sqrt(deltaX * deltaX + deltaZ * deltaZ) < 5.0)
 			{
 				Singleton<CameraPollingStation>.Instance.Values.Set(CameraValuesFloat.OverrideMaxSpeedPosition, -1f, this);
 			}
 		}
-		bool flag2 = num2 >= 0f;
-		float num6 = (flag2 ? num2 : _maxAccelerationHeight);
-		if (Math.Abs(num6 - Singleton<CameraMovement>.Instance.MaxSpeedHeight) > float.Epsilon)
+		bool hasHeightOverride = overrideMaxSpeedHeight >= 0f;
+		float targetMaxSpeedHeight = (hasHeightOverride ? overrideMaxSpeedHeight : _maxAccelerationHeight);
+		if (Math.Abs(targetMaxSpeedHeight - Singleton<CameraMovement>.Instance.MaxSpeedHeight) > float.Epsilon)
 		{
-			Singleton<CameraMovement>.Instance.MaxSpeedHeight = Mathf.Lerp(_startMaxSpeedHeight, num6, _stateExecutionTime);
+			Singleton<CameraMovement>.Instance.MaxSpeedHeight = Mathf.Lerp(_startMaxSpeedHeight, targetMaxSpeedHeight, _stateExecutionTime);
 		}
-		else if (flag2 && Math.Abs(Singleton<CameraMovement>.Instance.TargetHeight - HSMCameraStateBase<HSMCameraStateZero>.Instance.transform.position.y) < 1f)
+		else if (hasHeightOverride && Math.Abs(Singleton<CameraMovement>.Instance.TargetHeight - HSMCameraStateBase<HSMCameraStateZero>.Instance.transform.position.y) < 1f)
 		{
 			Singleton<CameraPollingStation>.Instance.Values.Set(CameraValuesFloat.OverrideMaxSpeedHeight, -1f, this);
 		}
@@ -138,9 +138,8 @@ public class HSMCameraStateBase<T> : HSMState where T : HSMCameraStateBase<T>
 	/// </summary>
 	protected float CalcTargetHeight(Rect visibeRect)
 	{
-		float num = 0f;
-		float num2 = (float)Screen.width / (float)Screen.height;
-		num = ((!(visibeRect.height * num2 < visibeRect.width)) ? visibeRect.height : (visibeRect.width / num2));
-		return num / 2f / Mathf.Tan(_camera.fieldOfView / 2f * Mathf.Deg2Rad);
+		float screenAspect = (float)Screen.width / (float)Screen.height;
+		float fitHeight = ((!(visibeRect.height * screenAspect < visibeRect.width)) ? visibeRect.height : (visibeRect.width / screenAspect));
+		return fitHeight / 2f / Mathf.Tan(_camera.fieldOfView / 2f * Mathf.Deg2Rad);
 	}
 }

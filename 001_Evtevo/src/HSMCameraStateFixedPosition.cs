@@ -36,10 +36,10 @@ public class HSMCameraStateFixedPosition : HSMCameraStateBase<HSMCameraStateFixe
 
 	private void DoCalculationsAndApply()
 	{
-		float num = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideFixedPositionMaxSpeedPosition, this);
-		if (num > 0f)
+		float overrideMaxSpeedPosition = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideFixedPositionMaxSpeedPosition, this);
+		if (overrideMaxSpeedPosition > 0f)
 		{
-			Singleton<CameraMovement>.Instance.MaxSpeed = Mathf.Lerp(_startMaxSpeedPosition, num, _stateExecutionTime);
+			Singleton<CameraMovement>.Instance.MaxSpeed = Mathf.Lerp(_startMaxSpeedPosition, overrideMaxSpeedPosition, _stateExecutionTime);
 		}
 		else
 		{
@@ -48,10 +48,10 @@ public class HSMCameraStateFixedPosition : HSMCameraStateBase<HSMCameraStateFixe
 			float t = 1f - Vector2.Distance(base.transform.position.THToVector2(), Singleton<CameraMovement>.Instance.TargetPosition.THToVector2()) / _startDistance;
 			Singleton<CameraMovement>.Instance.MaxSpeed = Mathf.Lerp(_startMaxSpeedPosition, 0f, t);
 		}
-		float num2 = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideFixedPositionMaxSpeedHeight, this);
-		if (num2 > 0f)
+		float overrideMaxSpeedHeight = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesFloat.OverrideFixedPositionMaxSpeedHeight, this);
+		if (overrideMaxSpeedHeight > 0f)
 		{
-			Singleton<CameraMovement>.Instance.MaxSpeedHeight = Mathf.Lerp(_startMaxSpeedHeight, num2, _stateExecutionTime);
+			Singleton<CameraMovement>.Instance.MaxSpeedHeight = Mathf.Lerp(_startMaxSpeedHeight, overrideMaxSpeedHeight, _stateExecutionTime);
 		}
 		else if (Mathf.Abs(_maxAccelerationHeight - Singleton<CameraMovement>.Instance.MaxSpeedHeight) > float.Epsilon)
 		{

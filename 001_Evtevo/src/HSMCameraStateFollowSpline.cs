@@ -77,8 +77,8 @@ public class HSMCameraStateFollowSpline : HSMCameraStateBase<HSMCameraStateFollo
 		else if (SplineMover.enabled)
 		{
 			_currentTargetPosition = _splineTarget.transform.position;
-			Vector3 val = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesVector3.AdjustFollowSplineCenter, this);
-			Singleton<CameraMovement>.Instance.OverrideTarget(_currentTargetPosition + val);
+			Vector3 centerAdjustment = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesVector3.AdjustFollowSplineCenter, this);
+			Singleton<CameraMovement>.Instance.OverrideTarget(_currentTargetPosition + centerAdjustment);
 			Singleton<CameraMovement>.Instance.TargetHeight = CalcTargetHeight(Singleton<CameraPollingStation>.Instance.MoveOnSplineSizeRect);
 		}
 		base.Execute();
@@ -129,10 +129,10 @@ public class HSMCameraStateFollowSpline : HSMCameraStateBase<HSMCameraStateFollo
 	{
 		if (_splineMover != null && _splineMover.enabled)
 		{
-			Vector3 val = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesVector3.AdjustFollowSplineCenter, this);
-			Vector3 val2 = _currentTargetPosition + val;
+			Vector3 centerAdjustment = Singleton<CameraPollingStation>.Instance.Values.Get(CameraValuesVector3.AdjustFollowSplineCenter, this);
+			Vector3 adjustedTarget = _currentTargetPosition + centerAdjustment;
 			Rect moveOnSplineSizeRect = Singleton<CameraPollingStation>.Instance.MoveOnSplineSizeRect;
-			Gizmos.DrawWireCube(new Rect(val2.x - moveOnSplineSizeRect.width / 2f, val2.z - moveOnSplineSizeRect.height / 2f, moveOnSplineSizeRect.width, moveOnSplineSizeRect.height).center.THToVector3(), new Vector3(moveOnSplineSizeRect.width, 0f, moveOnSplineSizeRect.height));
+			Gizmos.DrawWireCube(new Rect(adjustedTarget.x - moveOnSplineSizeRect.width / 2f, adjustedTarget.z - moveOnSplineSizeRect.height / 2f, moveOnSplineSizeRect.width, moveOnSplineSizeRect.height).center.THToVector3(), new Vector3(moveOnSplineSizeRect.width, 0f, moveOnSplineSizeRect.height));
 		}
 	}
 }
