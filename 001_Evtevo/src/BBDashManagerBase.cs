@@ -109,13 +109,13 @@ public class BBDashManagerBase<T> : MonoBehaviour where T:OnDashBase {
                                   Distance = Vector3.Distance(o.transform.position, bbPosition)
                               }).Where(o =>
                               {
-                                  T od = o.gameObject.GetComponent<T>();
-                                  // True when an obstacle lies on the line to the enemy; despite
-                                  // the name, such enemies are excluded.
-                                  var isNotBlockedFromPath = Physics.Raycast(bbPosition, (o.position - bbPosition).normalized, Vector3.Distance(o.position, bbPosition), _layerObstacles.value);
+                                  T onDash = o.gameObject.GetComponent<T>();
+                                  // True when an obstacle lies on the line to the enemy; such
+                                  // enemies are excluded.
+                                  var isBlockedFromPath = Physics.Raycast(bbPosition, (o.position - bbPosition).normalized, Vector3.Distance(o.position, bbPosition), _layerObstacles.value);
 
                                   return o.Distance > minDetectionRadius
-                                      && od != null && od.enabled && !isNotBlockedFromPath;
+                                      && onDash != null && onDash.enabled && !isBlockedFromPath;
                               }).OrderBy(o => o.Distance
                               );
 
@@ -148,29 +148,29 @@ public class BBDashManagerBase<T> : MonoBehaviour where T:OnDashBase {
             // On touch, targets are stored without selected or unselected notifications.
             if (!InputDeviceManager.IsTouch) {
                 if (_dashTarget != null) {
-                    var td = _dashTarget.GetComponent<T>();
-                    if (td != null)
-                        td.OnUnselectedAsTarget();
+                    var oldTargetDash = _dashTarget.GetComponent<T>();
+                    if (oldTargetDash != null)
+                        oldTargetDash.OnUnselectedAsTarget();
                 }
 
-                var sd = goSelectEnemy.GetComponent<T>();
-                if (sd != null) {
+                var newTargetDash = goSelectEnemy.GetComponent<T>();
+                if (newTargetDash != null) {
                     _dashTarget = goSelectEnemy;
-                    sd.OnSelectedAsTarget();
+                    newTargetDash.OnSelectedAsTarget();
                 }
             }
             else {
-                var sd = goSelectEnemy.GetComponent<T>();
-                if (sd != null) {
+                var newTargetDash = goSelectEnemy.GetComponent<T>();
+                if (newTargetDash != null) {
                     _dashTarget = goSelectEnemy;
                 }
             }
         }
         else {
             if (_dashTarget != null) {
-                var td = _dashTarget.GetComponent<T>();
-                if (td != null)
-                    td.OnUnselectedAsTarget();
+                var oldTargetDash = _dashTarget.GetComponent<T>();
+                if (oldTargetDash != null)
+                    oldTargetDash.OnUnselectedAsTarget();
                 _dashTarget = null;
             }
         }

@@ -304,23 +304,23 @@ public class BatmanDashManager : BBDashManagerBase< OnBatmanDash >
 		return returnObjects;
 	}
 
-	GameObject[] GetBatmanDashableObjects(GameObject[] obj)
+	GameObject[] GetBatmanDashableObjects(GameObject[] objects)
 	{
-		if (obj == null || obj.Length == 0)
+		if (objects == null || objects.Length == 0)
 		{
 			return null;
 		}
 
-		GameObject[] goodObjects = new GameObject[obj.Length];
+		GameObject[] goodObjects = new GameObject[objects.Length];
 		int goodObjectsIndex = 0;
 
-		for (int i = 0; i < obj.Length; ++i) 
+		for (int i = 0; i < objects.Length; ++i) 
 		{
-			OnBatmanDash batmanDash = GetBatmanDashComponent(obj [i]);
+			OnBatmanDash batmanDash = GetBatmanDashComponent(objects [i]);
 
 				if (batmanDash != null && batmanDash.Dashable)
 				{
-					goodObjects[goodObjectsIndex] = obj[i];
+					goodObjects[goodObjectsIndex] = objects[i];
 
 					goodObjectsIndex = goodObjectsIndex + 1;
 				}

@@ -165,10 +165,10 @@ public class CreditMovement : MonoBehaviour
                 _standStillTime = Random.Range(_standStillMinTime, _standStillMaxTime);
                 
                 float sign = Mathf.Sign(PlayerInteractions.Instance.Player.transform.position.x);
-                Vector3 pos2 = new Vector3(sign > 0 ? _leftPos : -_leftPos, 0, Random.Range(-_topPos, _topPos));
+                Vector3 swimTarget = new Vector3(sign > 0 ? _leftPos : -_leftPos, 0, Random.Range(-_topPos, _topPos));
                 BeatbuddyPossessedAlignment alignment = sign > 0 ? BeatbuddyPossessedAlignment.Left : BeatbuddyPossessedAlignment.Right;
                 Singleton<PlayerPollingStation>.Instance.PlayerValues.Set(PlayerValuesPollingTypeBool.Possessed, true, this);
-                PlayerInteractions.Instance.SetPossessedDestination(pos2, alignment);
+                PlayerInteractions.Instance.SetPossessedDestination(swimTarget, alignment);
                 PlayerInteractions.Instance.ChangeToInputDevicePossessed();
             }
         }

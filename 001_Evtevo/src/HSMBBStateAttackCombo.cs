@@ -52,8 +52,8 @@ public class HSMBBStateAttackCombo : HSMBBStateBase<HSMBBStateAttackCombo> {
 
         BB_Vehicle.Instance.ApplyExternalForce();
 
-        AttackDataCombo attackDate = Singleton<AttackControllerManager>.Instance.AttackCombo;
-        AttackCallbackData[] callbackData = Singleton<AttackControllerManager>.Instance.PerformAttack(attackDate, this);
+        AttackDataCombo attackCombo = Singleton<AttackControllerManager>.Instance.AttackCombo;
+        AttackCallbackData[] callbackData = Singleton<AttackControllerManager>.Instance.PerformAttack(attackCombo, this);
         // Only the first callback is used, so PerformAttack must return at least one entry.
         TriggerEffects(callbackData[0]);
     }

@@ -28,10 +28,10 @@ public class HSMBBStateBullet : HSMBBStateBase<HSMBBStateBullet> {
 		}
 
 
-		Vector3 vector = BB_Vehicle.Instance.GetVelocity();
+		Vector3 velocity = BB_Vehicle.Instance.GetVelocity();
 
 		// Angle of the reversed velocity in the x/z plane, in degrees from -180 to 180.
-		float diffAngle = Mathf.Atan2(-vector.z, -vector.x) * Mathf.Rad2Deg;
+		float diffAngle = Mathf.Atan2(-velocity.z, -velocity.x) * Mathf.Rad2Deg;
 
 		// The orientation is turned 90 degrees from that angle, with the sign chosen by
 		// half-plane. For example, velocity (-1,0,0) gives 0, so the orientation is 90.

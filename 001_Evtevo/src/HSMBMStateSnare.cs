@@ -63,8 +63,8 @@ public class HSMBMStateSnare : HSMBMStateBase<HSMBMStateSnare>
 		// bounce drag curve.
 		if (!_collision && Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeBool.IsCollisionDetected, this))
 		{
-			Vector3 vector = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.BounceBackNormal, this);
-			HSMBeatmobileVehicle.Instance.SetInputJumpVelocity(vector.normalized, _bounceBackVelocity);
+			Vector3 bounceBackNormal = Singleton<PlayerPollingStation>.Instance.PlayerValues.Get(PlayerValuesPollingTypeVector3.BounceBackNormal, this);
+			HSMBeatmobileVehicle.Instance.SetInputJumpVelocity(bounceBackNormal.normalized, _bounceBackVelocity);
 			Singleton<ForceManager>.Instance.AddDragForce(base.gameObject, _bounceBackDrag);
 			_collision = true;
 		}

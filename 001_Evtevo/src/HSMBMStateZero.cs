@@ -24,7 +24,7 @@ public class HSMBMStateZero : HSMBMStateBase<HSMBMStateZero>
 	{
 		// The drag force points against the velocity; a velocity of (2,0,0) with magnitude 0.5
 		// gives (-1,0,0).
-		Vector3 a = -HSMBeatmobileVehicle.Instance.GetVelocity() * dragForceMagnitude;
-		HSMBeatmobileVehicle.Instance.AddInputForce(inputForce + a);
+		Vector3 dragForce = -HSMBeatmobileVehicle.Instance.GetVelocity() * dragForceMagnitude;
+		HSMBeatmobileVehicle.Instance.AddInputForce(inputForce + dragForce);
 	}
 }

@@ -35,13 +35,13 @@ public class HSMBMTBeatToSnare : HSMBMTransitionBase, IAudioNoteOffsetObserver, 
 
 	public override bool IsTriggered()
 	{
-		bool flag = Singleton<PlayerPollingStation>.Instance.Input.Get(BBInputPollingTypeBool.IsActionButtonDownAndUsableFixedUpdate, this) && _onBeat >= 0f;
-		if (flag)
+		bool isTriggered = Singleton<PlayerPollingStation>.Instance.Input.Get(BBInputPollingTypeBool.IsActionButtonDownAndUsableFixedUpdate, this) && _onBeat >= 0f;
+		if (isTriggered)
 		{
 			// Closes the window so one note allows only one dash.
 			_onBeat = -1f;
 		}
-		return flag;
+		return isTriggered;
 	}
 
 	public override HSMState GetTargetState()

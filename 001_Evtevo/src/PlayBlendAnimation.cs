@@ -43,8 +43,8 @@ public class PlayBlendAnimation : Action {
         // Mixing transforms limit the clip to these bones and their children. With an empty list
         // it drives the whole rig.
         for( int index = 0; index < _optionalAnimationRootBones.Count; index++ ) {
-            var transform = _optionalAnimationRootBones[index];
-            animationState.AddMixingTransform( transform );
+            var rootBone = _optionalAnimationRootBones[index];
+            animationState.AddMixingTransform( rootBone );
         }
     }
 

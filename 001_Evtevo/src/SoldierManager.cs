@@ -453,7 +453,7 @@ public class SoldierManager : MonoBehaviour
         Steering steeringBehavior = _steeringBehaviors.FirstOrDefault(S => S is T);
         // Unity object truth test, so a missing or destroyed steering is skipped instead of
         // throwing.
-        if ((bool)steeringBehavior)
+        if (steeringBehavior)
         {
             steeringBehavior.enabled = state;
         }

@@ -54,10 +54,10 @@ public class SoldierVehicle : Vehicle
     {
         _manager = GetComponent<SoldierManager>();
         Radar = _manager.Radar;
-        var ennemyBehaviers=_manager.SteeringBehaviors;
+        var steeringBehaviors=_manager.SteeringBehaviors;
 		// Sorted by Prioritization so higher-priority behaviours get to use the force budget first
 		// in AccumulateForce.
-		Steerings = ennemyBehaviers.OrderBy(S => S.Prioritization).ToArray();
+		Steerings = steeringBehaviors.OrderBy(S => S.Prioritization).ToArray();
     }
 
     public void PushBackSoldier(Vector3 force)
