@@ -55,8 +55,8 @@ public class BBSave : MonoBehaviour, ISaveLoad
             if (_saves >= 10)
             {
                 _saves = 0;
-                GameObject gameObject = GameObject.FindGameObjectWithTag("FirendsMessage");
-                TriggerUtility.Trigger(gameObject, this);
+                GameObject friendsMessage = GameObject.FindGameObjectWithTag("FirendsMessage");
+                TriggerUtility.Trigger(friendsMessage, this);
             }
             saveDataHolder.Add("saves", saves);
             return saveDataHolder;

@@ -194,14 +194,14 @@ public class CheckpointManager : Singleton<CheckpointManager>
         }
         StartCoroutine(CreateCheckpointData(save, chapterIndexFromCheckpoint));
         Debug.Log(string.Format("Saved Checkpoint '{0}' (Index {2}), LevelParts: {1}!", checkpoint.gameObject.name, string.Join(", ", Enumerable.ToArray(Instance._currentCheckpointLevelParts.Select((DynLevelPart l) => l.LevelPartRootObjectName))), CurrentCheckpointIndex), checkpoint);
-        int chapterIndexFromCheckpoint2 = Singleton<ChapterManager>.Instance.GetChapterIndexFromCheckpoint(checkpoint);
+        int reachedChapterIndex = Singleton<ChapterManager>.Instance.GetChapterIndexFromCheckpoint(checkpoint);
         // A negative chapter index means the checkpoint belongs to no chapter, so time and unlock
         // tracking are skipped.
-        if (chapterIndexFromCheckpoint2 >= 0)
+        if (reachedChapterIndex >= 0)
         {
-            LevelTimeManager.Instance.ChapterReached(chapterIndexFromCheckpoint2);
+            LevelTimeManager.Instance.ChapterReached(reachedChapterIndex);
             int levelId = (int)LevelProgressManager.Instance.ActiveLevel;
-            GlobalProgressManager.Instance.SetLevelChapterUnlocked(levelId, chapterIndexFromCheckpoint2);
+            GlobalProgressManager.Instance.SetLevelChapterUnlocked(levelId, reachedChapterIndex);
         }
     }
 

@@ -101,10 +101,10 @@ public class IntroVideo : MonoBehaviour
 			var loaderObject = new GameObject();
 			loaderObject.hideFlags = HideFlags.HideAndDontSave;
 			DontDestroyOnLoad(loaderObject);
-			var mb = loaderObject.AddComponent<MonoBehaviour>();
+			var coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
 			// Loads the chapter at _chapterIndex, passing the host's StartCoroutine so nested
 			// coroutines also run on the persistent object.
-			mb.StartCoroutine(LoadingManager.LoadChapter(_levelToLoad, 0, _chapterIndex, mb.StartCoroutine));
+			coroutineHost.StartCoroutine(LoadingManager.LoadChapter(_levelToLoad, 0, _chapterIndex, coroutineHost.StartCoroutine));
         }
     }
 

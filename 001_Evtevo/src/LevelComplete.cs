@@ -165,11 +165,11 @@ public class LevelComplete : Evtevo.TriggerSystem.Action {
             Debug.Log( "Change Level" );
             // The loading coroutine needs a host object that survives the scene change. This
             // object has no Destroy call here.
-            var gameObject = new GameObject();
-            gameObject.hideFlags = HideFlags.HideAndDontSave;
-            DontDestroyOnLoad( gameObject );
-            var monoBehaviour = gameObject.AddComponent<MonoBehaviour>();
-            monoBehaviour.StartCoroutine( LoadingManager.LoadChapter( _levelToLoad, -1, 0, monoBehaviour.StartCoroutine ) );
+            var loaderObject = new GameObject();
+            loaderObject.hideFlags = HideFlags.HideAndDontSave;
+            DontDestroyOnLoad( loaderObject );
+            var coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
+            coroutineHost.StartCoroutine( LoadingManager.LoadChapter( _levelToLoad, -1, 0, coroutineHost.StartCoroutine ) );
         }
     }
 

@@ -88,14 +88,14 @@ public class LevelTimeManager : Singleton<LevelTimeManager>, ISaveLoad
 			_stop = true;
 			// Rounded to whole seconds, e.g. 62.5 s becomes 62 s, since Mathf.RoundToInt rounds
 			// halves to even.
-			int num = Mathf.RoundToInt(_timeElapsed);
+			int chapterTime = Mathf.RoundToInt(_timeElapsed);
 			if (_currentChapter > -1)
 			{
-				_times[_currentChapter] = num;
+				_times[_currentChapter] = chapterTime;
 				if (CompleteLevelTime)
 				{
 					int level = (int)Singleton<LevelProgressManager>.Instance.ActiveLevel;
-					PlayerLevelRecords.SetBestTime(level, _currentChapter, num);
+					PlayerLevelRecords.SetBestTime(level, _currentChapter, chapterTime);
 				}
 			}
 			_timeElapsed = 0f;
@@ -108,12 +108,12 @@ public class LevelTimeManager : Singleton<LevelTimeManager>, ISaveLoad
 
 		public int GetCompleteTime()
 		{
-			int num = 0;
-			foreach (int _time in _times)
+			int completeTime = 0;
+			foreach (int chapterTime in _times)
 			{
-				num += _time;
+				completeTime += chapterTime;
 			}
-			return num;
+			return completeTime;
 		}
 
 		public void ChapterReached(int chapter)
@@ -126,12 +126,12 @@ public class LevelTimeManager : Singleton<LevelTimeManager>, ISaveLoad
 			}
 			else if (chapter == _currentChapter + 1)
 			{
-				int num = Mathf.RoundToInt(_timeElapsed);
-				_times[_currentChapter] = num;
+				int chapterTime = Mathf.RoundToInt(_timeElapsed);
+				_times[_currentChapter] = chapterTime;
 				if (CompleteLevelTime)
 				{
 					// Stores the finished chapter; _currentChapter then moves on in every case.
-					PlayerLevelRecords.SetBestTime((int)Singleton<LevelProgressManager>.Instance.ActiveLevel, _currentChapter, num);
+					PlayerLevelRecords.SetBestTime((int)Singleton<LevelProgressManager>.Instance.ActiveLevel, _currentChapter, chapterTime);
 				}
 				_currentChapter++;
 				_timeElapsed = 0f;
@@ -176,10 +176,10 @@ public class LevelTimeManager : Singleton<LevelTimeManager>, ISaveLoad
 
 		public void Load(SaveDataHolder savedData, bool fromCheckpoint)
 		{
-			bool flag = savedData.ContainsKey("time");
+			bool hasSavedTime = savedData.ContainsKey("time");
 			// Timing is restored only for the first load after arriving from the menu; checkpoint
 			// reloads keep the running clock.
-			if (_fromMenu && flag)
+			if (_fromMenu && hasSavedTime)
 			{
 				_timeElapsed = savedData.GetFloat("time");
 				_currentChapter = savedData.GetInt("currentchapter");

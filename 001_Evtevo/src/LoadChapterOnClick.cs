@@ -82,13 +82,13 @@ public class LoadChapterOnClick : MonoBehaviour
 			// Disables UI input so further clicks cannot start a second load; throws if no UI
 			// camera is current.
 			UICamera.current.enabled = false;
-			GameObject gameObject = new GameObject();
+			GameObject loaderObject = new GameObject();
 			// A hidden object kept across scene loads runs the loading coroutine, so the load
 			// survives this button's scene being unloaded.
-			gameObject.hideFlags = HideFlags.HideAndDontSave;
-			Object.DontDestroyOnLoad(gameObject);
-			MonoBehaviour monoBehaviour = gameObject.AddComponent<MonoBehaviour>();
-			List<string> list = new List<string>
+			loaderObject.hideFlags = HideFlags.HideAndDontSave;
+			Object.DontDestroyOnLoad(loaderObject);
+			MonoBehaviour coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
+			List<string> levelLoaderNames = new List<string>
 			{
 				"Level_1_Mine_loader",
 				"Level_2_Jungle_loader",
@@ -98,6 +98,6 @@ public class LoadChapterOnClick : MonoBehaviour
 				"Level_6_Temple_loader"
 			};
 			// A name not in the list passes -1 as the level index.
-			monoBehaviour.StartCoroutine(LoadingManager.LoadChapter(_levelToLoad, list.IndexOf(_levelToLoad), _chapterIndex, monoBehaviour.StartCoroutine));
+			coroutineHost.StartCoroutine(LoadingManager.LoadChapter(_levelToLoad, levelLoaderNames.IndexOf(_levelToLoad), _chapterIndex, coroutineHost.StartCoroutine));
 		}
 	}

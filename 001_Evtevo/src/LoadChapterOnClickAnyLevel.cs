@@ -65,11 +65,11 @@ public class LoadChapterOnClickAnyLevel : MonoBehaviour
 			{
 				UICamera.current.enabled = false;
 			}
-			GameObject gameObject = new GameObject();
-			gameObject.hideFlags = HideFlags.HideAndDontSave;
-			Object.DontDestroyOnLoad(gameObject);
-			MonoBehaviour monoBehaviour = gameObject.AddComponent<MonoBehaviour>();
-			List<string> list = new List<string>
+			GameObject loaderObject = new GameObject();
+			loaderObject.hideFlags = HideFlags.HideAndDontSave;
+			Object.DontDestroyOnLoad(loaderObject);
+			MonoBehaviour coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
+			List<string> levelLoaderNames = new List<string>
 			{
 				"Level_1_Mine_loader",
 				"Level_2_Jungle_loader",
@@ -79,6 +79,6 @@ public class LoadChapterOnClickAnyLevel : MonoBehaviour
 				"Level_6_Temple_loader"
 			};
 			// A negative override falls back to looking up the name; an unknown name passes -1.
-			monoBehaviour.StartCoroutine(LoadingManager.LoadChapter(_levelToLoad, (_overrideLevelIndex < 0) ? list.IndexOf(_levelToLoad) : _overrideLevelIndex, _chapterIndex, monoBehaviour.StartCoroutine));
+			coroutineHost.StartCoroutine(LoadingManager.LoadChapter(_levelToLoad, (_overrideLevelIndex < 0) ? levelLoaderNames.IndexOf(_levelToLoad) : _overrideLevelIndex, _chapterIndex, coroutineHost.StartCoroutine));
 		}
 	}

@@ -9,11 +9,11 @@ public class LoadLastReachedChapterOnClick : MonoBehaviour
 		private void OnClick()
 		{
 			UICamera.current.enabled = false;
-			GameObject gameObject = new GameObject();
-			gameObject.hideFlags = HideFlags.HideAndDontSave;
-			Object.DontDestroyOnLoad(gameObject);
-			MonoBehaviour monoBehaviour = gameObject.AddComponent<MonoBehaviour>();
-			List<string> list = new List<string>
+			GameObject loaderObject = new GameObject();
+			loaderObject.hideFlags = HideFlags.HideAndDontSave;
+			Object.DontDestroyOnLoad(loaderObject);
+			MonoBehaviour coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
+			List<string> levelLoaderNames = new List<string>
 			{
 				"Level_1_Mine_loader",
 				"Level_2_Jungle_loader",
@@ -24,6 +24,6 @@ public class LoadLastReachedChapterOnClick : MonoBehaviour
 			};
 			// Uses the loaded scene's name, so this only gives a valid index from inside a level
 			// loader scene.
-			monoBehaviour.StartCoroutine(LoadingManager.LoadChapter(Application.loadedLevelName, list.IndexOf(Application.loadedLevelName), Singleton<CheckpointManager>.Instance.LastReachedChapterIndex, monoBehaviour.StartCoroutine));
+			coroutineHost.StartCoroutine(LoadingManager.LoadChapter(Application.loadedLevelName, levelLoaderNames.IndexOf(Application.loadedLevelName), Singleton<CheckpointManager>.Instance.LastReachedChapterIndex, coroutineHost.StartCoroutine));
 		}
 	}

@@ -18,10 +18,10 @@ public class LoadSpecialSceneOnClick : Action
 		{
 			// The load runs on a persistent hidden object so it continues after the current scene
 			// unloads.
-			GameObject gameObject = new GameObject();
-			gameObject.hideFlags = HideFlags.HideAndDontSave;
-			Object.DontDestroyOnLoad(gameObject);
-			MonoBehaviour monoBehaviour = gameObject.AddComponent<MonoBehaviour>();
-			monoBehaviour.StartCoroutine(LoadingManager.LoadSpecialScene(_levelName, monoBehaviour.StartCoroutine));
+			GameObject loaderObject = new GameObject();
+			loaderObject.hideFlags = HideFlags.HideAndDontSave;
+			Object.DontDestroyOnLoad(loaderObject);
+			MonoBehaviour coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
+			coroutineHost.StartCoroutine(LoadingManager.LoadSpecialScene(_levelName, coroutineHost.StartCoroutine));
 		}
 	}

@@ -12,19 +12,18 @@ public class LoadUnloadLevelpartsOnTrigger : Action
 
 	public override void Trigger()
 	{
-		DynLevelPart[] levelPartsFromNames = Singleton<DynLevelPartManager>.Instance.GetLevelPartsFromNames(_loadLevelPartRootObjectNames);
-		DynLevelPart[] levelPartsFromNames2 = Singleton<DynLevelPartManager>.Instance.GetLevelPartsFromNames(_unloadLevelPartRootObjectNames);
-		DynLevelPart[] array = levelPartsFromNames2;
+		DynLevelPart[] partsToLoad = Singleton<DynLevelPartManager>.Instance.GetLevelPartsFromNames(_loadLevelPartRootObjectNames);
+		DynLevelPart[] partsToUnload = Singleton<DynLevelPartManager>.Instance.GetLevelPartsFromNames(_unloadLevelPartRootObjectNames);
 		// Unloads run first so the parts being dropped free their space before the new ones load;
 		// a name in both lists ends up loaded.
-		foreach (DynLevelPart dynLevelPart in array)
+		foreach (DynLevelPart partToUnload in partsToUnload)
 		{
-			dynLevelPart.TryUnload(false, false);
+			partToUnload.TryUnload(false, false);
 		}
-		for (int j = 0; j < levelPartsFromNames.Length; j++)
+		for (int j = 0; j < partsToLoad.Length; j++)
 		{
-			DynLevelPart dynLevelPart2 = levelPartsFromNames[j];
-			dynLevelPart2.TryLoad(null);
+			DynLevelPart partToLoad = partsToLoad[j];
+			partToLoad.TryLoad(null);
 		}
 	}
 }

@@ -214,10 +214,10 @@ public class LoadingManager : MonoBehaviour
 
 	private void DestroyAudioListener()
 	{
-		AudioListener componentInChildren = GetComponentInChildren<AudioListener>();
-		if ((bool)componentInChildren)
+		AudioListener audioListener = GetComponentInChildren<AudioListener>();
+		if (audioListener)
 		{
-			UnityEngine.Object.Destroy(componentInChildren);
+			UnityEngine.Object.Destroy(audioListener);
 		}
 	}
 

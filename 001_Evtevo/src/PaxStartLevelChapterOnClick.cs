@@ -15,9 +15,9 @@ public class PAXStartLevelChapterOnClick : MonoBehaviour
 		UICamera.current.enabled = false;
 		// The coroutine runs on a new object that survives the scene load, since this button is
 		// destroyed when the level changes.
-		var go = new GameObject {hideFlags = HideFlags.DontSave};
-		DontDestroyOnLoad( go );
-		var comp = go.AddComponent<MonoBehaviour>();
-		comp.StartCoroutine( LoadingManager.LoadChapter( "Level_1_Mine_loader", 0, _chapterSelection.StartIndex, comp.StartCoroutine ) );
+		var loaderObject = new GameObject {hideFlags = HideFlags.DontSave};
+		DontDestroyOnLoad( loaderObject );
+		var coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
+		coroutineHost.StartCoroutine( LoadingManager.LoadChapter( "Level_1_Mine_loader", 0, _chapterSelection.StartIndex, coroutineHost.StartCoroutine ) );
 	}
 }

@@ -100,17 +100,17 @@ public class SaveDataHolder
         {
             saveDataHolder._settingsBool.Add(key, _settingsBool[key]);
         }
-        foreach (string key2 in _settingsInt.Keys)
+        foreach (string key in _settingsInt.Keys)
         {
-            saveDataHolder._settingsInt.Add(key2, _settingsInt[key2]);
+            saveDataHolder._settingsInt.Add(key, _settingsInt[key]);
         }
-        foreach (string key3 in _settingsFloat.Keys)
+        foreach (string key in _settingsFloat.Keys)
         {
-            saveDataHolder._settingsFloat.Add(key3, _settingsFloat[key3]);
+            saveDataHolder._settingsFloat.Add(key, _settingsFloat[key]);
         }
-        foreach (string key4 in _settingsString.Keys)
+        foreach (string key in _settingsString.Keys)
         {
-            saveDataHolder._settingsString.Add(key4, _settingsString[key4]);
+            saveDataHolder._settingsString.Add(key, _settingsString[key]);
         }
         return saveDataHolder;
     }
@@ -134,22 +134,22 @@ public class SaveDataHolder
             writer.Write(_settingsBool[key]);
         }
         writer.Write(_settingsFloat.Count);
-        foreach (string key2 in _settingsFloat.Keys)
+        foreach (string key in _settingsFloat.Keys)
         {
-            writer.Write(key2);
-            writer.Write(_settingsFloat[key2]);
+            writer.Write(key);
+            writer.Write(_settingsFloat[key]);
         }
         writer.Write(_settingsInt.Count);
-        foreach (string key3 in _settingsInt.Keys)
+        foreach (string key in _settingsInt.Keys)
         {
-            writer.Write(key3);
-            writer.Write(_settingsInt[key3]);
+            writer.Write(key);
+            writer.Write(_settingsInt[key]);
         }
         writer.Write(_settingsString.Count);
-        foreach (string key4 in _settingsString.Keys)
+        foreach (string key in _settingsString.Keys)
         {
-            writer.Write(key4);
-            writer.Write(_settingsString[key4]);
+            writer.Write(key);
+            writer.Write(_settingsString[key]);
         }
     }
 
@@ -166,23 +166,23 @@ public class SaveDataHolder
         count = reader.ReadInt32();
         for (int j = 0; j < count; j++)
         {
-            string key2 = reader.ReadString();
-            float value2 = reader.ReadSingle();
-            saveDataHolder.Add(key2, value2);
+            string key = reader.ReadString();
+            float value = reader.ReadSingle();
+            saveDataHolder.Add(key, value);
         }
         count = reader.ReadInt32();
         for (int k = 0; k < count; k++)
         {
-            string key3 = reader.ReadString();
-            int value3 = reader.ReadInt32();
-            saveDataHolder.Add(key3, value3);
+            string key = reader.ReadString();
+            int value = reader.ReadInt32();
+            saveDataHolder.Add(key, value);
         }
         count = reader.ReadInt32();
         for (int l = 0; l < count; l++)
         {
-            string key4 = reader.ReadString();
-            string value4 = reader.ReadString();
-            saveDataHolder.Add(key4, value4);
+            string key = reader.ReadString();
+            string value = reader.ReadString();
+            saveDataHolder.Add(key, value);
         }
         return saveDataHolder;
     }

@@ -213,11 +213,11 @@ public static class SaveManager
 		_loadedFromDisk = saveFile;
 		IsBeatmobile = saveFile.IsBeatmobile;
 		Debug.Log(string.Format("Load savegame: level {0}, checkpoint {1}", saveFile.Level, saveFile.Checkpoint));
-		GameObject gameObject = new GameObject();
-		gameObject.hideFlags = HideFlags.HideAndDontSave;
-		UnityEngine.Object.DontDestroyOnLoad(gameObject);
-		MonoBehaviour monoBehaviour = gameObject.AddComponent<MonoBehaviour>();
-		monoBehaviour.StartCoroutine(LoadingManager.LoadLevel(saveFile.Level, monoBehaviour.StartCoroutine));
+		GameObject loaderObject = new GameObject();
+		loaderObject.hideFlags = HideFlags.HideAndDontSave;
+		UnityEngine.Object.DontDestroyOnLoad(loaderObject);
+		MonoBehaviour coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
+		coroutineHost.StartCoroutine(LoadingManager.LoadLevel(saveFile.Level, coroutineHost.StartCoroutine));
 	}
 
 	/// <summary>
@@ -262,8 +262,8 @@ public static class SaveManager
 
 	private static bool IsGone(ISaveLoad saveLoad)
 	{
-		UnityEngine.Object obj = saveLoad as UnityEngine.Object;
-		return (object)obj != null ? obj == null : saveLoad == null;
+		UnityEngine.Object unityObject = saveLoad as UnityEngine.Object;
+		return (object)unityObject != null ? unityObject == null : saveLoad == null;
 	}
 
 	private static void WriteToDisk(int chapterIndex)

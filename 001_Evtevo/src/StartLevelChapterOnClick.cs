@@ -34,18 +34,18 @@ public class StartLevelChapterOnClick : MonoBehaviour
         // Turning off the UI camera blocks further clicks while loading.
         Camera.main.GetComponent<UICamera>().enabled = false;
 
-        var gameObject = new GameObject();
-        gameObject.hideFlags = HideFlags.HideAndDontSave;
+        var loaderObject = new GameObject();
+        loaderObject.hideFlags = HideFlags.HideAndDontSave;
         // A hidden object that survives scene loads hosts the loading coroutine, so loading
         // outlives this button.
-        DontDestroyOnLoad(gameObject);
-        var monobehaiovur = gameObject.AddComponent<MonoBehaviour>();
+        DontDestroyOnLoad(loaderObject);
+        var coroutineHost = loaderObject.AddComponent<MonoBehaviour>();
 
         Debug.Log(Time.realtimeSinceStartup + " - GameObject made!");
 
         // Passing the host's StartCoroutine lets nested loading steps run on that same surviving
         // object.
-        monobehaiovur.StartCoroutine(LoadingManager.LoadChapter(_currentSceneName, _currentLevel, _currentChapter, monobehaiovur.StartCoroutine));
+        coroutineHost.StartCoroutine(LoadingManager.LoadChapter(_currentSceneName, _currentLevel, _currentChapter, coroutineHost.StartCoroutine));
     }
 
     public void SetLevel(string sceneName, int level)
