@@ -192,17 +192,16 @@ public class AudioSequencer : MonoBehaviour, ISaveLoad {
 	/// </summary>
 	/// <param name="paused">if set to <c>true</c> [paused].</param>
 	public void OnPauseChanged(bool paused) {
-		IEnumerator enumerator;
+		IEnumerator pauseRoutine;
         if (paused) {
-            IEnumerator enumerator2 = StartPause();
-			enumerator = enumerator2;
+            pauseRoutine = StartPause();
         } else {
-            enumerator = EndPause();
+            pauseRoutine = EndPause();
         }
         if (_pauseCoroutine != null) {
             StopCoroutine(_pauseCoroutine);
         }
-        _pauseCoroutine = StartCoroutine(enumerator);
+        _pauseCoroutine = StartCoroutine(pauseRoutine);
     }
 
 	/// <summary>

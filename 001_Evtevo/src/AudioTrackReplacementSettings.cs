@@ -37,12 +37,12 @@ public class AudioTrackReplacementSettings : Singleton<AudioTrackReplacementSett
 		if (_prefab == null)
 			return -1;
 		
-		GameObject b = Instantiate(_prefab) as GameObject;
-		AudioTrackReplacementSettings bpmSettings = b.GetComponent<AudioTrackReplacementSettings>();
+		GameObject instance = Instantiate(_prefab) as GameObject;
+		AudioTrackReplacementSettings settings = instance.GetComponent<AudioTrackReplacementSettings>();
 		
-		bpmSettings.Init();
+		settings.Init();
 		
-		return bpmSettings._bpm;
+		return settings._bpm;
 	}
 	
 	[SerializeField] private int _bpm = 0;

@@ -75,31 +75,31 @@ public class AudioTrigger3D : AudioTrigger {
 			if (OverrideVolume.HasValue)
 				volume = OverrideVolume.Value;
 
-			float distance2 = _currentDistance;
+			float priority = _currentDistance;
 			if (OverrideVolume.HasValue)
 				if (OverrideVolume.Value <= 0)
-					distance2 = float.MaxValue;
+					priority = float.MaxValue;
 			
-			AudioSequencer.Instance.SetVolume(_tracks,volume, distance2);
+			AudioSequencer.Instance.SetVolume(_tracks,volume, priority);
 		}
 		
 		if (_pan)
 		{
 			// The constant converts degrees to radians for Mathf.Cos.
-			float _teta = 0.017453292f*Vector3.Angle(transform.TransformDirection(1,0,0), transform.position-transform1.position );
-			float _distToPlane = Mathf.Abs(_plane.GetDistanceToPoint(transform1.position));
-			float _normalDist = _distToPlane - _minDistance*Mathf.Abs(Mathf.Cos(_teta) );
+			float theta = Mathf.Deg2Rad*Vector3.Angle(transform.TransformDirection(1,0,0), transform.position-transform1.position );
+			float distToPlane = Mathf.Abs(_plane.GetDistanceToPoint(transform1.position));
+			float normalDist = distToPlane - _minDistance*Mathf.Abs(Mathf.Cos(theta) );
 			// Pan magnitude eases with distance from the plane; its sign is +1 on the local +X
 			// side and -1 otherwise.
-			float pan = Ease(_fadeType,_normalDist, (_maxDistance-_minDistance) ,1f,0f )*(Vector3.Dot(transform.TransformDirection(1,0,0), (transform1.position - transform.position)) >= 0 ? 1 : -1);
+			float pan = Ease(_fadeType,normalDist, (_maxDistance-_minDistance) ,1f,0f )*(Vector3.Dot(transform.TransformDirection(1,0,0), (transform1.position - transform.position)) >= 0 ? 1 : -1);
 
 			{
-				float distance2 = _currentDistance;
+				float priority = _currentDistance;
 				if (OverrideVolume.HasValue)
 					if (OverrideVolume.Value <= 0)
-						distance2 = float.MaxValue;
+						priority = float.MaxValue;
 				
-				AudioSequencer.Instance.SetPan(_tracks, pan,distance2);
+				AudioSequencer.Instance.SetPan(_tracks, pan,priority);
 			}
         }
 	}

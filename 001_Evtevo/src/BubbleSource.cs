@@ -208,9 +208,9 @@ public class BubbleSource : Evtevo.TriggerSystem.Action, IAudioNoteObserver, IAu
     /// When the track is muted the stream counts as broken, so every bubble is cleared and the gate
     /// is closed.
     /// </summary>
-    private void MuteChanged(bool obj)
+    private void MuteChanged(bool muted)
     {
-        if (obj)
+        if (muted)
         {
             DestroyAllBubbles();
             StreamInterrupted();

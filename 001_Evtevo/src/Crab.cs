@@ -275,10 +275,10 @@ public class Crab : CrabCountdownBase, IAudioBeatObserver, IAudioNoteOffsetObser
         _audioTrackMechanic.Remove(this, _offset);
     }
 
-    private void MuteChanged(bool obj)
+    private void MuteChanged(bool muted)
     {
-        Debug.Log("Mute changed: " + obj);
-        if (obj)
+        Debug.Log("Mute changed: " + muted);
+        if (muted)
         {
             PlayHideAnim();
         }

@@ -23,7 +23,7 @@ public class DelayToNextBeat : ActionTrigger
         AudioSequencer.RemoveBeatEvent(OnBeatEvent);
     }
     
-    private void OnBeatEvent(int obj)
+    private void OnBeatEvent(int beat)
     {
         _currentBeat++;
         if (_currentBeat >= _waitMinBeats)

@@ -154,7 +154,7 @@ public class SplineMoverAddonSpeed : MonoBehaviour
         return Mathf.Clamp01(fi);
     }
 
-    private void UpdateVolume(Transform transform1)
+    private void UpdateVolume(Transform otherTransform)
     {
         // The plane is rebuilt on every call so it follows a moving or rotating zone.
         Vector3 pointOnPlane = transform.position + transform.TransformDirection(0, 0, -1);
@@ -163,7 +163,7 @@ public class SplineMoverAddonSpeed : MonoBehaviour
 
         _plane = new Plane(pointOnPlane, pointOnPlane2, pointOnPlane3);
 
-        _currentDistance = _plane.GetDistanceToPoint(transform1.position);
+        _currentDistance = _plane.GetDistanceToPoint(otherTransform.position);
         _currentDistance = Mathf.Abs(_currentDistance);
 
         // t is 0 at the far edge and MaxDistance at the plane. For example, 20 - 5 = 15 gives 0.75
