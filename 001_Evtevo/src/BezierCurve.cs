@@ -47,8 +47,7 @@ public class BezierCurve : MonoBehaviour
 
 	private void Awake()
 	{
-		BezierTriple[] value = GetComponentsInChildren<BezierTriple>(true);
-		_points = value.ToList();
+		_points = GetComponentsInChildren<BezierTriple>(true).ToList();
 
 		// Needs at least three points; with fewer, CurveSegments stays null and
 		// CalculateTotalLength throws.
@@ -80,8 +79,7 @@ public class BezierCurve : MonoBehaviour
 
 	private void RecalculateGizmos()
 	{
-		var value = GetComponentsInChildren<BezierTriple>(true);
-		_points = value.ToList();
+		_points = GetComponentsInChildren<BezierTriple>(true).ToList();
 
 		if(Points.Count > 2)
 		{
@@ -183,19 +181,19 @@ public class BezierCurve : MonoBehaviour
 			}
 
 			// Handles start at one third of the way to each neighbour.
-			Vector3 val1 = Vector3.Lerp(triple.Pos, prevPoint.Pos, 0.33333334f);
-			Vector3 val2 = Vector3.Lerp(triple.Pos, nextPoint.Pos, 0.33333334f);
+			Vector3 prevThird = Vector3.Lerp(triple.Pos, prevPoint.Pos, 0.33333334f);
+			Vector3 nextThird = Vector3.Lerp(triple.Pos, nextPoint.Pos, 0.33333334f);
 
 			if (triple.Smooth)
 			{
 				// A smooth point aligns both handles with the chord between the two third-points,
 				// keeping each handle's length.
-				Vector3 value = val2 - val1;
+				Vector3 chord = nextThird - prevThird;
 
-				Vector3 value2 = triple.Pos - val1;
-				Vector3 value3 = triple.Pos - val2;
-				triple.ForwardPoint = triple.Pos  + value.normalized * value3.magnitude;
-				triple.BackwardPoint = triple.Pos  - value.normalized * value2.magnitude;
+				Vector3 fromPrevThird = triple.Pos - prevThird;
+				Vector3 fromNextThird = triple.Pos - nextThird;
+				triple.ForwardPoint = triple.Pos  + chord.normalized * fromNextThird.magnitude;
+				triple.BackwardPoint = triple.Pos  - chord.normalized * fromPrevThird.magnitude;
 			}
 			else
 			{

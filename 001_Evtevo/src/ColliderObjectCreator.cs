@@ -72,11 +72,11 @@ public static class ColliderObjectCreator
         }
 
         TriggerRelay relay = t.GetComponent<TriggerRelay>();
-        BoxCollider ccc = (BoxCollider)t.collider;
+        BoxCollider existingBox = (BoxCollider)t.collider;
 
         // A mismatched size or center is logged but not applied; the first box stays.
-        if(Math.Abs(width - ccc.size.x) > float.Epsilon || Math.Abs(height - ccc.size.z) > float.Epsilon
-            || Math.Abs(centerX - ccc.center.x) > float.Epsilon || Math.Abs(centerZ - ccc.center.z) > float.Epsilon)
+        if(Math.Abs(width - existingBox.size.x) > float.Epsilon || Math.Abs(height - existingBox.size.z) > float.Epsilon
+            || Math.Abs(centerX - existingBox.center.x) > float.Epsilon || Math.Abs(centerZ - existingBox.center.z) > float.Epsilon)
         {
             Debug.LogError("Multiple Player Inside / Touch scripts with different box sizes on same GameObject!", parent);
         }

@@ -78,8 +78,8 @@ public class CreateMesh : MonoBehaviour, ILightmappable
         if(_lightmap != null && _lightmap.LightmapTexture != null)
         {
             SetLightmapUVs(_meshFilter, _lightmap.ScreenRect);
-            var shaderToUse = _lightmap.GetMainMaterialForShaderAndTexture(this, _lightmapShader, (Texture2D)Material.mainTexture);
-            renderer.material = shaderToUse;
+            var materialToUse = _lightmap.GetMainMaterialForShaderAndTexture(this, _lightmapShader, (Texture2D)Material.mainTexture);
+            renderer.material = materialToUse;
         }
         else
         {

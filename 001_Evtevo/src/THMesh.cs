@@ -396,9 +396,9 @@ public class THMesh {
 				n = Vector3.Cross(vertices[triangles[a]] - vertices[triangles[a + 1]], vertices[triangles[a + 2]] - vertices[triangles[a + 1]]).y * -1.0f;
 			}
 			if (n < 0.0f)  {
-				int num3 = triangles[a];
+				int firstIndex = triangles[a];
 				triangles[a] = triangles[a + 2];
-				triangles[a + 2] = num3;
+				triangles[a + 2] = firstIndex;
 			}
 			a += 3;
 		} while (a < triangles.Length);
@@ -419,14 +419,14 @@ public class THMesh {
 			normals[triangles[i + 2]] += normal;
 		}
 		
-		float num0 = 1.0f;
+		float normalSign = 1.0f;
 		if (flip) {
-			num0 = -1.0f;
+			normalSign = -1.0f;
 		}
 		for (int i = 0; i < normals.Length; i++)
 		{
 			normals[i] = normals[i].normalized;
-			normals[i] *= num0;
+			normals[i] *= normalSign;
 		}
 		
 		return normals;

@@ -79,11 +79,11 @@ public class THPolygon {
 		float x2 = float.NegativeInfinity;
 		float y1 = float.PositiveInfinity;
 		float y2 = float.NegativeInfinity;
-		foreach (Vector2 vector2 in this.EdgePoints) {
-			x1 = Mathf.Min(x1, vector2.x);
-			x2 = Mathf.Max(x2, vector2.x);
-			y1 = Mathf.Min(y1, vector2.y);
-			y2 = Mathf.Max(y2, vector2.y);
+		foreach (Vector2 point in this.EdgePoints) {
+			x1 = Mathf.Min(x1, point.x);
+			x2 = Mathf.Max(x2, point.x);
+			y1 = Mathf.Min(y1, point.y);
+			y2 = Mathf.Max(y2, point.y);
 		}
 		this.Precision = currentPrecision;
 		this.SetDirty();

@@ -45,7 +45,7 @@ public class THPolygonHole
 		// Precision is forced to 100 here so the box is built from the full outline, then the
 		// caller's value is put back.
 		float currentPrecision = Precision;
-		Precision = 100;
+		Precision = MaxPrecision;
 	
 		float x1 = float.PositiveInfinity;
 		float x2 = float.NegativeInfinity;
@@ -79,7 +79,7 @@ public class THPolygonHole
 			float oldPrecision = precision;
 		
 			precision = value;
-			if (precision > 100) precision = 100;
+			if (precision > MaxPrecision) precision = MaxPrecision;
 			if (precision < 0) precision = 0;
 			
 			// The caches are cleared only when the clamped value really changes, so setting the
@@ -98,7 +98,7 @@ public class THPolygonHole
 				if (removablePoints != null && removablePoints.Length > 0)
 				{
 					int removableAmount;
-					if (Precision == 100) 
+					if (Precision == MaxPrecision) 
 					{
 						removableAmount = removablePoints.Length;
 					}
@@ -110,7 +110,7 @@ public class THPolygonHole
 					{
 						// Each precision step drops a proportional share of removable points,
 						// rounded up: 10 removable points at precision 35 removes ceil(3.5) = 4.
-						removableAmount = Mathf.CeilToInt((float)removablePoints.Length * (Precision / 100));
+						removableAmount = Mathf.CeilToInt((float)removablePoints.Length * (Precision / MaxPrecision));
 					}
 					
 					for (int i = 0; i < removableAmount; ++i)

@@ -209,12 +209,12 @@ public class THSpriteAtlas : THAsset
 	{
 		// position is the sprite's centre; the corner is rounded to whole pixels, so a 33-wide
 		// sprite at x 100 starts at 84 (83.5 rounded to even).
-		Vector2 position2 = new Vector2(Mathf.RoundToInt(position.x - (sprite.AtlasTexture.TextureRect.width / 2)),
+		Vector2 corner = new Vector2(Mathf.RoundToInt(position.x - (sprite.AtlasTexture.TextureRect.width / 2)),
 		                                Mathf.RoundToInt(position.y - (sprite.AtlasTexture.TextureRect.height / 2)));
 
-        return new THRect(position2.x, position2.x 
-		    + sprite.AtlasTexture.TextureRect.width, position2.y, 
-		    position2.y + sprite.AtlasTexture.TextureRect.height);
+        return new THRect(corner.x, corner.x 
+		    + sprite.AtlasTexture.TextureRect.width, corner.y, 
+		    corner.y + sprite.AtlasTexture.TextureRect.height);
 	}
 	
 	public override string GetDataSubFolder()

@@ -31,19 +31,19 @@ public class TargetHighlight : Action
         Gizmos.DrawWireSphere(transform.position, HighlightDistance);
 
         Gizmos.color = new Color(0.5f, 0.5f, 1);
-        var g = transform.forward * HighlightDistance;
-        Gizmos.DrawRay(transform.position, g);
+        var forwardRay = transform.forward * HighlightDistance;
+        Gizmos.DrawRay(transform.position, forwardRay);
 
         // Arrowhead at the tip: two rays of length 4, angled 20 degrees either side of backwards.
         float byHowMuchItGetsSmaller = 4;
 
         float arrowBorder = 20;
 
-        var hitAarrow = (Quaternion.LookRotation(g) * Quaternion.Euler(0, 180 + arrowBorder, 0)) * new Vector3(0, 0, 1);
-        var hitAarrow2 = (Quaternion.LookRotation(g) * Quaternion.Euler(0, 180 - arrowBorder, 0)) * new Vector3(0, 0, 1);
+        var hitAarrow = (Quaternion.LookRotation(forwardRay) * Quaternion.Euler(0, 180 + arrowBorder, 0)) * new Vector3(0, 0, 1);
+        var hitAarrow2 = (Quaternion.LookRotation(forwardRay) * Quaternion.Euler(0, 180 - arrowBorder, 0)) * new Vector3(0, 0, 1);
 
-        Gizmos.DrawRay(transform.position + g, hitAarrow * byHowMuchItGetsSmaller);
-        Gizmos.DrawRay(transform.position + g, hitAarrow2 * byHowMuchItGetsSmaller);
+        Gizmos.DrawRay(transform.position + forwardRay, hitAarrow * byHowMuchItGetsSmaller);
+        Gizmos.DrawRay(transform.position + forwardRay, hitAarrow2 * byHowMuchItGetsSmaller);
     }
 
     public override void Trigger()

@@ -41,8 +41,7 @@ public class PointLightShaft : MonoBehaviour
 
 	public virtual void Start()
 	{
-		PointLightShaft pointLightShaft = this;
-		pointLightShaft.Prepare();
+		this.Prepare();
 	}
 
 	public virtual void OnBecameVisible()
@@ -51,10 +50,10 @@ public class PointLightShaft : MonoBehaviour
 		{
 			return;
 		}
-		PointLightShafts component = Camera.main.GetComponent<PointLightShafts>();
-		if (component)
+		PointLightShafts lightShafts = Camera.main.GetComponent<PointLightShafts>();
+		if (lightShafts)
 		{
-			component.Add(this);
+			lightShafts.Add(this);
 			Debug.Log("Added point light shaft!");
 		}
 	}
@@ -65,10 +64,10 @@ public class PointLightShaft : MonoBehaviour
 		{
 			return;
 		}
-		PointLightShafts component = Camera.main.GetComponent<PointLightShafts>();
-		if (component)
+		PointLightShafts lightShafts = Camera.main.GetComponent<PointLightShafts>();
+		if (lightShafts)
 		{
-			component.Remove(this);
+			lightShafts.Remove(this);
 		}
 	}
 

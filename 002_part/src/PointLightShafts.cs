@@ -64,8 +64,7 @@ public class PointLightShafts : PostEffectsBase
 
 	public virtual void Add(PointLightShaft p)
 	{
-		PointLightShafts pointLightShafts = this;
-		pointLightShafts.CheckMap();
+		this.CheckMap();
 		// A light that is reported visible twice is only added once.
 		if (!this.visibleLightShafts.ContainsKey(p))
 		{
@@ -75,8 +74,7 @@ public class PointLightShafts : PostEffectsBase
 
 	public virtual void Remove(PointLightShaft p)
 	{
-		PointLightShafts pointLightShafts = this;
-		pointLightShafts.CheckMap();
+		this.CheckMap();
 		if (this.visibleLightShafts.ContainsKey(p))
 		{
 			this.visibleLightShafts.Remove(p);
@@ -164,10 +162,8 @@ public class PointLightShafts : PostEffectsBase
 		// WorldToViewportPoint.
 		GL.LoadOrtho();
 		material.SetPass(i);
-		float texTop = default(float);
-		texTop = 1f;
-		float texBottom = default(float);
-		texBottom = 0f;
+		float texTop = 1f;
+		float texBottom = 0f;
 		GL.Begin(GL.QUADS);
 		GL.TexCoord2(0f, texTop);
 		GL.Vertex3(x1, y1, 0.1f);
