@@ -30,10 +30,10 @@ public class AllChildrenActivator : Evtevo.TriggerSystem.Action
 
         for (int i = 0; i < t.childCount; i++)
         {
-            Transform t2 = t.GetChild(i);
-            t2.gameObject.SetActive(state);
+            Transform child = t.GetChild(i);
+            child.gameObject.SetActive(state);
 
-            ActivateChildren(t2, state);
+            ActivateChildren(child, state);
         }
     }
 }

@@ -50,8 +50,7 @@ public class BeatpointGUI : MonoBehaviour
             else
             {
                 // The alpha grows with elapsed time, e.g. 0.25 s of a 1 s fade gives alpha 0.25.
-                float value = _fadeInTimeTemp / _fadeInTime;
-                _panel.alpha = value;
+                _panel.alpha = _fadeInTimeTemp / _fadeInTime;
             }
         }
         else if (_state == BeatpointGUIState.Visible)
@@ -70,9 +69,9 @@ public class BeatpointGUI : MonoBehaviour
             }
             else
             {
-                float value = _fadeOutTimeTemp / _fadeOutTime;
+                float fadeOutProgress = _fadeOutTimeTemp / _fadeOutTime;
                 // The fade-out runs the other way, e.g. 0.25 s of a 1 s fade leaves alpha 0.75.
-                _panel.alpha = 1 - value;
+                _panel.alpha = 1 - fadeOutProgress;
             }
         }
     }

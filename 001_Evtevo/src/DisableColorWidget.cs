@@ -33,14 +33,14 @@ public class DisableColorWidget : MonoBehaviour
 	{
 		get
 		{
-			Collider component = collider;
-			return (bool)component && component.enabled;
+			Collider ownCollider = collider;
+			return ownCollider && ownCollider.enabled;
 		}
 	}
 
 	public void UpdateColor(bool shouldBeEnabled, bool immediate)
 	{
-		if ((bool)_tweenTarget || !_mStarted)
+		if (_tweenTarget || !_mStarted)
 		{
 			if (!_mStarted)
 			{
@@ -66,24 +66,24 @@ public class DisableColorWidget : MonoBehaviour
 		{
 			_tweenTarget = base.gameObject;
 		}
-		UIWidget component = _tweenTarget.GetComponent<UIWidget>();
-		if (component != null)
+		UIWidget widget = _tweenTarget.GetComponent<UIWidget>();
+		if (widget != null)
 		{
-			_color = component.color;
+			_color = widget.color;
 		}
 		else
 		{
-			Renderer component2 = _tweenTarget.renderer;
-			if (component2 != null)
+			Renderer targetRenderer = _tweenTarget.renderer;
+			if (targetRenderer != null)
 			{
-				_color = component2.material.color;
+				_color = targetRenderer.material.color;
 			}
 			else
 			{
-				Light component3 = _tweenTarget.light;
-				if (component3 != null)
+				Light targetLight = _tweenTarget.light;
+				if (targetLight != null)
 				{
-					_color = component3.color;
+					_color = targetLight.color;
 				}
 				else
 				{

@@ -33,17 +33,16 @@ public class DisableUIWidgetOnButtonDisable : MonoBehaviour
 		for (int i = 0; i < _gameObjects.Length; i++)
 		{
 			GameobjectActiveHolder gameobjectActiveHolder = _gameObjects[i];
-			bool enabled;
+			bool widgetEnabled;
 			if (!enable)
 			{
-				enabled = gameobjectActiveHolder.SetToState == ActiveState.Visible;
+				widgetEnabled = gameobjectActiveHolder.SetToState == ActiveState.Visible;
 			}
 			else
 			{
-				ActiveState setToState = gameobjectActiveHolder.SetToState;
-				enabled = setToState != ActiveState.Visible;
+				widgetEnabled = gameobjectActiveHolder.SetToState != ActiveState.Visible;
 			}
-			gameobjectActiveHolder.UIWidget.enabled = enabled;
+			gameobjectActiveHolder.UIWidget.enabled = widgetEnabled;
 		}
 	}
 }

@@ -115,7 +115,7 @@ public class GameObjectColorTransitionManager : Singleton<GameObjectColorTransit
 	/// </summary>
 	public void StatrColorTransitionMultiple(IEnumerable<Material> materials, float time, Color to, int priority, float blockTime, GameObject onFinished)
 	{
-		var temp = new List<ColorTransitionHolder>();
+		var startedTransitions = new List<ColorTransitionHolder>();
 		foreach (Material m in materials)
 		{
 			if (_activeTransitions.ContainsKey(m))
@@ -142,11 +142,11 @@ public class GameObjectColorTransitionManager : Singleton<GameObjectColorTransit
 			ColorTransitionHolder t = new ColorTransitionHolder(m, time, to, priority, blockTime);
 			_activeTransitions.Add(m, t);
 			_keys.Add(m);
-			temp.Add(t);
+			startedTransitions.Add(t);
 		}
 		if (onFinished != null)
 		{
-			_onFinishes.Add(new OnFinishHolder(onFinished, temp));
+			_onFinishes.Add(new OnFinishHolder(onFinished, startedTransitions));
 		}
 	}
 	

@@ -102,7 +102,7 @@ public class GameObjectFadeManager : MonoBehaviour
 		// Only the first renderer's alpha is read, and it stands for the whole object; -1 means
 		// there are no renderers.
 		float currentAlpha = rs.Count > 0 ? rs[0].material.color.a : -1;
-		float timeTemp = 0;
+		float elapsedTime = 0;
 		switch (fade)
 		{
 			case Fade.In :
@@ -110,8 +110,8 @@ public class GameObjectFadeManager : MonoBehaviour
 				if (currentAlpha > -1 && currentAlpha <= 1)
 				{
 					// Resumes from the current alpha. For example, alpha 0.4 and time 2 leaves 1.2
-					// s; since timeTemp is 0.8, alpha then starts at 0.4.
-					timeTemp = currentAlpha * time;
+					// s; since elapsedTime is 0.8, alpha then starts at 0.4.
+					elapsedTime = currentAlpha * time;
 				}
 				if (setActiveStatus)
 				{
@@ -125,12 +125,12 @@ public class GameObjectFadeManager : MonoBehaviour
 			{
 				if (currentAlpha >= 0)
 				{
-					timeTemp = (1 - currentAlpha) * time;
+					elapsedTime = (1 - currentAlpha) * time;
 				}
 				break;
 			}
 		}
-		FadeHolder fi = new FadeHolder(currentAlpha, fade, rs, time - timeTemp, time, setActiveStatus, activationType);
+		FadeHolder fi = new FadeHolder(currentAlpha, fade, rs, time - elapsedTime, time, setActiveStatus, activationType);
 		// A new fade on the same object replaces the old one instead of adding a second entry.
 		_fades.Remove(go);
 		_keys.Remove(go);

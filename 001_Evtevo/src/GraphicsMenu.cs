@@ -67,24 +67,24 @@ public class GraphicsMenu : MonoBehaviour
 
 	private void Awake()
 	{
-		int num = 0;
+		int buttonIndex = 0;
 		foreach (string item in Screen.resolutions.Select((Resolution r) => r.width + " x " + r.height).Distinct())
 		{
-			GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(_resolutionLabelExample, _resolutionLabelExample.transform.position, Quaternion.identity);
-			gameObject.transform.parent = _resolutionLabelsParent;
-			gameObject.transform.localScale = _resolutionLabelExample.transform.localScale;
-			gameObject.transform.rotation = _resolutionLabelExample.transform.rotation;
-			gameObject.GetComponent<UILabel>().text = item;
-			_resolution.AddButton(gameObject);
+			GameObject resolutionLabel = (GameObject)UnityEngine.Object.Instantiate(_resolutionLabelExample, _resolutionLabelExample.transform.position, Quaternion.identity);
+			resolutionLabel.transform.parent = _resolutionLabelsParent;
+			resolutionLabel.transform.localScale = _resolutionLabelExample.transform.localScale;
+			resolutionLabel.transform.rotation = _resolutionLabelExample.transform.rotation;
+			resolutionLabel.GetComponent<UILabel>().text = item;
+			_resolution.AddButton(resolutionLabel);
 			if (item == _graphicValuesOnEnable.Width + " x " + _graphicValuesOnEnable.Height)
 			{
-				_resolution.StartIndex = num;
+				_resolution.StartIndex = buttonIndex;
 			}
 			// Parses back the label built above, so the separator must match the Select format.
 			// For example, "1920 x 1080" gives 1920 and 1080.
-			string[] array = item.Split(new string[1] { " x " }, StringSplitOptions.None);
-			int width = int.Parse(array[0]);
-			int height = int.Parse(array[1]);
+			string[] sizeParts = item.Split(new string[1] { " x " }, StringSplitOptions.None);
+			int width = int.Parse(sizeParts[0]);
+			int height = int.Parse(sizeParts[1]);
 			// Only width and height are set, so lookups compare those fields, as
 			// FindSlideButtonIndex does.
 			Resolution key = new Resolution
@@ -93,8 +93,8 @@ public class GraphicsMenu : MonoBehaviour
 				width = width
 			};
 			// Distinct labels give unique keys, so Add does not throw here.
-			_resolutionsPossible.Add(key, num);
-			num++;
+			_resolutionsPossible.Add(key, buttonIndex);
+			buttonIndex++;
 		}
 		// The template is removed after cloning so it does not remain among the buttons.
 		UnityEngine.Object.Destroy(_resolutionLabelExample.gameObject);
@@ -209,11 +209,11 @@ public class GraphicsMenu : MonoBehaviour
 
 	public void DetectValues(GameObject go)
 	{
-		EffectQualityLevel effectQualityLevel2 = GraphicsSettings.DetectQualityLevel(60);
-		_qualityButton.SetQualitySettings(effectQualityLevel2);
+		EffectQualityLevel detectedQualityLevel = GraphicsSettings.DetectQualityLevel(60);
+		_qualityButton.SetQualitySettings(detectedQualityLevel);
 		// Goes through SetEffectQuality so Apply enables if the detected level differs. Nothing is
 		// saved until Apply.
-		SetEffectQuality(effectQualityLevel2);
+		SetEffectQuality(detectedQualityLevel);
 	}
 
 	private int FindSlideButtonIndex(Resolution currentResolution)

@@ -35,9 +35,9 @@ public class Healthbar : MonoBehaviour
         // Health above slider count times per-slider value would index past the array.
         while (health >= _healthPerSlider)
         {
-            var obj = _highlights[i];
-            bool wasEnabled = obj.activeSelf;
-            obj.SetActive(true);
+            var highlight = _highlights[i];
+            bool wasEnabled = highlight.activeSelf;
+            highlight.SetActive(true);
             if (!wasEnabled)
             {
                 // Tween group 0 plays on filling, group 1 on emptying; the events fire only on a
@@ -53,9 +53,9 @@ public class Healthbar : MonoBehaviour
 
         if (health > 0)
         {
-            var obj = _highlights[i];
-            bool wasEnabled = obj.activeSelf;
-            obj.SetActive(false);
+            var highlight = _highlights[i];
+            bool wasEnabled = highlight.activeSelf;
+            highlight.SetActive(false);
             if (wasEnabled)
             {
                 TweenTool.Play(_sliders[i].gameObject, 1, true, true);
@@ -67,9 +67,9 @@ public class Healthbar : MonoBehaviour
 
         while (i < _sliders.Length)
         {
-            var obj = _highlights[i];
-            bool wasEnabled = obj.activeSelf;
-            obj.SetActive(false);
+            var highlight = _highlights[i];
+            bool wasEnabled = highlight.activeSelf;
+            highlight.SetActive(false);
             if (wasEnabled)
             {
                 TweenTool.Play(_sliders[i].gameObject, 1, true, true);

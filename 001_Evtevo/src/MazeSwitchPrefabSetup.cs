@@ -32,7 +32,7 @@ public class MazeSwitchPrefabSetup : MonoBehaviour
 		gameObjectActivator.State = ToggleType.OneEnable;
 		// First throws if no activator has the configured name.
 		_switchMainWrapper.GetComponentsInChildren<GameObjectActivator>().First((GameObjectActivator o) => o.name == _mainSwitchActivateObjectName).gameObject.SetActive(false);
-		PlayAnimation[] componentsInChildren = _switchMainWrapper.transform.Find(_onHitObjectName).GetComponentsInChildren<PlayAnimation>();
+		PlayAnimation[] onHitAnimations = _switchMainWrapper.transform.Find(_onHitObjectName).GetComponentsInChildren<PlayAnimation>();
 		global::UnityEngine.Animation animationObjectA = _switchAWrapper.GetComponentInChildren<global::UnityEngine.Animation>();
 		this.DelayExec(0f, delegate
 		{
@@ -40,13 +40,13 @@ public class MazeSwitchPrefabSetup : MonoBehaviour
 		});
 		// Needs at least two PlayAnimation components under the main onHit. Index 0 maps to A and
 		// index 1 to B.
-		componentsInChildren[0].AnimationObject = animationObjectA;
+		onHitAnimations[0].AnimationObject = animationObjectA;
 		global::UnityEngine.Animation animationObjectB = _switchBWrapper.GetComponentInChildren<global::UnityEngine.Animation>();
 		this.DelayExec(0f, delegate
 		{
 			animationObjectB.Stop();
 		});
-		componentsInChildren[1].AnimationObject = animationObjectB;
+		onHitAnimations[1].AnimationObject = animationObjectB;
 	}
 
 	private void SetOnHitRelay(GameObject gameObjectRoot)

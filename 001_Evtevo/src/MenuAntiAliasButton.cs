@@ -35,9 +35,9 @@ using UnityEngine;
         /// </summary>
         public void SetQualitySettings(bool filter)
         {
-            var component = GetComponent<UISlideButtons>();
+            var slideButtons = GetComponent<UISlideButtons>();
             // The inverse of the index mapping in SlideButtonIndexChanged, so the slider opens on
             // the stored state.
-            component.StartIndex = filter ? 1 : 0;
+            slideButtons.StartIndex = filter ? 1 : 0;
         }
     }

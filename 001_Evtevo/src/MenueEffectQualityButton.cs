@@ -40,18 +40,18 @@ using UnityEngine;
         /// </summary>
         public void SetQualitySettings(EffectQualityLevel effectQualityLevel)
         {
-            var component = GetComponent<UISlideButtons>();
+            var slideButtons = GetComponent<UISlideButtons>();
             // Any level other than these three leaves StartIndex unchanged.
             switch (effectQualityLevel)
             {
                 case EffectQualityLevel.Low:
-                    component.StartIndex = 0;
+                    slideButtons.StartIndex = 0;
                     break;
                 case EffectQualityLevel.Medium:
-                    component.StartIndex = 1;
+                    slideButtons.StartIndex = 1;
                     break;
                 case EffectQualityLevel.High:
-                    component.StartIndex = 2;
+                    slideButtons.StartIndex = 2;
                     break;
             }
         }

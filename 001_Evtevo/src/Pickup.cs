@@ -241,8 +241,8 @@ public abstract class Pickup : MonoBehaviour, IPickupable
                     float inverse = (1f - _distanceFactor);
                     // Rotation blends from the start rotation to the socket's as the remaining
                     // distance shrinks. At the start distance it uses 0; at the socket it uses 1.
-                    float distanceFactor2 = 1f - _distance / _distanceStart;
-                    transform.rotation = Quaternion.Lerp(_magnetRotationStart, _lastSocket.transform.rotation, distanceFactor2);
+                    float rotationProgress = 1f - _distance / _distanceStart;
+                    transform.rotation = Quaternion.Lerp(_magnetRotationStart, _lastSocket.transform.rotation, rotationProgress);
                     transform.position = Vector3.MoveTowards(transform.position,
                         _lastSocket.transform.position, Mathf.Max(0.75f, inverse * _magnetSpeed) * Time.deltaTime * 5f);
                 }

@@ -90,7 +90,7 @@ public class ProjectileEmitter : Action
 	    }
 
 		// Not hit layer
-	    if ((_onlyHitLayers & (int)(1 << hit.layer)) == 0)
+	    if ((_onlyHitLayers & (1 << hit.layer)) == 0)
 	    {
             return HitType.NoHit;
 	    }
@@ -98,7 +98,7 @@ public class ProjectileEmitter : Action
         Vector3 projectilePosition = projectile.transform.position;
 		
 	    bool hitShootable = false;
-	    if ((_dontTriggerShootableLayers & (int)(1 << hit.layer)) == 0)
+	    if ((_dontTriggerShootableLayers & (1 << hit.layer)) == 0)
 	    {
 			// Single hit
 		    if (_singleHit)

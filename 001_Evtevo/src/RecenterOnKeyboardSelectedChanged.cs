@@ -55,19 +55,19 @@ public class RecenterOnKeyboardSelectedChanged : MonoBehaviour
         Vector3 localdst = panelTrans.InverseTransformPoint(pos);
         // This is the object's offset from the clip centre in panel space; moving the panel back
         // by it centres the object.
-        Vector3 val = localsrc - localdst;
+        Vector3 offset = localsrc - localdst;
 
         // Axes the panel cannot drag on (scale 0) are not moved.
         if(mDrag.scale.x == 0f)
-            val.x = 0f;
+            offset.x = 0f;
 
         if(mDrag.scale.y == 0f)
-            val.y = 0f;
+            offset.y = 0f;
 
         if(mDrag.scale.z == 0f)
-            val.z = 0f;
+            offset.z = 0f;
 
         // springStrength sets how quickly the panel springs to the target.
-        SpringPanel.Begin(mDrag.gameObject, panelTrans.localPosition - val, springStrength);
+        SpringPanel.Begin(mDrag.gameObject, panelTrans.localPosition - offset, springStrength);
     }
 }

@@ -120,8 +120,8 @@ public class SnareJumperEmitter : MonoBehaviour, IAudioBeatObserver, IAudioNoteO
         _bounds = new Bounds(first.Pos, Vector3.zero);
         for(int i = 1; i < _spline.Points.Count; i++)
         {
-            var bt = _spline.Points[i];
-            _bounds.Encapsulate(bt.Pos);
+            var point = _spline.Points[i];
+            _bounds.Encapsulate(point.Pos);
         }
     }
 

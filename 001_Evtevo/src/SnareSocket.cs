@@ -112,7 +112,7 @@ public class SnareSocket : MonoBehaviour, ISaveLoad, ISocket
         }
 
         // Picks the first snare plug within a 2-unit radius.
-        var plug = Physics.OverlapSphere(transform.position, 2.0f).Select(collider1 => collider1.GetComponent<SnarePlug>()).FirstOrDefault( s => s != null);
+        var plug = Physics.OverlapSphere(transform.position, 2.0f).Select(hit => hit.GetComponent<SnarePlug>()).FirstOrDefault( s => s != null);
         if(plug != null)
         {
             plug.RegisterSocket(this);

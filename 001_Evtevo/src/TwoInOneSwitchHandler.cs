@@ -219,9 +219,9 @@ public class TwoInOneSwitchHandler : Singleton<TwoInOneSwitchHandler>
         }        
 
         // Unlike the disabling loop this enables every camera with no null check.
-        foreach (Camera camera1 in _cameras)
+        foreach (Camera camera in _cameras)
         {
-            camera1.enabled = true;
+            camera.enabled = true;
         }
 
         if (!_playerFreezeState)

@@ -45,12 +45,12 @@ namespace Evtevo
 
         public T Spawn()
         {
-            bool wasFound = false;
+            bool wasCreated = false;
             // Create a new instance if there is no instance in the pool
             if (_objects.Count == 0)
             {
                 CreateNew();
-                wasFound = true;
+                wasCreated = true;
             }
             T result;
             lock (_objects)
@@ -101,9 +101,9 @@ namespace Evtevo
                 ps.Play();
             }
 
-            // ForceStart runs only when wasFound is false, which is when the instance was taken
+            // ForceStart runs only when wasCreated is false, which is when the instance was taken
             // from the queue and not created in this call.
-            if (onStarts != null && !wasFound)
+            if (onStarts != null && !wasCreated)
             {
                 foreach (var onStart in onStarts)
                 {
@@ -277,18 +277,18 @@ namespace Evtevo
         /// </summary>
         public void Destroy()
         {
-            foreach (var obj in _objects)
+            foreach (var instance in _objects)
             {
                 if(_isMonoBehaviour)
                 {
-                    var mb = obj as MonoBehaviour;
+                    var mb = instance as MonoBehaviour;
 
                     if(mb != null)
                         Object.Destroy(mb.gameObject);
                 }
                 if (_isGameObject)
             {
-                    var go = obj as GameObject;
+                    var go = instance as GameObject;
 
                     if(go != null)
                         Object.Destroy(go);
