@@ -73,10 +73,6 @@ public class BatmanDashManager : BBDashManagerBase< OnBatmanDash >
 		}
 	}
 	
-	protected override void Start() {
-        base.Start();
-    }
-
 	override public bool DashTargetFound()
 	{
 		// Reselects on demand so the answer reflects input at this moment rather than the last
@@ -192,20 +188,6 @@ public class BatmanDashManager : BBDashManagerBase< OnBatmanDash >
 
 		SetDashTarget (nearest);
 	}
-
-	/// <summary>
-	/// Polls about ten times a second while enabled; once the loop sees enabled false it ends and
-	/// is not restarted here.
-	/// </summary>
-	IEnumerator CheckForNearestTarget()
-    {
-        while (enabled)
-        {
- 			FindAndSelectNearestOtherEnemy(_detectionRadius, _minDetectionRadius, _maxTargetAngle);
- 
-            yield return new WaitForSeconds(0.1f);
-        }
-    }
 
 	/// <summary>
 	/// No-op when the target is unchanged, so selection callbacks fire only on a real change.
