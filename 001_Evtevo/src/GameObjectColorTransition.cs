@@ -85,28 +85,7 @@ public class GameObjectColorTransition : Action {
                                        continue;
                                    }
 
-                                   // Reading renderer.materials gives this renderer its own
-                                   // material instances, so the colour change does not reach other
-                                   // objects that share the material.
-                                   // A renderer that appears twice, for example when it is both
-                                   // listed and found by the scan, is set up only once.
-                                   if( _materialsDict.ContainsKey( renderer ) ) {
-                                       continue;
-                                   }
-
-                                   var materials = renderer.materials;
-
-                                   _materialsDict.Add( renderer, materials );
-
-                                   // Adds one MaterialDestroy per instanced material, but only
-                                   // when the object does not already have enough of them. This
-                                   // keeps a second action on the same renderer from adding
-                                   // duplicates.
-                                   if( renderer.GetComponents<MaterialDestroy>().Length < materials.Length ) {
-                                       foreach( Material material in materials ) {
-                                           renderer.gameObject.AddComponent<MaterialDestroy>().MaterialToDestroy = material;
-                                       }
-                                   }
+                                   TakeOwnMaterials( renderer );
                                }
                            }
                        }
@@ -191,15 +170,8 @@ public class GameObjectColorTransition : Action {
         if( renderer != null ) {
             renderes.Add( renderer );
 
-            if( !_setGeneralMaterialColor && !_materialsDict.ContainsKey( renderer ) ) {
-                var materials = renderer.materials;
-                _materialsDict.Add( renderer, materials );
-
-                if( renderer.GetComponents<MaterialDestroy>().Length < materials.Length ) {
-                    foreach( Material material in materials ) {
-                        renderer.gameObject.AddComponent<MaterialDestroy>().MaterialToDestroy = material;
-                    }
-                }
+            if( !_setGeneralMaterialColor ) {
+                TakeOwnMaterials( renderer );
             }
         }
         else {
@@ -211,6 +183,30 @@ public class GameObjectColorTransition : Action {
         }
 
         _renderers = renderes.Distinct().ToArray();
+    }
+
+    /// <summary>
+    /// Reading renderer.materials gives this renderer its own material instances, so the colour
+    /// change does not reach other objects that share the material. A renderer that appears twice,
+    /// for example when it is both listed and found by the scan, is set up only once.
+    /// </summary>
+    private void TakeOwnMaterials( Renderer renderer ) {
+        if( _materialsDict.ContainsKey( renderer ) ) {
+            return;
+        }
+
+        var materials = renderer.materials;
+
+        _materialsDict.Add( renderer, materials );
+
+        // Adds one MaterialDestroy per instanced material, but only when the object does not
+        // already have enough of them. This keeps a second action on the same renderer from adding
+        // duplicates.
+        if( renderer.GetComponents<MaterialDestroy>().Length < materials.Length ) {
+            foreach( Material material in materials ) {
+                renderer.gameObject.AddComponent<MaterialDestroy>().MaterialToDestroy = material;
+            }
+        }
     }
 
     private void OnApplicationQuit() {
