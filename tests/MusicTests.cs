@@ -95,6 +95,7 @@ public class MusicTests : GameTest, System.IDisposable
 		EngineHost.RunSeconds(1.5f);
 		Assert.Equal("1 2 3 1 2 3", Logged("OnBeat"));
 		Assert.Equal("1 2 3 1 2 3", Logged("OnAudioSequencerBeat"));
+		Assert.Equal("Music Music", Logged("OnStart"));
 		Assert.Contains("OnReset", _log);
 		AudioSource playing = Assert.Single(Sources(sequencer), s => s.isPlaying);
 		Assert.InRange(playing.time, 0.9f, 1.2f);
@@ -130,18 +131,20 @@ public class MusicTests : GameTest, System.IDisposable
 	}
 
 	[Fact]
-	public void AnOnNoteTriggerFiresItsObjectsWhenItsTrackIsMutedOrUnmuted()
+	public void AnOnNoteTriggerFiresOnItsTracksNotesAndItsObjectsWhenTheTrackIsMutedOrUnmuted()
 	{
 		AudioTrack track = Track("Music");
-		GameObject muted = null, unmuted = null;
+		GameObject muted = null, unmuted = null, noted = null;
 		EngineHost.Build(() =>
 		{
 			Sequencer(track);
-			SceneKit.Make("OnNote", null, typeof(OnNote)).GetComponent<OnNote>().Set("_track", track).Set("_overrideReactOnPlayerDistance", -1f)
+			// A negative distance override switches the player-distance gate off: every note fires.
+			TriggerSystemTests.Fires<OnNote>("OnNote", CombatTests.Shows(out noted, "Noted")).Set("_track", track).Set("_overrideReactOnPlayerDistance", -1f)
 				.Set("_onMute", CombatTests.Shows(out muted, "Muted")).Set("_onUnmute", CombatTests.Shows(out unmuted, "Unmuted"));
 		});
 		AudioSequencer.Instance.Play(track, null);
 		EngineHost.RunSeconds(2.6f);
+		Assert.True(noted.activeSelf);
 		AudioSequencer.Instance.Mute(null, track);
 		Assert.True(muted.activeSelf);
 		Assert.False(unmuted.activeSelf);

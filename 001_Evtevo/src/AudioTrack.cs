@@ -471,9 +471,10 @@ public class AudioTrack : ScriptableObject
             }
         }
 
-        // Clear the playing flag so that Play recomputes the loop start and first start time from
-        // the new beat.
+        // Clear the playing and looping flags so that Play recomputes the loop start and first start
+        // time from the new beat, and the start observers and start event fire again.
         _isPlaying = false;
+        _isLooping = false;
         _nextPossibleScheduleBeat = 0;
         Play(beat, nextBeatTime);
     }

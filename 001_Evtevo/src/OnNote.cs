@@ -50,9 +50,9 @@ public class OnNote : Trigger, IAudioNoteObserver {
 
     public void OnAudioNote(MidiNote note) {
 	    
-        // Fires only when distance gating is on (override at zero or above) and the player is in
-        // range.
-        if (_overrideReactOnPlayerDistance < 0 || !_reactOnPlayerDistanceComp.Active) {
+        // With distance gating on (override at zero or above), fires only when the player is in
+        // range; a negative override fires on every note.
+        if (_overrideReactOnPlayerDistance >= 0 && !_reactOnPlayerDistanceComp.Active) {
             return;
         }
         // With _treatMuteAsStop set, notes on a muted track are dropped.
@@ -61,7 +61,7 @@ public class OnNote : Trigger, IAudioNoteObserver {
             return;
         }
         // A moving object must push its position on each note for the distance check to follow it.
-        if (_dynamicObject) {
+        if (_dynamicObject && _overrideReactOnPlayerDistance >= 0) {
             _reactOnPlayerDistanceComp.SetPosition(transform.position);
         }
         Run();
