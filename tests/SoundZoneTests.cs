@@ -108,26 +108,52 @@ public class SoundZoneTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>The listener's reverb fader: outside (room -1000, decay 1 s) and inside (room 0, decay 3 s).</summary>
+	static AudioReverbFilter Fader()
+	{
+		ReverbFilterFader fader = SceneKit.Make("Listener", null, typeof(AudioReverbFilter), typeof(ReverbFilterFader)).GetComponent<ReverbFilterFader>();
+		fader.Settings = new List<ReverbFilterFader.ReverbSettings>
+		{
+			new ReverbFilterFader.ReverbSettings { room = -1000f, decayTime = 1f },
+			new ReverbFilterFader.ReverbSettings { room = 0f, decayTime = 3f },
+		};
+		return fader.GetComponent<AudioReverbFilter>();
+	}
+
 	[Fact]
 	public void AReverbZoneBlendsTheFilterFromOutsideToInsideWithDistance()
 	{
-		ReverbFilterFader fader = null;
+		AudioReverbFilter filter = null;
 		Scene<ReverbTrigger3D>(null, -30f, z =>
 		{
 			z.Set("_maxDistance", 20).Set("_minDistance", 10).Set("_fadeType", EaseType.Linear).Set("_reverbSettingsIndexInside", 1);
-			fader = SceneKit.Make("Listener", null, typeof(AudioReverbFilter), typeof(ReverbFilterFader)).GetComponent<ReverbFilterFader>();
-			fader.Settings = new List<ReverbFilterFader.ReverbSettings>
-			{
-				new ReverbFilterFader.ReverbSettings { room = -1000f, decayTime = 1f },
-				new ReverbFilterFader.ReverbSettings { room = 0f, decayTime = 3f },
-			};
+			filter = Fader();
 		});
-		AudioReverbFilter filter = fader.GetComponent<AudioReverbFilter>();
 		MoveTo(-15f);
 		Assert.Equal(-500f, filter.room, 1);
 		Assert.Equal(2f, filter.decayTime, 3);
 		MoveTo(-5f);
 		Assert.Equal(0f, filter.room, 1);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AFlatReverbZoneBlendsTheFilterWithTheDistanceOfAListenerAtItsFrontEdge()
+	{
+		AudioReverbFilter filter = null;
+		// The zone reaches 20 back (-x) from its front edge and blends while the listener is in front
+		// of the edge and touches the zone: fully inside at the edge, fully outside 20 away.
+		Scene<ReverbTrigger2D>(null, 10f, z =>
+		{
+			z.Set("_fadeType", EaseType.Linear).Set("_reverbSettingsIndexInside", 1);
+			filter = Fader();
+		});
+		_player.GetComponent<SphereCollider>().radius = 5f;
+		MoveTo(4f);
+		Assert.Equal(-200f, filter.room, 1);
+		Assert.Equal(2.6f, filter.decayTime, 3);
+		MoveTo(2f);
+		Assert.Equal(-100f, filter.room, 1);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

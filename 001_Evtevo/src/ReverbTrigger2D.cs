@@ -24,10 +24,6 @@ public class ReverbTrigger2D : AudioTrigger2D
         _inside = Singleton<ReverbFilterFader>.Instance.Settings[_reverbSettingsIndexInside];
     }
 
-    /// <summary>
-    /// Only the distance is recalculated here; _volume is left at whatever the base trigger last
-    /// set before it is passed to the fader.
-    /// </summary>
     protected override void UpdateVolume(Transform transform1)
     {
         if (_spherical)
@@ -41,6 +37,9 @@ public class ReverbTrigger2D : AudioTrigger2D
             // and behind it.
             _currentDistance = Mathf.Abs(_currentDistance);
         }
+        // The eased 0..1 value sets the blend weight, from the outside settings at maxDistanceScaled
+        // toward the inside ones at the front edge.
+        _volume = Ease(_fadeType, maxDistanceScaled - _currentDistance, maxDistanceScaled, 1f, 0f);
 
         Singleton<ReverbFilterFader>.Instance.LerpTo(_outside, _inside, _volume);
     }
