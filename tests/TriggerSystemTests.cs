@@ -191,7 +191,7 @@ public class TriggerSystemTests : GameTest
 	[Fact]
 	public void FadeAndColourActionsWorkOnTheirRenderersOverTime()
 	{
-		GameObject ghost = null, crate = null, lamp = null;
+		GameObject ghost = null, crate = null, sign = null, lamp = null;
 		EngineHost.Build(() =>
 		{
 			new GameObject("Camera", typeof(Camera));
@@ -199,13 +199,18 @@ public class TriggerSystemTests : GameTest
 			ghost = new GameObject("Ghost", typeof(MeshRenderer));
 			crate = new GameObject("Crate", typeof(MeshRenderer));
 			crate.transform.position = new Vector3(0f, 0f, 10f);
-			foreach (GameObject go in new[] { ghost, crate })
+			sign = new GameObject("Sign", typeof(MeshRenderer));
+			sign.transform.position = new Vector3(1f, 0f, 10f);
+			foreach (GameObject go in new[] { ghost, crate, sign })
 			{
 				go.renderer.material = new Material(Shader.Find("Diffuse")) { color = Color.white };
 			}
 			lamp = Off("Lamp");
 			GameObject fade = Make<GameObjectActivatorFadeSingle>("FadeOut").Set("_gameObject", ghost).Set("_fadeDirection", GameObjectFadeManager.Fade.Out).Set("_fadeTime", 0.5f).gameObject;
-			GameObject colour = Make<GameObjectColorTransition>("Redden").Set("_renderers", new[] { crate.renderer }).Set("_color", Color.red).Set("_transitionTime", 1f).Set("_onFinished", Activator(ToggleType.OneEnable, lamp)).gameObject;
+			// The sign is held by a longer transition of a higher priority, which the red one does not replace.
+			GameObject glow = Make<GameObjectColorTransition>("Glow").Set("_renderers", new[] { sign.renderer }).Set("_color", Color.blue).Set("_transitionTime", 5f).Set("_priority", 1).gameObject;
+			Fires<OnStart>("Glow start", glow).Set("_delay", 0.25f);
+			GameObject colour = Make<GameObjectColorTransition>("Redden").Set("_renderers", new[] { sign.renderer, crate.renderer }).Set("_color", Color.red).Set("_transitionTime", 1f).Set("_onFinished", Activator(ToggleType.OneEnable, lamp)).gameObject;
 			Fires<OnStart>("Start", fade, colour).Set("_delay", 0.3f);
 		});
 		EngineHost.RunSeconds(0.9f);
@@ -215,7 +220,20 @@ public class TriggerSystemTests : GameTest
 		EngineHost.RunSeconds(0.5f);
 		Assert.Equal(Color.red, crate.renderer.material.color);
 		Assert.True(lamp.activeSelf);
+		Assert.Equal(1f, sign.renderer.material.color.b, 3);
+		Assert.True(sign.renderer.material.color.r < 0.9f);
 		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	/// <summary>A listener that counts the events it hears.</summary>
+	class CountingListener : EventListener
+	{
+		public int Heard;
+
+		public override void OnEvent(EventTrigger sender, EventData data, ResponseHandler callback = null)
+		{
+			Heard++;
+		}
 	}
 
 	[Fact]
@@ -223,8 +241,11 @@ public class TriggerSystemTests : GameTest
 	{
 		AnimationEventTrigger trigger = null;
 		Animation anim = null;
+		CountingListener listener = null;
 		EngineHost.Build(() =>
 		{
+			listener = Make<CountingListener>("Listener");
+			listener.enabled = false;
 			GameObject go = new GameObject("Animated", typeof(Animation));
 			anim = go.GetComponent<Animation>();
 			AnimationClip clip = new AnimationClip { name = "Open" };
@@ -240,6 +261,9 @@ public class TriggerSystemTests : GameTest
 			Assert.NotNull(data);
 			Assert.Same(trigger, callback.Target);
 		};
+		// A listener given the trigger while disabled hears it once it is enabled, once an event.
+		listener.Add(trigger);
+		listener.enabled = true;
 		EngineHost.Step();
 		anim.Play();
 		EngineHost.RunSeconds(0.15f);
@@ -250,6 +274,18 @@ public class TriggerSystemTests : GameTest
 		anim.Play();
 		EngineHost.RunSeconds(0.3f);
 		Assert.Equal(2, received);
+		// A play stopped before the delay counts nothing towards the next play.
+		EngineHost.RunSeconds(1f);
+		anim.Play();
+		EngineHost.RunSeconds(0.15f);
+		anim.Stop();
+		EngineHost.Step();
+		anim.Play();
+		EngineHost.RunSeconds(0.1f);
+		Assert.Equal(2, received);
+		EngineHost.RunSeconds(0.15f);
+		Assert.Equal(3, received);
+		Assert.Equal(3, listener.Heard);
 		Assert.Empty(EngineHost.Exceptions);
 	}
 

@@ -31,9 +31,9 @@ public class AnimationEventTrigger : EventTrigger
         }
         else if (!_anim.isPlaying || (_curAnimTime += Time.deltaTime) > _animDuration)
         {
+            _curAnimTime = 0;
             if (_isAnimPlaying)
             {
-                _curAnimTime = 0;
                 _isAnimPlaying = false;
             }
         }

@@ -16,8 +16,6 @@ public class EventListener : Action
 	public void Add(EventTrigger eventTrigger)
 	{
 		EventTriggers.Add(eventTrigger);
-		// Adding while enabled subscribes now; a later enable subscribes again, so the handler can
-		// run twice.
 		eventTrigger.TriggerEvent += OnEvent;
 	}
 
@@ -31,6 +29,8 @@ public class EventListener : Action
 	{
 		foreach (EventTrigger eventTrigger in EventTriggers)
 		{
+			// Add has subscribed already; taking it off first keeps the handler on once.
+			eventTrigger.TriggerEvent -= OnEvent;
 			eventTrigger.TriggerEvent += OnEvent;
 		}
 	}

@@ -110,8 +110,7 @@ public class GameObjectColorTransitionManager : Singleton<GameObjectColorTransit
 	}
 
 	/// <summary>
-	/// As soon as one material is blocked by a higher priority, the whole call returns. Materials
-	/// already started keep running and onFinished is never registered.
+	/// A material held by a higher priority is skipped; onFinished waits for the ones started.
 	/// </summary>
 	public void StatrColorTransitionMultiple(IEnumerable<Material> materials, float time, Color to, int priority, float blockTime, GameObject onFinished)
 	{
@@ -130,7 +129,7 @@ public class GameObjectColorTransitionManager : Singleton<GameObjectColorTransit
 				}
 				else
 				{
-					return;
+					continue;
 				}
 			}
 			// Materials without _Color are skipped, but only after any running transition on them
