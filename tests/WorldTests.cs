@@ -213,7 +213,9 @@ public class WorldTests : GameTest
 		});
 		EngineHost.RunSeconds(1f);
 		Assert.IsType<MarineStateWander>(marine.CurrentState);
-		Vector3 seen = marine.transform.position + marine.transform.forward * 8f;
+		// A wide cone of 150 degrees sees the player 60 degrees off the marine's heading.
+		marine.GetComponent<MarinePerception>().FieldOfView = 150f;
+		Vector3 seen = marine.transform.position + Quaternion.Euler(0f, 60f, 0f) * marine.transform.forward * 8f;
 		PlayerInteractions.Instance.TeleportPlayerInstantly(seen);
 		EngineHost.RunSeconds(1f);
 		Assert.IsType<MarineStateChase>(marine.CurrentState);

@@ -164,9 +164,8 @@ public class MarinePerception : MonoBehaviour
         Vector3 targetDir = playerPosition - transform.position;
 		targetDir.Normalize();
 		
-		// Compares a cosine with half the angle in radians, so FieldOfView does not map exactly to
-		// a cone angle.
-		if (Vector3.Dot(transform.forward,targetDir) >= (Mathf.Deg2Rad*FieldOfView)/2)
+		// FieldOfView is the full cone angle in degrees; the cosine is compared with that of its half.
+		if (Vector3.Dot(transform.forward,targetDir) >= Mathf.Cos((Mathf.Deg2Rad*FieldOfView)/2))
 		{
 			return true;
 		}
