@@ -67,23 +67,44 @@ public class CameraSplineTests : GameTest
 		Assert.Empty(EngineHost.Exceptions);
 	}
 
+	/// <summary>A mover on a kinematic body along two segments from 0 to 10 on x, at 4 units a second, doing nothing at the end.</summary>
+	static SplineMover Mover()
+	{
+		GameObject mover = SceneKit.Make("Mover", null, typeof(Rigidbody), typeof(SplineMover));
+		mover.rigidbody.isKinematic = true;
+		SplineMover spline = mover.GetComponent<SplineMover>().Set("_objectToMove", mover.transform);
+		spline.SplineToMoveAlong = Curve(new Vector3(0f, 0f, 0f), new Vector3(5f, 0f, 0f), new Vector3(10f, 0f, 0f));
+		spline.Speed = 4f;
+		spline.OnEndReachedBehaviour = SplineMover.OnEndReachedBehaviourType.DoNothing;
+		return spline;
+	}
+
 	[Fact]
 	public void ASplineMoverMovesAcrossItsSegmentsAndThatDoingNothingAtTheEndStaysThere()
 	{
 		GameObject mover = null;
-		EngineHost.Build(() =>
-		{
-			mover = SceneKit.Make("Mover", null, typeof(Rigidbody), typeof(SplineMover));
-			mover.rigidbody.isKinematic = true;
-			SplineMover spline = mover.GetComponent<SplineMover>().Set("_objectToMove", mover.transform);
-			spline.SplineToMoveAlong = Curve(new Vector3(0f, 0f, 0f), new Vector3(5f, 0f, 0f), new Vector3(10f, 0f, 0f));
-			spline.Speed = 4f;
-			spline.OnEndReachedBehaviour = SplineMover.OnEndReachedBehaviourType.DoNothing;
-		});
+		EngineHost.Build(() => mover = Mover().gameObject);
 		// 4 units a second: past the middle point after 1.5 s.
 		EngineHost.RunSeconds(1.5f);
 		Assert.Equal(6f, mover.transform.position.x, 2);
 		EngineHost.RunSeconds(2f);
+		Assert.True(mover.transform.position.x > 9.5f);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void ASpeedCurveFromRestWithAnAddedSpeedKeepsTheMoverGoingToTheEnd()
+	{
+		GameObject mover = null;
+		EngineHost.Build(() =>
+		{
+			SplineMover spline = Mover();
+			// The curve gives 0 at the start and 8 at the end; the added speed gets the mover off the start.
+			spline.SpeedCurve = AnimationCurve.Linear(0f, 0f, 1f, 8f);
+			spline.AddonSpeed = 2f;
+			mover = spline.gameObject;
+		});
+		EngineHost.RunSeconds(3.5f);
 		Assert.True(mover.transform.position.x > 9.5f);
 		Assert.Empty(EngineHost.Exceptions);
 	}

@@ -175,10 +175,7 @@ namespace MiveRix
 						totalLength += bc.Length;
 					}
 					float currentPos = absolutePos / totalLength;
-					// Overwrites _speed with the curve value, so Speed then returns the last value
-					// evaluated.
-					_speed = SpeedCurve.Evaluate(currentPos);
-					float speed = _speed + AddonSpeed;
+					float speed = SpeedCurve.Evaluate(currentPos) + AddonSpeed;
 					UpdatePosUnity(speed * Time.deltaTime);
 				}
 				else
