@@ -284,7 +284,6 @@ public class THMesh {
 
 		// Loop through polygon points to create mesh vertices and UVs
 		Vector3[] meshPoints = new Vector3[polyPoints.Length];
-		// UVs are never filled in this overload, so every vertex gets (0, 0).
 		Vector2[] meshUVs = new Vector2[polyPoints.Length];
 		for (int i = 0; i < polyPoints.Length; i++)  {
 			// positions are offseted with bounding rect center position in order to position the mesh pivot in the center
@@ -303,6 +302,10 @@ public class THMesh {
 					(polyPoints[i].y - spriteData.Polygon.AABB.y1 - spriteData.Polygon.AABB.center.y) * spriteData.Scale.y
 				);
 			}
+
+			// The UVs are the raw polygon coordinates divided by the texture size.
+			meshUVs[i].x = polyPoints[i].x / spriteData.TextureSize.x;
+			meshUVs[i].y = polyPoints[i].y / spriteData.TextureSize.y;
 		}
 		
 		// compute triangles

@@ -101,7 +101,7 @@ public class THMeshSettings {
 			return _scale / PixeslPerWorldUnit;
 		}
 		set {
-			_scale = value;
+			_scale = value * PixeslPerWorldUnit;
 		}
 	}
 

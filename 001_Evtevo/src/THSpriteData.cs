@@ -102,13 +102,12 @@ public class THSpriteData : ScriptableObject
 
     /// <summary>
     /// Returns the stored scale divided by pixels per world unit, e.g. 256 x 128 at 128 gives 2 x
-    /// 1. The setter stores raw pixels, so a read does not return what was written, and a zero
-    /// divisor gives infinity or NaN.
+    /// 1; the setter multiplies by it again. A zero divisor gives infinity or NaN.
     /// </summary>
     public Vector2 Scale
     {
         get { return _scale / PixelsPerWorldUnit; }
-        set { _scale = value; }
+        set { _scale = value * PixelsPerWorldUnit; }
     }
 
     public THSprite Sprite

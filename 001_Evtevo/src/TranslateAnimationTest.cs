@@ -45,9 +45,9 @@ public class TranslateAnimationTest : Action {
 	}
 
     private void Reset() {
-        StartOver();
         // Reset is the editor hook; the own transform becomes the default target.
         _transforms[0] = transform;
+        StartOver();
     }
 
 	public override void Trigger() {
