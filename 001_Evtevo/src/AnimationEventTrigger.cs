@@ -32,10 +32,7 @@ public class AnimationEventTrigger : EventTrigger
         else if (!_anim.isPlaying || (_curAnimTime += Time.deltaTime) > _animDuration)
         {
             _curAnimTime = 0;
-            if (_isAnimPlaying)
-            {
-                _isAnimPlaying = false;
-            }
+            _isAnimPlaying = false;
         }
     }
 }
